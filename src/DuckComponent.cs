@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for components that sit on the same GameObject as a Duck and need to reach it.
+/// </summary>
+public class DuckComponent : MonoBehaviour
+{
+	protected virtual void Awake()
+	{
+		if (this.MyDuck != null)
+		{
+		}
+	}
+
+	public Duck MyDuck
+	{
+		get
+		{
+			// Caches the lookup; a Unity null check also catches a destroyed component.
+			if (this.m_duck == null)
+			{
+				this.m_duck = base.gameObject.GetComponent<Duck>();
+			}
+			return this.m_duck;
+		}
+	}
+
+	private Duck m_duck;
+}

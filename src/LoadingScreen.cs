@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/**
+ * Loading screen
+ */
+public class LoadingScreen : MonoBase 
+{
+    protected override void Awake ()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+}

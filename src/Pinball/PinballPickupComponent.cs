@@ -1,0 +1,10 @@
+namespace Pinball
+{
+	/// <summary>
+	/// Marker component. Grouper counts pieces that carry it.
+	/// </summary>
+	public class PinballPickupComponent : PinballComponent
+	{
+		
+	}
+}
