@@ -67,7 +67,7 @@ public class Catcher : Pinball.DuckKeeperBase
                 ApplyCatchScore(duck);
                 PlaySound(Pinball.SoundDictionary.ClipType.CATCHER_CATCHES_1);
                  duck.VFX.StartVFXOfType(DuckVfx.DuckVFXType.CATCHING);
-                MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.CATCH);
+                MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.CATCH, string.Empty, 0);
             }
         }
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Pinball;
-using SRDebugger;
 
 //class for control duck animation
 

@@ -74,7 +74,7 @@ public class Globals : MonoSingleton<Globals>
 	{
 		// Creating the application manager here means it exists before any other script's Start
 		// runs.
-		Singleton<Pinball.ApplicationManager>.Create();
+		Singleton<ApplicationManager>.Create();
 	}
 
 	protected void GameStart()

@@ -226,7 +226,7 @@ public class UIDialogLootSeeder : UIDialogBase
         UILootChestNode chest = GetLootBoxWithIndex(lootBoxIndex);
         List<LootDefine.LootID> loots = MonoSingleton<GameController>.Instance.ChapterController.ActualLoots;
         chest.ShowLootChest(isOpen, loots[lootBoxIndex]);
-        MonoSingleton<UIHudController>.Instance.PlaySound(isOpen ? SoundDictionary.ClipType.LootChestOpen : SoundDictionary.ClipType.LootChestClose);
+        MonoSingleton<UIHudController>.Instance.PlaySound(isOpen ? SoundDictionary.ClipType.UI_GATCHA_OPEN_CHEST : SoundDictionary.ClipType.UI_GATCHA_CLOSE_CHEST);
     }
 
     void StartLootBoxSpinning(int lootBoxIndex)

@@ -8,7 +8,7 @@ public class UIDialogPurchase : UIDialogPause {
 	public override void OnEnter( EventArguments args)
 	{		
 		base.OnEnter(args);
-		MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.PURCHASE_OFFER);
+		MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.PURCHASE_OFFER, string.Empty, 0);
 	}
 
 	public override void OnExit(EventArguments args)
@@ -21,7 +21,7 @@ public class UIDialogPurchase : UIDialogPause {
 		// Disable first so a repeated tap cannot count the purchase twice.
 		base.SetButtonState(false);
 		MonoSingleton<UIDialogController>.Instance.PopDialog();
-		MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.PURCHASE_ACCEPTED);
+		MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.PURCHASE_ACCEPTED, string.Empty, 0);
 		Singleton<SaveLoadManager>.Instance.PurchaseAcceptanceCount++;
 	}	
 	

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Wearable;
+using static Wearable;
 
 /// <summary>
 /// Closed or open chest; the set icon cycles through slots like a slot reel before the result is

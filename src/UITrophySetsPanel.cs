@@ -39,7 +39,7 @@ public class UITrophySetsPanel : MonoBehaviour
 			    
 			    // Sets with ID NONE are skipped but still take up a slot, so node indices stay
 			    // aligned with set indices.
-			    if(lootSet.m_setID != LootDefine.SetID.NONE)
+			    if(lootSet.m_setID != LootSetDefine.SetID.ENotInSet)
 			    {
 					m_busyTrophyNode = m_trophyNodes[m_indexOnPage];
 

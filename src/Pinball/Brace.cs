@@ -64,7 +64,7 @@ namespace Pinball
             Duck tailDuck = base.GiveADuck(transform);
             TakeADuck(tailDuck);
             BraceChangeFlag = ChangeType.ROTATE_DOWN;
-            MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.ROTATED_DUCKS);
+            MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.ROTATED_DUCKS, string.Empty, 0);
         }
 
         public void RotateDucksUp()
@@ -73,7 +73,7 @@ namespace Pinball
             Duck tailDuck = GiveADuckAtPosition(transform, GetDuckCount() - 1);
             TakeADuckAtPosition(tailDuck, 0);
             BraceChangeFlag = ChangeType.ROTATE_UP;
-            MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.ROTATED_DUCKS);
+            MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.ROTATED_DUCKS, string.Empty, 0);
         }
 
         public void TakeADuckFromTheLauncher()

@@ -27,7 +27,7 @@ namespace Pinball
 				// duck, with no ownership check.
 				MonoSingleton<GameController>.Instance.HandleADuckReturn(duck, true);
                 PlaySound(SoundDictionary.ClipType.RETURN_OK);
-				MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.RETURN);
+				MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.RETURN, string.Empty, 0);
            }
 		}
 	}

@@ -64,7 +64,7 @@ namespace Pinball {
       if (ApplicationManager.Instance.PreviousSceneName == null) {
         // This is the first load of the game, set things up for
         // a manual start
-        m_tierController.SetUp(m_tiers);
+        m_tierController.SetUp(m_tiers, null);
         Singleton<SaveLoadManager>.Instance.InitSaveData ();
       }
       else {
@@ -149,7 +149,7 @@ namespace Pinball {
     private void UpdateChapterStart(float stateTime) {
       if (stateTime == 0f) {
         ResetChapter();
-        MonoSingleton<UIHudController>.Instance.ShowMessage(Singleton<EntityDefine>.Instance.GetChapterByIndex(ChapterNumber).ChapterName);
+        MonoSingleton<UIHudController>.Instance.ShowMessage(Singleton<EntityDefine>.Instance.GetChapterByIndex(ChapterNumber).ChapterName, false);
         
         // tap controls duck return
         MonoSingleton<InputStateController>.Instance.SwitchState("InputStateGame");
@@ -262,7 +262,7 @@ namespace Pinball {
         m_catcher.Reset();
 
         // signals
-        MonoSingleton<UIHudController>.Instance.ShowMessage(Singleton<EntityDefine>.Instance.GetTierNameFromNumber(m_tierController.TierNumber + 1));
+        MonoSingleton<UIHudController>.Instance.ShowMessage(Singleton<EntityDefine>.Instance.GetTierNameFromNumber(m_tierController.TierNumber + 1), false);
         MonoSingleton<UIHudController>.Instance.PlaySound(SoundDictionary.ClipType.UI_START_OF_TIER);
         MonoSingleton<TelemetryManager>.Instance.OnEndOfTier();
         MonoSingleton<TelemetryManager>.Instance.OnStartOfTier(m_tierController.ChapterNumber, m_tierController.TierNumber + 1);

@@ -1,0 +1,103 @@
+// The start: what Unity does for the game here. It builds the scenes from the project's prefabs, sets the
+// inspector values a scene would hold from this machine's settings, and prints what is on the screen.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+public static class Start
+{
+	// The game's server stand-in; the code's own default address is never used.
+	public static string ServerUrl = Environment.GetEnvironmentVariable("DUCK_SERVER_URL") ?? "http://127.0.0.1:8080/";
+	const string k_settingsServer = "http://127.0.0.1:8080";
+
+	public static void Boot()
+	{
+		EngineLoop.Reset();
+		EngineLoop.SceneBuilder = BuildScene;
+		Application.LoadLevel("menu");
+		EngineLoop.RunFrame();
+	}
+
+	// "menu" and level_1_1 .. level_1_4, as the game's Application.LoadLevel calls name them.
+	public static bool BuildScene(string name)
+	{
+		string scene = name == "menu" ? "scenes/menu" : name.StartsWith("level_1_") ? "scenes/level" : null;
+		if (scene == null || Resources.Load(scene) == null)
+		{
+			return false;
+		}
+		SystemSettings settings = Resources.Load("SystemSettings") as SystemSettings;
+		string server = ServerUrl.TrimEnd('/');
+		settings.m_onlineSettings.m_urlBase = settings.m_onlineSettings.m_urlBase.Replace(k_settingsServer, server);
+		settings.m_debugSettings.m_smoketestUrlBase = settings.m_debugSettings.m_smoketestUrlBase.Replace(k_settingsServer, server);
+		settings.m_debugSettings.m_jenkinsUrlBase = settings.m_debugSettings.m_jenkinsUrlBase.Replace(k_settingsServer, server);
+		EngineLoop.LoadScene(scene);
+		Globals globals = (Globals)UnityEngine.Object.FindObjectOfType(typeof(Globals));
+		if (globals != null)
+		{
+			globals.mURLRoot = ServerUrl;
+		}
+		return true;
+	}
+
+	// The active labels, sprites and dialogs, the IMGUI lines and the on-screen console.
+	public static string Screen()
+	{
+		StringBuilder text = new StringBuilder();
+		foreach (GameObject root in EngineLoop.Roots())
+		{
+			Print(root.transform, root.name, text);
+		}
+		foreach (string line in EngineLoop.GuiLines)
+		{
+			text.AppendLine("gui: " + line);
+		}
+		foreach (string line in OnscreenConsole.LogMessages)
+		{
+			text.AppendLine("console: " + line);
+		}
+		return text.ToString();
+	}
+
+	static void Print(Transform node, string path, StringBuilder text)
+	{
+		if (!node.gameObject.activeInHierarchy)
+		{
+			return;
+		}
+		foreach (Component c in node.GetComponents<Component>())
+		{
+			if (c is UILabel)
+			{
+				text.AppendLine(path + " label: " + ((UILabel)c).text);
+			}
+			else if (c is UISprite && !string.IsNullOrEmpty(((UISprite)c).spriteName))
+			{
+				text.AppendLine(path + " sprite: " + ((UISprite)c).spriteName);
+			}
+			else if (c is UIMenuBase || c is UIDialogBase)
+			{
+				text.AppendLine(path + " " + c.GetType().Name);
+			}
+		}
+		foreach (Transform child in node)
+		{
+			Print(child, path + "/" + child.name, text);
+		}
+	}
+
+	// Lines the on-screen console gained since the last call.
+	static List<string> s_seen = new List<string>();
+	public static IEnumerable<string> NewConsoleLines()
+	{
+		List<string> now = new List<string>();
+		foreach (string line in OnscreenConsole.LogMessages)
+		{
+			now.Add(line);
+		}
+		int start = s_seen.Count == 0 ? 0 : now.LastIndexOf(s_seen[s_seen.Count - 1]) + 1;
+		s_seen = now;
+		return now.GetRange(start, now.Count - start);
+	}
+}
