@@ -1,6 +1,7 @@
 // The start: what Unity does for the game here. It builds the scenes from the project's prefabs, sets the
 // inspector values a scene would hold from this machine's settings, and prints what is on the screen.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -15,15 +16,17 @@ public static class Start
 	{
 		EngineLoop.Reset();
 		EngineLoop.SceneBuilder = BuildScene;
+		// The scene is built at the end of the first frame and starts in the second.
 		Application.LoadLevel("menu");
-		EngineLoop.RunFrame();
+		EngineLoop.RunFrames(2);
 	}
 
 	// "menu" and level_1_1 .. level_1_4, as the game's Application.LoadLevel calls name them.
 	public static bool BuildScene(string name)
 	{
 		string scene = name == "menu" ? "scenes/menu" : name.StartsWith("level_1_") ? "scenes/level" : null;
-		if (scene == null || Resources.Load(scene) == null)
+		TextAsset file = scene == null ? null : Resources.Load(scene) as TextAsset;
+		if (file == null)
 		{
 			return false;
 		}
@@ -32,6 +35,12 @@ public static class Start
 		settings.m_onlineSettings.m_urlBase = settings.m_onlineSettings.m_urlBase.Replace(k_settingsServer, server);
 		settings.m_debugSettings.m_smoketestUrlBase = settings.m_debugSettings.m_smoketestUrlBase.Replace(k_settingsServer, server);
 		settings.m_debugSettings.m_jenkinsUrlBase = settings.m_debugSettings.m_jenkinsUrlBase.Replace(k_settingsServer, server);
+		// Prefabs every scene holds (the audio manager) come first: the scene's Awakes use them.
+		ArrayList extra = ((Hashtable)MiniJSON.jsonDecode(file.text))["extra"] as ArrayList;
+		foreach (string prefab in extra ?? new ArrayList())
+		{
+			UnityEngine.Object.Instantiate(Resources.Load(prefab)).name = prefab;
+		}
 		EngineLoop.LoadScene(scene);
 		Globals globals = (Globals)UnityEngine.Object.FindObjectOfType(typeof(Globals));
 		if (globals != null)
@@ -41,7 +50,7 @@ public static class Start
 		return true;
 	}
 
-	// The active labels, sprites and dialogs, the IMGUI lines and the on-screen console.
+	// The active menus, dialogs, labels and sprites, and what IMGUI drew (the on-screen console among it).
 	public static string Screen()
 	{
 		StringBuilder text = new StringBuilder();
@@ -52,10 +61,6 @@ public static class Start
 		foreach (string line in EngineLoop.GuiLines)
 		{
 			text.AppendLine("gui: " + line);
-		}
-		foreach (string line in OnscreenConsole.LogMessages)
-		{
-			text.AppendLine("console: " + line);
 		}
 		return text.ToString();
 	}

@@ -22,7 +22,7 @@ public class PlayerChapterProgress
     public int ScoreRecord
     {
         get;
-        private set;
+        set;
     }
 
     public bool IsLocked
