@@ -13,13 +13,18 @@ static class Program
   run <n>               run n frames (60 a second)
   send <object> <message> [argument]   an animation event or NGUI click, e.g. send splash_screen FinishTitle
   touch <object> <object>              what physics would report when the two meet
-  click <text>          click an IMGUI button by its text
+  leave <object> <object>              what physics would report when the two part
+  click <text>          click an IMGUI button by its text, e.g. click QA/Push Build (the debug menu)
+  type <text>           type into the next IMGUI text field, e.g. the smoke test window's Name:
+  mouse <x> <y> <down|up>   move the mouse (a touch) and press or release its button
   screen                print the active menus, dialogs, labels, sprites, IMGUI and console
   quit";
 
 	static int Main(string[] args)
 	{
-		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+		// Options such as -smoketest=<name> are the game's (CommandLineOptions); another argument is a command file.
+		string file = Array.Find(args, a => !a.StartsWith("-"));
+		TextReader input = file != null ? new StreamReader(file) : Console.In;
 		EngineLoop.Output = Console.WriteLine;
 		Start.Boot();
 		Console.WriteLine(k_help);
@@ -59,7 +64,10 @@ static class Program
 			case "run": Frames(int.Parse(word[1])); break;
 			case "send": Send(Find(word[1]), word[2].Split(' ', 2)); Frames(1); break;
 			case "touch": EngineLoop.SendTouch(Find(word[1]), Find(word[2].Trim())); Frames(1); break;
+			case "leave": EngineLoop.SendTouch(Find(word[1]), Find(word[2].Trim()), "Exit"); Frames(1); break;
 			case "click": EngineLoop.ClickGui(rest); Frames(1); break;
+			case "type": EngineLoop.TypeGui(rest); Frames(1); break;
+			case "mouse": Input.SetMouse(new Vector3(float.Parse(word[1]), float.Parse(word[2].Split(' ')[0]), 0f), 0, word[2].EndsWith(" down")); Frames(1); break;
 			case "screen": Console.Write(Start.Screen()); break;
 			case "quit": Application.Quit(); break;
 			default: Console.WriteLine(k_help); break;

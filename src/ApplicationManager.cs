@@ -50,6 +50,7 @@ public sealed class ApplicationManager : Singleton<ApplicationManager>
         // Assumes the HTTP client's Awake has already run, since GetInstance returns null before
         // then.
         BasicHTTPClientInterface.GetInstance().StartUp();
+        Singleton<FileSystem>.Instance.LoadText();
 
         if (IsGoogleTV)
         {
@@ -81,8 +82,12 @@ public sealed class ApplicationManager : Singleton<ApplicationManager>
 
     public void StartNextChapter()
     {
-        // No range check is done here. Whether an index past the last chapter is handled depends
-        // on GetChapterByIndex.
+        // After the last chapter (the end-of-level dialog) the game goes back to the menu.
+        if (ChapterID + 1 >= Singleton<EntityDefine>.Instance.m_chapterTable.Count)
+        {
+            ReturnToMainMenu();
+            return;
+        }
         ChapterID = ChapterID + 1;
         string scene = Singleton<EntityDefine>.Instance.GetChapterByIndex(ChapterID).SceneName;
         Application.LoadLevel(scene);

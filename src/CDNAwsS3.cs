@@ -121,9 +121,7 @@ public class CDNAwsS3 : CDNBase
 			
 			yield return null;
 
-			// The exit happens inside the using block, so Status stays CheckingForUpdates after
-			// this break.
-			if( s3Obj == string.Empty )		yield break;
+			if( s3Obj == string.Empty )		{ m_status = StatusType.Idle; yield break; }
 
 			
 			Hashtable jsonHT = MiniJSON.jsonDecode( s3Obj ) as Hashtable;
@@ -135,7 +133,9 @@ public class CDNAwsS3 : CDNBase
 
 					// The new catalogue is written before any bundle is fetched, so a failed
 					// download leaves a catalogue newer than the files.
-					doc.Write( FileSystem.PersistentDirFile );
+					// Kept as sent, so that its MD5 is the object's ETag at the next update.
+					Directory.CreateDirectory( Path.GetDirectoryName(FileSystem.PersistentDirFile) );
+					File.WriteAllText( FileSystem.PersistentDirFile, s3Obj );
 
 			yield return null;
 
@@ -173,6 +173,7 @@ foreach(KeyValuePair<string, JSONFileSystemSubDocument> kv in updates)
 }
 		}}
 		
+		FileSystem.Instance.LoadText();		// the next update compares against this directory's MD5
 		m_status = StatusType.Idle;
 	}
 }

@@ -244,7 +244,7 @@ public class DLCBundle<T> : AsyncWork where T : UnityEngine.Object
     {
 		string data = null;
 		// Resource paths drop the "Resources/" prefix and the extension before Resources.Load;
-		// other paths are read as files.
+		// other paths are read as files, a relative one under the persistent data path.
 		if ( bundlePath.StartsWith( FileSystem.RESOURCES_ROOT ) ) 
 		{
 			string path = BundleMgr.ResourceToPath(bundlePath);
@@ -261,7 +261,7 @@ public class DLCBundle<T> : AsyncWork where T : UnityEngine.Object
         {
             try
             {
-                using (StreamReader sr = new StreamReader(bundlePath))
+                using (StreamReader sr = new StreamReader(Path.Combine(Application.persistentDataPath, bundlePath)))
                 {
                     data = sr.ReadToEnd();
                 }

@@ -42,7 +42,7 @@ public class FPSCounter : MonoSingleton<FPSCounter>
 		m_frameCount = 0f;
 		m_counts = 0f;
 		m_totalFrameCount = 0f;
-		m_sampleStartTime = 0f;
+		m_sampleStartTime = Time.time;
 
 		FrameRate = 0;
 		CountsPerSecond = 0;

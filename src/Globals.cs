@@ -75,6 +75,8 @@ public class Globals : MonoSingleton<Globals>
 		// Creating the application manager here means it exists before any other script's Start
 		// runs.
 		Singleton<ApplicationManager>.Create();
+		SmokeTestMgr.Awake();
+		MonoSingleton<DebugMenu>.Create();
 	}
 
 	protected void GameStart()

@@ -39,8 +39,7 @@ public class InputController : MonoSingleton<InputController>
 
     protected override void Awake()
     {
-        // Only the keys in this list are forwarded as raw KeyCodes every frame while they are
-        // held.
+        // Only the keys in this list are forwarded as raw KeyCodes, once per press.
         m_keyCodes = new List<KeyCode>(new KeyCode[] { remote_debug });
 
         var padNames = Input.GetJoystickNames();
@@ -196,7 +195,7 @@ public class InputController : MonoSingleton<InputController>
 
             foreach (KeyCode keyCode in m_keyCodes)
             {
-                if (Input.GetKey(keyCode))
+                if (Input.GetKeyDown(keyCode))
                 {
                     InputStateController.Instance.GetCurrentState().ProcessButtonMsg(keyCode, null);
                 }

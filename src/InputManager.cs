@@ -53,6 +53,11 @@ public class InputManager : MonoSingleton<InputManager> {
         AddLayer(upKeyLayer);
     }
     
+    protected override void Awake()
+    {
+        InitKeyboards();
+    }
+
     private void initImplementation()
     {
         m_Implementation = new ImplementationMobile();

@@ -58,12 +58,18 @@ public class InputRecorder:ScriptableObject{
             InputManager.PushEvent(e.m_event);
         }
 
+        // Let the last event be dispatched before the buffer is cleaned.
+        yield return null;
         InputManager.ClearEvents();
     }
+    // The InputManager the layer was added to; a scene load replaces the manager.
+    private InputManager m_manager;
+
     private void Awake()
     {
         InputRecorderLayer l = new InputRecorderLayer(this);
 
+        m_manager = InputManager.Instance;
         InputManager.AddLayer(l);
     }
 
@@ -88,6 +94,11 @@ public class InputRecorder:ScriptableObject{
     private int m_refFrame = -1;
 
     public void Start(){
+        if(m_manager != InputManager.Instance)
+        {
+            Awake();
+        }
+
         m_events.Clear();
 
         IsEnabled = true;

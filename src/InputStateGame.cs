@@ -9,6 +9,10 @@ public class InputStateGame : InputStateBase {
 	/// Seconds both directions must be held together before the level reloads.
 	/// </summary>
 	const float k_restartTime							= 1.0f;
+	/// <summary>
+	/// Input button whose release restarts the level, through InputManager's key-up layer.
+	/// </summary>
+	const string k_restartButton						= "Restart";
 
 	private float m_leftControlTimer					= 0.0f;
 	private float m_rightControlTimer					= 0.0f;
@@ -22,11 +26,13 @@ public class InputStateGame : InputStateBase {
 	public override void OnEnter ()
 	{
 		base.OnEnter ();
+		InputManager.AddKeyboardHandler<KeyUpEventArgs>(InputManager.KeyUpLayer, k_restartButton, OnRestart);
 	}
 
 	public override void OnExit ()
 	{
 		base.OnExit ();
+		InputManager.RemoveKeyboardHandler<KeyUpEventArgs>(InputManager.KeyUpLayer, k_restartButton, OnRestart);
 	}
 
 	// BUTTON_STATES
@@ -73,7 +79,7 @@ public class InputStateGame : InputStateBase {
 		switch (key)
 		{
 		case KeyCode.Alpha1:
-			OnRestart(null);
+			OnRestart(null, null);
 			break;
 		case KeyCode.Alpha3:
 			MonoSingleton<Pinball.GameController>.Instance.ForceEndOfTier();
@@ -117,7 +123,7 @@ public class InputStateGame : InputStateBase {
 
 			if (m_restartTimer > k_restartTime)
 			{
-				OnRestart(null);
+				OnRestart(null, null);
 			}
 		} 
 		else 
@@ -141,7 +147,7 @@ public class InputStateGame : InputStateBase {
 		MonoSingleton<Pinball.GameController>.Instance.m_launcher.GoRight();
 	}
 
-	void OnRestart(KeyUpEventArgs evt)
+	void OnRestart(object sender, KeyUpEventArgs evt)
 	{
 		Application.LoadLevel(Application.loadedLevel);
 	}

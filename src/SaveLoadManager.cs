@@ -271,12 +271,9 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
             {
                 InitSaveData();
             }
-            else
-            {
-                // Only a successful load counts, so LoadOnce keeps retrying after failed or
-                // fallback loads.
-                LoadCount++;
-            }
+            // Fresh data counts as loaded too, so LoadOnce does not throw away what the player
+            // chose since.
+            LoadCount++;
         }
     }
 

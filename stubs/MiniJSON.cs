@@ -8,6 +8,8 @@ using System.Text.Json;
 
 public class MiniJSON
 {
+	// MiniJSON reads a comma before a closing bracket, as JSONDocument.Write leaves one.
+	private static readonly JsonDocumentOptions k_readerOptions = new JsonDocumentOptions { AllowTrailingCommas = true };
 	private static readonly JsonWriterOptions k_writerOptions = new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 	// An object becomes a Hashtable, an array an ArrayList, a number a double; text that does not parse gives null.
@@ -17,7 +19,7 @@ public class MiniJSON
 			return null;
 		try
 		{
-			using (JsonDocument document = JsonDocument.Parse(json))
+			using (JsonDocument document = JsonDocument.Parse(json, k_readerOptions))
 				return Decode(document.RootElement);
 		}
 		catch (Exception e) when (e is JsonException || e is FormatException)

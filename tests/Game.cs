@@ -30,10 +30,10 @@ public static class Game
 		return url;
 	}
 
-	public static string Boot(bool skipTitle = false)
+	public static string Boot(bool skipTitle = false, string data = null)
 	{
 		Start.ServerUrl = ServerUrl;
-		string data = Path.Combine(Path.GetTempPath(), "duck-tests", Guid.NewGuid().ToString("N"));
+		data = data ?? Path.Combine(Path.GetTempPath(), "duck-tests", Guid.NewGuid().ToString("N"));
 		EngineLoop.PersistentDataPath = data;
 		EngineLoop.RethrowExceptions = true;
 		Singleton<ApplicationManager>.Destroy();
@@ -55,5 +55,40 @@ public static class Game
 	public static void Frames(int count)
 	{
 		EngineLoop.RunFrames(count);
+	}
+
+	// A button press as the player types it: down for a frame, then up.
+	public static void Press(string button)
+	{
+		Input.SetButton(button, true);
+		Frames(1);
+		Input.SetButton(button, false);
+		Frames(1);
+	}
+
+	// What NGUI does when a button is clicked: its UIButtonMessage fires. The path starts with the
+	// root's name.
+	public static void Click(string path)
+	{
+		string[] parts = path.Split('/', 2);
+		Find(parts[0]).transform.Find(parts[1]).GetComponent<UIButtonMessage>().OnClick();
+		Frames(30);
+	}
+
+	// The splash and title animations end, as their animation events report it.
+	public static void ToSaveSlots()
+	{
+		foreach (string message in new[] { "FinishEALogo", "FinishController", "StartTitlePanel", "FinishTitleBanner", "FinishTitle" })
+		{
+			Find("splash_screen").SendMessage(message);
+			Frames(1);
+		}
+		Frames(30);
+	}
+
+	public static string ProfilesXml(string data)
+	{
+		string path = Path.Combine(data, "profiles.xml");
+		return File.Exists(path) ? File.ReadAllText(path) : null;
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2's UITweener: waits its delay, runs a factor 0..1 over its duration frame by frame, then stops and sends callWhenFinished.
+// Stand-in for NGUI 2's UITweener: waits its delay, runs a factor 0..1 over its duration frame by frame on real time (NGUI ignores the time scale by default), then stops and sends callWhenFinished.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -18,12 +18,12 @@ public abstract class UITweener : MonoBehaviour
 		if (!m_started)
 		{
 			m_started = true;
-			m_startTime = Time.time + delay;
+			m_startTime = Time.realtimeSinceStartup + delay;
 		}
-		if (Time.time < m_startTime)
+		if (Time.realtimeSinceStartup < m_startTime)
 			return;
 
-		m_factor += m_direction * ((duration > 0.0f) ? Time.deltaTime / duration : 1.0f);
+		m_factor += m_direction * ((duration > 0.0f) ? EngineLoop.FrameStep / duration : 1.0f);
 		bool isFinished = (m_direction > 0.0f) ? m_factor >= 1.0f : m_factor <= 0.0f;
 		m_factor = Mathf.Clamp(m_factor, 0.0f, 1.0f);
 		OnUpdate(m_factor, isFinished);

@@ -61,7 +61,7 @@ namespace UnityEngine
 		static readonly List<Task> s_inFlight = new List<Task>();
 		static readonly List<string> s_clicks = new List<string>();
 		static readonly List<Action> s_endOfFrame = new List<Action>();
-		static string s_pendingLevel;
+		static string s_pendingLevel, s_typed;
 
 		public static void Reset()
 		{
@@ -77,6 +77,7 @@ namespace UnityEngine
 			s_destroyQueue.Clear();
 			s_endOfFrame.Clear();
 			s_clicks.Clear();
+			s_typed = null;
 			GuiLines.Clear();
 			Coroutines.Clear();
 			lock (s_inFlight)
@@ -166,23 +167,33 @@ namespace UnityEngine
 
 		public static void ClickGui(string text) { s_clicks.Add(text); }
 
+		// The next IMGUI text field drawn takes this text, as if typed into it.
+		public static void TypeGui(string text) { s_typed = text; }
+		internal static string TakeTyped()
+		{
+			string text = s_typed;
+			s_typed = null;
+			return text;
+		}
+
 		internal static bool TakeClick(string text)
 		{
 			return s_clicks.Remove(text ?? "");
 		}
 
-		public static void SendTouch(GameObject a, GameObject b)
+		// phase "Enter" when the two meet, "Stay" while they touch, "Exit" when they part.
+		public static void SendTouch(GameObject a, GameObject b, string phase = "Enter")
 		{
 			Collider ca = a.GetComponent<Collider>(), cb = b.GetComponent<Collider>();
 			if ((ca != null && ca.isTrigger) || (cb != null && cb.isTrigger))
 			{
-				a.SendMessage("OnTriggerEnter", cb, SendMessageOptions.DontRequireReceiver);
-				b.SendMessage("OnTriggerEnter", ca, SendMessageOptions.DontRequireReceiver);
+				a.SendMessage("OnTrigger" + phase, cb, SendMessageOptions.DontRequireReceiver);
+				b.SendMessage("OnTrigger" + phase, ca, SendMessageOptions.DontRequireReceiver);
 			}
 			else
 			{
-				a.SendMessage("OnCollisionEnter", new Collision(cb, b, (a.transform.position + b.transform.position) * 0.5f, (a.transform.position - b.transform.position).normalized), SendMessageOptions.DontRequireReceiver);
-				b.SendMessage("OnCollisionEnter", new Collision(ca, a, (a.transform.position + b.transform.position) * 0.5f, (b.transform.position - a.transform.position).normalized), SendMessageOptions.DontRequireReceiver);
+				a.SendMessage("OnCollision" + phase, new Collision(cb, b, (a.transform.position + b.transform.position) * 0.5f, (a.transform.position - b.transform.position).normalized), SendMessageOptions.DontRequireReceiver);
+				b.SendMessage("OnCollision" + phase, new Collision(ca, a, (a.transform.position + b.transform.position) * 0.5f, (b.transform.position - a.transform.position).normalized), SendMessageOptions.DontRequireReceiver);
 			}
 		}
 

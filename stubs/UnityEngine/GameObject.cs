@@ -1,5 +1,6 @@
 // Stand-in for Unity's GameObject, Component, Behaviour, MonoBehaviour, ScriptableObject, TextAsset and the yield instructions.
 using System;
+using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -86,7 +87,9 @@ namespace UnityEngine
 			{
 				throw new ArgumentException("AddComponent: " + type + " is not a component type");
 			}
-			Component c = (Component)Activator.CreateInstance(type, true);
+			// Like the engine, a script without a parameterless constructor (Boid) is made without one.
+			Component c = (Component)(type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
 			c.m_gameObject = this;
 			m_components.Add(c);
 			return c;

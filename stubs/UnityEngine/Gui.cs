@@ -1,5 +1,6 @@
 // Stand-in for Unity's IMGUI (GUI, GUILayout, GUIStyle, GUISkin, GUIContent): what is drawn is recorded in
-// EngineLoop.GuiLines, and a button returns true once when the host clicked its text (EngineLoop.ClickGui).
+// EngineLoop.GuiLines, a button returns true once when the host clicked its text (EngineLoop.ClickGui), and a text
+// field takes the text the host typed (EngineLoop.TypeGui).
 using System;
 
 namespace UnityEngine
@@ -64,7 +65,12 @@ namespace UnityEngine
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
 		public static void Label(GUIContent content, params GUILayoutOption[] options) { GUI.Draw(content.text); }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Click(text); }
-		public static string TextField(string text, params GUILayoutOption[] options) { GUI.Draw(text); return text; }
+		public static string TextField(string text, params GUILayoutOption[] options)
+		{
+			text = EngineLoop.TakeTyped() ?? text;
+			GUI.Draw(text);
+			return text;
+		}
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
 		public static Vector2 BeginScrollView(Vector2 scroll, bool alwaysHorizontal, bool alwaysVertical, params GUILayoutOption[] options) { return scroll; }

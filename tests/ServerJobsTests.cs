@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Telemetry (job 28), the online Session and the localization download (job 26b), against the server stand-in.
+public class ServerJobsTests
+{
+	// The title banner's animation event runs ApplicationManager.DeferedInit; the title's end opens save_game,
+	// which loads the profiles.
+	internal static void PastTitle()
+	{
+		Singleton<L8N>.Destroy();
+		Singleton<FileSystem>.Destroy();
+		Singleton<BundleMgr>.Destroy();
+		Game.Frames(2);
+		Game.Find("splash_screen").SendMessage("FinishTitleBanner");
+		Game.Find("splash_screen").SendMessage("FinishTitle");
+		Game.Frames(10);
+	}
+
+	// One tier's record, through the calls GameController makes at a tier's start and end.
+	static void PlayTier(int tier)
+	{
+		TelemetryManager telemetry = MonoSingleton<TelemetryManager>.Instance;
+		Game.Frames(1);
+		telemetry.OnStartOfTier(0, tier);
+		telemetry.OnTriggerTrip(TelemetryManager.TriggerTypes.CATCH, string.Empty, 0);
+		telemetry.OnEndOfTier();
+	}
+
+	static int Records(string serverData, int tier)
+	{
+		string log = Path.Combine(serverData, "telemetry.log");
+		return File.Exists(log) ? Regex.Matches(File.ReadAllText(log), "\"tierID\":" + tier + ",").Count : 0;
+	}
+
+	[Fact]
+	public void TierRecordIsPostedWhenSharingIsOn()
+	{
+		Game.Boot();
+		PastTitle();
+		PlayTier(41);
+		Game.Frames(5);
+		Assert.Equal(1, Records(Game.ServerData, 41));
+	}
+
+	[Fact]
+	public void NothingIsPostedWhenSharingIsOff()
+	{
+		Game.Boot();
+		PastTitle();
+		Singleton<SaveLoadManager>.Instance.OKToTransmitTelemetry = false;
+		PlayTier(42);
+		Game.Frames(5);
+		Assert.Equal(0, Records(Game.ServerData, 42));
+	}
+
+	[Fact]
+	public void FailedPostIsRetried()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		Game.Boot();
+		Globals.Instance.mURLRoot = "http://127.0.0.1:" + port + "/";
+		PastTitle();
+		PlayTier(43);
+		Game.Frames(5);
+		string data = Path.Combine(Game.ServerData, "late-" + port);
+		new Thread(() => new Server(data).Run(port)) { IsBackground = true }.Start();
+		Thread.Sleep(200);
+		Game.Frames(60);
+		Assert.Equal(1, Records(data, 43));
+	}
+
+	[Fact]
+	public void OnlineSessionGetsNewPlayerAndSession()
+	{
+		List<string> log = new List<string>();
+		Game.Boot();
+		EngineLoop.Output = log.Add;
+		try
+		{
+			Globals.Instance.m_systemSettings.m_onlineSettings.m_isEnabled = true;
+			// Session is a component of the global prefab (the Globals object).
+			Globals.Instance.gameObject.AddComponent<Session>();
+			Game.Frames(5);
+		}
+		finally
+		{
+			EngineLoop.Output = Console.WriteLine;
+		}
+		Assert.Contains(log, line => Regex.IsMatch(line, "^Created idplayers=[1-9]"));
+		Assert.Contains(log, line => Regex.IsMatch(line, "^Created idgames=[1-9]"));
+	}
+
+	[Fact]
+	public void LocalizationTableIsDownloadedAndCached()
+	{
+		string data = Game.Boot();
+		PastTitle();
+		Assert.Equal("Chapter 1", L8N.Get("chapter_name_1"));
+		Assert.Contains("Chapter 1", File.ReadAllText(Path.Combine(data, "_json", "l8n.txt")));
+	}
+
+	[Fact]
+	public void CachedLocalizationTableIsUsedWithoutDownload()
+	{
+		string data = Game.Boot();
+		Directory.CreateDirectory(Path.Combine(data, "_json"));
+		File.WriteAllText(Path.Combine(data, "_json", "l8n.txt"), "{\"lang\": [\"SKIP\", \"SKIP\", \"chapter_name_1\",], \"en\": [\"English\", \"en\", \"Cached chapter\",],}");
+		PastTitle();
+		Assert.Equal("Cached chapter", L8N.Get("chapter_name_1"));
+	}
+}
