@@ -6,7 +6,7 @@ using UnityEngine;
 static class Program
 {
 	const string k_help = @"commands:
-  press <button>        Action, Back, Up, Down, Left, Right, Debug, Debug2 (down one frame, then up)
+  press <button>        Action, Back, Up, Down, Left, Right, Debug, Debug2, Restart (down one frame, then up)
   hold <button> | release <button>
   key <KeyCode> | holdkey <KeyCode> | releasekey <KeyCode>     e.g. key Alpha3
   axis <name> <value>   e.g. axis Horizontal -1

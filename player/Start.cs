@@ -15,6 +15,8 @@ public static class Start
 	public static void Boot()
 	{
 		EngineLoop.Reset();
+		// Game pads by the names the engine would report, comma-separated, e.g. DUCK_JOYSTICKS="NVIDIA Controller".
+		Input.SetJoystickNames((Environment.GetEnvironmentVariable("DUCK_JOYSTICKS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries));
 		EngineLoop.SceneBuilder = BuildScene;
 		// The scene is built at the end of the first frame and starts in the second.
 		Application.LoadLevel("menu");

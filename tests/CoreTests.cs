@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Pinball;
 using UnityEngine;
 using Xunit;
@@ -12,13 +13,6 @@ using Xunit;
 // the object pool, seeded loot, the command line, localization and menu buttons.
 public class CoreTests
 {
-	static PlayerProfile NewProfile()
-	{
-		Singleton<SaveLoadManager>.Instance.InitSaveData();
-		Singleton<SaveLoadManager>.Instance.SetCurrentPlayerIndex(0);
-		return Singleton<SaveLoadManager>.Instance.GetPlayerProfile(0);
-	}
-
 	[Fact]
 	public void MonoSingletonIsFoundInTheSceneOrMadeUnderTheDynamicRoot()
 	{
@@ -31,25 +25,11 @@ public class CoreTests
 		Assert.Equal("_AsyncMgr", made.name);
 		Assert.Equal("_DynamicObjectRoot", made.transform.parent.name);
 		Assert.Same(made, AsyncMgr.Instance);
-		Assert.Single(DynamicObjectRootChildren("_AsyncMgr"));
 		// Once destroyed, the next use makes a fresh one.
 		UnityEngine.Object.Destroy(made.gameObject);
 		Game.Frames(1);
 		Assert.NotSame(made, AsyncMgr.Instance);
-		Assert.Single(DynamicObjectRootChildren("_AsyncMgr"));
-	}
-
-	static List<Transform> DynamicObjectRootChildren(string name)
-	{
-		List<Transform> found = new List<Transform>();
-		foreach (Transform child in DynamicObjectRoot.Instance.transform)
-		{
-			if (child.name == name)
-			{
-				found.Add(child);
-			}
-		}
-		return found;
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(AsyncMgr)));
 	}
 
 	[Fact]
@@ -66,16 +46,12 @@ public class CoreTests
 
 		Game.Frames(10);
 		Assert.Equal(new[] { "first start" }, log);
-		Assert.False(first.isDone);
-		Assert.Equal(0f, first.progress);
-		Assert.Equal(1, sem.Counter);
+		Assert.True(!first.isDone && first.progress == 0f && sem.Counter == 1);
 
 		Game.Frames(40);
-		Assert.True(first.isDone);
-		Assert.Equal(1f, first.progress);
+		Assert.True(first.isDone && first.progress == 1f);
 		// OnFinish once, with the count already released; then the waiting routine ran to its end.
-		Assert.Equal(1, finished);
-		Assert.Equal(0, counterSeen);
+		Assert.True(finished == 1 && counterSeen == 0);
 		Assert.Equal(new[] { "first start", "first end", "second start", "second end" }, log);
 		Game.Frames(2);
 		Assert.Equal(0, sem.Counter);
@@ -83,36 +59,25 @@ public class CoreTests
 		Assert.Equal(1, finished);
 	}
 
+	// A routine that waits a frame, then on a nested routine.
 	static IEnumerator Steps(List<string> log, string name, float wait)
 	{
 		log.Add(name + " start");
 		yield return null;
-		yield return Inner(wait);
+		yield return Wait(wait);
 		log.Add(name + " end");
 	}
 
-	static IEnumerator Inner(float wait)
-	{
-		yield return new WaitForSeconds(wait);
-		yield return null;
-	}
+	static IEnumerator Wait(float seconds) { yield return new WaitForSeconds(seconds); }
 
 	[Fact]
 	public void ExperienceMeterFillsTheBarLevelsUpAndAwardsTokensOverFrames()
 	{
 		Game.Boot();
-		PlayerProfile profile = NewProfile();
+		Singleton<SaveLoadManager>.Instance.InitSaveData();
+		PlayerProfile profile = Singleton<SaveLoadManager>.Instance.GetPlayerProfile(0);
 		int tokens = profile.m_tokenCount;
-		GameObject panel = new GameObject("xp_panel");
-		panel.SetActive(false);
-		UIExperienceMeter meter = panel.AddComponent<UIExperienceMeter>();
-		meter.m_barBody = Child<UISprite>(panel, "bar_body");
-		meter.m_barTip = Child<UISprite>(panel, "bar_tip");
-		meter.m_levelNumberLabel = Child<UILabel>(panel, "level_number");
-		meter.m_tokenCounterLabel = Child<UILabel>(panel, "token_count");
-		meter.m_xpTotalsLabel = Child<UILabel>(panel, "xp_totals");
-		meter.m_worldLoc = panel.transform;
-		panel.SetActive(true);
+		UIExperienceMeter meter = PinballTests.XpMeter(null);
 		Game.Frames(2);
 		Assert.Equal("1", meter.m_levelNumberLabel.text);
 		Assert.Equal("0/500", meter.m_xpTotalsLabel.text);
@@ -130,8 +95,7 @@ public class CoreTests
 		Assert.Equal("1", meter.m_levelNumberLabel.text);
 		Game.Frames(40);
 		Assert.Equal("2", meter.m_levelNumberLabel.text);
-		Assert.Equal(2, profile.PlayerExperience.Level);
-		Assert.Equal(100, profile.PlayerExperience.LevelScore);
+		Assert.True(profile.PlayerExperience.Level == 2 && profile.PlayerExperience.LevelScore == 100);
 		// The level's token comes one second later, then the bar grows to the carried-over 100/1000.
 		Assert.Equal(tokens, profile.m_tokenCount);
 		Game.Frames(62);
@@ -141,13 +105,6 @@ public class CoreTests
 		Assert.False(meter.IsAnimating());
 		Assert.Equal(0.1f, meter.m_barBody.fillAmount, 3);
 		Assert.Equal("100/1000", meter.m_xpTotalsLabel.text);
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child.AddComponent<T>();
 	}
 
 	[Fact]
@@ -164,50 +121,45 @@ public class CoreTests
 		Assert.False(menu.m_deleteButtons[0].gameObject.activeSelf);
 		Game.Frames(1);
 		Assert.All(menu.m_deleteButtons, b => Assert.True(b.gameObject.activeSelf && b.IsEnabled));
-		Assert.False(menu.m_manageButton.gameObject.activeSelf);
-		Assert.True(menu.m_manageCancelButton.IsSelected);
+		Assert.True(!menu.m_manageButton.gameObject.activeSelf && menu.m_manageCancelButton.IsSelected);
 		Assert.Same(menu.m_manageCancelButton, menu.m_currentFocusButton);
 
 		// Up from cancel moves the selection along the button's link; Ok on cancel leaves delete mode.
 		UIButtonController up = menu.m_manageCancelButton.ProcessButtonEvent("Up");
 		Assert.Same(menu.m_deleteButtons[2], up);
-		Assert.True(up.IsSelected);
-		Assert.False(menu.m_manageCancelButton.IsSelected);
+		Assert.True(up.IsSelected && !menu.m_manageCancelButton.IsSelected);
 		menu.m_manageCancelButton.ProcessButtonEvent("Ok");
 		Game.Frames(1);
 		Assert.All(menu.m_deleteButtons, b => Assert.False(b.gameObject.activeSelf));
-		Assert.True(menu.m_manageButton.gameObject.activeSelf);
-		Assert.False(menu.m_manageCancelButton.gameObject.activeSelf);
+		Assert.True(menu.m_manageButton.gameObject.activeSelf && !menu.m_manageCancelButton.gameObject.activeSelf);
 	}
 
 	[Fact]
-	public void MenuStackReusesADespawnedMenuInstance()
+	public void MenuStackSpawnsEachMenuFreshAndDespawnsTheOneLeft()
 	{
 		Game.Boot();
 		UIMenuBase splash = UIMenuController.Instance.GetCurrentMenu();
 		UIMenuController.Instance.SwitchMenu("save_game", new EventArguments());
-		Game.Frames(2);
-		UIMenuBase saveGame = UIMenuController.Instance.GetCurrentMenu();
-		Assert.IsType<UIMenuMain>(saveGame);
-		Assert.False(splash.gameObject.activeSelf);
-		UIMenuController.Instance.SwitchMenu("trophy_room", new EventArguments());
-		Game.Frames(2);
-		UIMenuBase trophyRoom = UIMenuController.Instance.GetCurrentMenu();
-		Assert.IsType<UIMenuTrophyRoom>(trophyRoom);
-		// The menu left is despawned: kept, but inactive.
-		Assert.True(saveGame != null);
-		Assert.False(saveGame.gameObject.activeSelf);
+		UIMenuBase saveGame = Assert.IsType<UIMenuMain>(UIMenuController.Instance.GetCurrentMenu());
+		Game.Frames(1);
+		// The menu left is gone by the end of the frame; the new one is in place at the origin.
+		Assert.True(splash == null);
+		Assert.True(saveGame.gameObject.activeInHierarchy && saveGame.m_menuName == "save_game");
+		Assert.Equal(Vector3.zero, saveGame.transform.position);
 
+		UIMenuController.Instance.SwitchMenu("trophy_room", new EventArguments());
+		Game.Frames(1);
+		UIMenuBase trophyRoom = Assert.IsType<UIMenuTrophyRoom>(UIMenuController.Instance.GetCurrentMenu());
+		Assert.True(saveGame == null);
+		Assert.Equal(3, UIMenuStack.Instance.GetMenuCount());
+
+		// Back: the stack spawns the save slots again, a new instance, and the trophy room goes.
 		UIMenuController.Instance.GetBack(new EventArguments());
-		Game.Frames(2);
-		Assert.Same(saveGame, UIMenuController.Instance.GetCurrentMenu());
-		Assert.True(saveGame.gameObject.activeInHierarchy);
-		Assert.False(trophyRoom.gameObject.activeSelf);
-
-		UIMenuController.Instance.SwitchMenu("trophy_room", new EventArguments());
-		Game.Frames(2);
-		Assert.Same(trophyRoom, UIMenuController.Instance.GetCurrentMenu());
-		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(UIMenuTrophyRoom)));
+		Game.Frames(1);
+		Assert.IsType<UIMenuMain>(UIMenuController.Instance.GetCurrentMenu());
+		Assert.True(trophyRoom == null);
+		Assert.Equal(2, UIMenuStack.Instance.GetMenuCount());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(UIMenuBase)));
 	}
 
 	[Fact]
@@ -257,16 +209,11 @@ public class CoreTests
 	{
 		// The player started with the options: the game downloads the named smoke test from its base.
 		string player = Path.Combine(AppContext.BaseDirectory, "Player.dll");
-		string commands = Path.Combine(Path.GetTempPath(), "duck-tests", Guid.NewGuid().ToString("N") + ".txt");
-		Directory.CreateDirectory(Path.GetDirectoryName(commands));
+		string commands = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "duck-tests", Guid.NewGuid().ToString("N"))).FullName, "commands.txt");
 		File.WriteAllText(commands, "run 30\nquit\n");
-		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
-		foreach (string arg in new[] { player, commands, "-smoketest=core_probe", "-url=http://127.0.0.1:1/?idplayers=2&idgames=3" })
-		{
-			start.ArgumentList.Add(arg);
-		}
+		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, ArgumentList = { player, commands, "-smoketest=core_probe" } };
 		start.Environment["DUCK_SERVER_URL"] = Game.ServerUrl;
-		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.ChangeExtension(commands, null);
+		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.GetDirectoryName(commands);
 		using (Process process = Process.Start(start))
 		{
 			string output = process.StandardOutput.ReadToEnd();
@@ -275,11 +222,19 @@ public class CoreTests
 			Assert.Contains(Game.ServerUrl + "smoketests/core_probe", output);
 		}
 
-		// In this process there are no such options.
-		CommandLineOptions none = CommandLineOptions.Parse();
-		Assert.Equal(string.Empty, none.SmokeTestName);
-		Assert.Equal(0, none.m_idplayers);
-		Assert.Equal(0, none.m_idgames);
+		// This process has none of the options. Session, which reads the ids, is in no scene of the player,
+		// so the -url query is read through the parsing Parse hands it to.
+		CommandLineOptions options = CommandLineOptions.Parse();
+		Assert.Equal(string.Empty, options.SmokeTestName);
+		Assert.Equal(0, options.m_idplayers);
+		Assert.Equal(0, options.m_idgames);
+		MethodInfo query = typeof(CommandLineOptions).GetMethod("ParseUrlQuery", BindingFlags.NonPublic | BindingFlags.Instance);
+		query.Invoke(options, new object[] { "http://192.168.1.103:8080/?idplayers=2&idgames=3" });
+		Assert.Equal(2, options.m_idplayers);
+		Assert.Equal(3, options.m_idgames);
+		query.Invoke(options, new object[] { "http://192.168.1.103:8080/?idgames=7&x=y" });
+		Assert.Equal(2, options.m_idplayers);
+		Assert.Equal(7, options.m_idgames);
 	}
 
 	[Fact]

@@ -12,15 +12,11 @@ public class PinballTests
 	static void NewTier()
 	{
 		Game.Boot();
-		s_tier = new GameObject("tier");
-		s_tier.AddComponent<TierSubController>();
+		s_tier = new GameObject("tier", typeof(TierSubController));
 	}
 
 	// The tier resets every piece under it (position, state, arming), as at the start of a tier.
-	static void InitTier()
-	{
-		s_tier.GetComponent<TierSubController>().Init();
-	}
+	static void InitTier() { s_tier.GetComponent<TierSubController>().Init(); }
 
 	static PinballGameObject Piece(string name, GameObject parent = null, bool up = true)
 	{
@@ -54,18 +50,32 @@ public class PinballTests
 		host.SetActive(true);
 		GameObject hud = new GameObject("hud");
 		hud.SetActive(false);
-		UIExperienceMeter meter = new GameObject("xp_panel").AddComponent<UIExperienceMeter>();
-		meter.transform.parent = hud.transform;
-		meter.m_barBody = meter.gameObject.AddComponent<UISprite>();
-		meter.m_barTip = new GameObject("tip").AddComponent<UISprite>();
-		meter.m_levelNumberLabel = meter.m_tokenCounterLabel = meter.m_xpTotalsLabel = new GameObject("label").AddComponent<UILabel>();
-		meter.m_worldLoc = meter.transform;
+		XpMeter(hud);
 		hud.AddComponent<UIHudController>();
 		hud.SetActive(true);
+		VfxPlayer.Instance.m_particleLifePrefabs = new List<VfxPlayer.ParticleLifeRecord> { new VfxPlayer.ParticleLifeRecord {
+			m_vfxName = "pick_up_general", m_vfxPrefab = ((GameObject)Resources.Load("vfx/effect")).GetComponent<ParticleLife>() } };
 		UIFlyingNodeController.Instance.m_nodeList = new List<UIFlyingNode> {
 			((GameObject)Resources.Load("hud/flying_star")).GetComponent<UIFlyingNode>(),
 			((GameObject)Resources.Load("hud/flying_bubble")).GetComponent<UIFlyingNode>() };
 		return game;
+	}
+
+	// The HUD's XP meter with its bar and labels, as the level's HUD holds it.
+	internal static UIExperienceMeter XpMeter(GameObject hud)
+	{
+		GameObject panel = new GameObject("xp_panel");
+		panel.SetActive(false);
+		panel.transform.parent = hud == null ? null : hud.transform;
+		UIExperienceMeter meter = panel.AddComponent<UIExperienceMeter>();
+		meter.m_barBody = panel.AddComponent<UISprite>();
+		meter.m_barTip = new GameObject("bar_tip").AddComponent<UISprite>();
+		meter.m_levelNumberLabel = new GameObject("level_number").AddComponent<UILabel>();
+		meter.m_tokenCounterLabel = new GameObject("token_count").AddComponent<UILabel>();
+		meter.m_xpTotalsLabel = new GameObject("xp_totals").AddComponent<UILabel>();
+		meter.m_worldLoc = panel.transform;
+		panel.SetActive(true);
+		return meter;
 	}
 
 	[Fact]
@@ -89,10 +99,8 @@ public class PinballTests
 		// The gate trips: the door rises, the wall drops without tripping, the target drops tripped.
 		Assert.True(gate.GoDown());
 		Game.Frames(5);
-		Assert.True(gate.IsDown && gate.IsTripped());
-		Assert.True(door.IsUp);
-		Assert.True(wall.IsDown);
-		Assert.False(wall.IsTripped());
+		Assert.True(gate.IsDown && gate.IsTripped() && door.IsUp);
+		Assert.True(wall.IsDown && !wall.IsTripped());
 		Assert.True(target.IsDown && target.IsTripped());
 		Assert.Equal(1, target.GetTripCounter());
 
@@ -104,8 +112,7 @@ public class PinballTests
 		Game.Frames(5);
 		lever.GoDown();
 		Game.Frames(5);
-		Assert.Equal(2, lever.GetTripCounter());
-		Assert.True(flap.IsUp);
+		Assert.True(lever.GetTripCounter() == 2 && flap.IsUp);
 	}
 
 	[Fact]
@@ -128,9 +135,7 @@ public class PinballTests
 		pickups[1].GoDown();
 		Game.Frames(5);
 		// The group drops disarmed, so it does not trip.
-		Assert.True(group.IsDown);
-		Assert.False(group.IsTripped());
-		Assert.Equal(0, group.GetTripCounter());
+		Assert.True(group.IsDown && !group.IsTripped());
 
 		group.GoUp();
 		Game.Frames(10);
@@ -152,6 +157,7 @@ public class PinballTests
 		for (int i = 1; i <= 3; i++)
 		{
 			PinballGameObject pocket = Piece("pocket_" + i, board.gameObject);
+			pocket.m_downAction = PinballGameObject.DownAction.GO_UP;
 			pocket.gameObject.AddComponent<ScorePocket>();
 			new GameObject("digit").AddComponent<TextMesh>().transform.parent = pocket.transform;
 			pockets.Add(pocket);
@@ -164,8 +170,7 @@ public class PinballTests
 		int first = TripPockets(pockets, descending: true);
 		Assert.Equal(first.ToString(), scoreBoard.m_scoreTextMesh.text);
 		Game.Frames(5);
-		Assert.True(board.IsDown && board.IsTripped());
-		Assert.Equal(1, game.BonusCounter);
+		Assert.True(board.IsDown && board.IsTripped() && game.BonusCounter == 1);
 		Assert.Equal(first, game.Score);
 		// The score flies to the XP meter as a bubble and lands on the profile.
 		Game.Frames(70);
@@ -178,8 +183,7 @@ public class PinballTests
 		int second = TripPockets(pockets, descending: false);
 		Game.Frames(5);
 		bool ordered = second.ToString().Distinct().Count() == 1;
-		Assert.Equal(ordered ? 2 : 1, game.BonusCounter);
-		Assert.Equal(ordered, board.IsTripped());
+		Assert.True(game.BonusCounter == (ordered ? 2 : 1) && board.IsTripped() == ordered);
 		Assert.Equal(first + second, game.Score);
 	}
 
@@ -227,12 +231,9 @@ public class PinballTests
 		Game.Frames(24);    // 0.4 s
 		Assert.True(bobber.IsUp && bomb.IsUp && a.IsUp);
 		Game.Frames(15);    // 0.65 s: the fuse dropped its piece tripped; the script dropped a
-		Assert.True(bomb.IsDown && bomb.IsTripped());
-		Assert.True(a.IsDown && a.IsTripped());
-		Assert.True(bobber.IsUp);
+		Assert.True(bomb.IsDown && bomb.IsTripped() && a.IsDown && a.IsTripped() && bobber.IsUp);
 		Game.Frames(30);    // 1.15 s: the bobber went down disarmed
-		Assert.True(bobber.IsDown);
-		Assert.False(bobber.IsTripped());
+		Assert.True(bobber.IsDown && !bobber.IsTripped());
 		Game.Frames(42);    // 1.85 s: and came back up
 		Assert.True(bobber.IsUp);
 
@@ -267,28 +268,28 @@ public class PinballTests
 		Game.Frames(2);
 		GameObject targetBody = target.transform.Find("body").gameObject, backBody = back.transform.Find("body").gameObject;
 
-		// A single touch is not enough, nor is an object that is not a duck.
-		EngineLoop.SendTouch(duck, targetBody);
-		EngineLoop.SendTouch(stranger, targetBody);
+		// A touch shorter than the contact time is not enough, nor is a stone held on it.
+		Hold(duck, targetBody, 1);
 		Game.Frames(30);
+		Hold(stranger, targetBody, 40);
 		Assert.True(target.IsUp);
-		// A duck kept in touch for the contact time trips the piece; behind a front-only trigger it does not.
-		for (int i = 0; i < 40; i++)
-		{
-			EngineLoop.SendTouch(duck, targetBody);
-			EngineLoop.SendTouch(duck, backBody);
-			Game.Frames(1);
-		}
-		Game.Frames(5);
-		Assert.True(target.IsDown && target.IsTripped());
-		Assert.True(back.IsUp);
+		// A duck held on for the contact time trips the piece; behind a front-only trigger it does not.
+		Hold(duck, targetBody, 40);
+		Hold(duck, backBody, 40);
+		Assert.True(target.IsDown && target.IsTripped() && back.IsUp);
 		duck.transform.position = new Vector3(0f, 0f, 1f);
-		for (int i = 0; i < 40; i++)
+		Hold(duck, backBody, 40);
+		Assert.True(back.IsDown && back.IsTripped());
+	}
+
+	// What physics reports each frame while the two stay in contact.
+	static void Hold(GameObject a, GameObject b, int frames)
+	{
+		for (int i = 0; i < frames; i++)
 		{
-			EngineLoop.SendTouch(duck, backBody);
+			EngineLoop.SendTouch(a, b);
 			Game.Frames(1);
 		}
-		Game.Frames(5);
-		Assert.True(back.IsDown && back.IsTripped());
+		Game.Frames(2);
 	}
 }

@@ -11,17 +11,14 @@ using Xunit;
 // Telemetry (job 28), the online Session and the localization download (job 26b), against the server stand-in.
 public class ServerJobsTests
 {
-	// The title banner's animation event runs ApplicationManager.DeferedInit; the title's end opens save_game,
-	// which loads the profiles.
+	// The title banner's end runs ApplicationManager.DeferedInit; the title's end opens save_game, which loads the
+	// profiles.
 	internal static void PastTitle()
 	{
 		Singleton<L8N>.Destroy();
 		Singleton<FileSystem>.Destroy();
 		Singleton<BundleMgr>.Destroy();
-		Game.Frames(2);
-		Game.Find("splash_screen").SendMessage("FinishTitleBanner");
-		Game.Find("splash_screen").SendMessage("FinishTitle");
-		Game.Frames(10);
+		Game.ToSaveSlots();
 	}
 
 	// One tier's record, through the calls GameController makes at a tier's start and end.
@@ -85,13 +82,13 @@ public class ServerJobsTests
 	{
 		List<string> log = new List<string>();
 		Game.Boot();
+		Globals.Instance.m_systemSettings.m_onlineSettings.m_isEnabled = true;
 		EngineLoop.Output = log.Add;
 		try
 		{
-			Globals.Instance.m_systemSettings.m_onlineSettings.m_isEnabled = true;
-			// Session is a component of the global prefab (the Globals object).
-			Globals.Instance.gameObject.AddComponent<Session>();
-			Game.Frames(5);
+			// Session sits on the global object of the menu scene, loaded again with the setting on.
+			Application.LoadLevel("menu");
+			Game.Frames(6);
 		}
 		finally
 		{

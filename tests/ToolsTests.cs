@@ -197,7 +197,6 @@ public class ToolsTests
 	public void HoldingAlpha0SpawnsThePinballPrefabsInSteps()
 	{
 		ToLevel();
-		InScene("PrefabLimitation");
 		Key(KeyCode.Alpha0, 2);
 		Assert.Equal(4, Clones("bumper(Clone)"));
 		Game.Frames(125);
@@ -208,7 +207,6 @@ public class ToolsTests
 	public void FishFlockSwimsInsideThePlayfield()
 	{
 		ToLevel();
-		InScene("Swarm");
 		Game.Frames(3);
 		Object[] boids = Object.FindObjectsOfType(typeof(Boid));
 		Vector3 before = ((Boid)boids[0]).transform.position;
@@ -311,16 +309,6 @@ public class ToolsTests
 		Game.Find("loot_seeder").SendMessage("OnStartPressed");
 		Game.Frames(30);
 		Assert.IsType<InputStateGame>(InputStateController.Instance.GetCurrentState());
-	}
-
-	// The scene's component of that type (the level holds it), or a new one on its own object.
-	static void InScene(string type)
-	{
-		Type t = typeof(Globals).Assembly.GetType(type);
-		if (Object.FindObjectOfType(t) == null)
-		{
-			new GameObject(type).AddComponent(t);
-		}
 	}
 
 	// The player program with a script on its input; its output.
