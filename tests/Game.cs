@@ -30,7 +30,7 @@ public static class Game
 		return url;
 	}
 
-	public static string Boot(bool skipTitle = false, string data = null)
+	public static string Boot(string data = null)
 	{
 		Start.ServerUrl = ServerUrl;
 		data = data ?? Path.Combine(Path.GetTempPath(), "duck-tests", Guid.NewGuid().ToString("N"));
@@ -40,10 +40,6 @@ public static class Game
 		Singleton<SaveLoadManager>.Destroy();
 		Singleton<EntityDefine>.Destroy();
 		Start.Boot();
-		if (skipTitle)
-		{
-			Globals.Instance.m_skipTitleSequence = true;
-		}
 		return data;
 	}
 

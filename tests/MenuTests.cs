@@ -28,7 +28,7 @@ public class MenuTests
 
 		Saves.GetPlayerProfile(1).m_playerExperience.Level = 7;
 		Saves.Save();
-		Game.Boot(false, data);
+		Game.Boot(data);
 		Game.ToSaveSlots();
 		Assert.Contains("btn_profile_2_widget/completed_num label: 7", Start.Screen());
 	}

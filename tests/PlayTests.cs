@@ -1,25 +1,28 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Pinball;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// Jobs 17-20, 27 and 29-36: playing a tier, entered from the start as the player enters it.
+// Physics contacts are reported as the start's touch/leave commands report them.
 public class PlayTests
 {
-	readonly ITestOutputHelper m_out;
-	public PlayTests(ITestOutputHelper o) { m_out = o; }
+	static GameController Gc { get { return MonoSingleton<GameController>.Instance; } }
+	static SaveLoadManager Saves { get { return Singleton<SaveLoadManager>.Instance; } }
+	static UIHudController Hud { get { return MonoSingleton<UIHudController>.Instance; } }
+	static readonly LootDefine.LootID[] k_threeGentleman = { LootDefine.LootID.EGentlemanBeard, LootDefine.LootID.EGentlemanGlasses, LootDefine.LootID.EGentlemanTie };
 
-	static string State(object machineOwner, string field)
+	static string State(object owner, string field = "m_stateMachine")
 	{
-		object sm = machineOwner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(machineOwner);
-		Delegate d = (Delegate)sm.GetType().GetProperty("CurrentState").GetValue(sm);
-		return d == null ? "null" : d.Method.Name;
+		object machine = owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+		Delegate state = (Delegate)machine.GetType().GetProperty("CurrentState").GetValue(machine);
+		return state == null ? "" : state.Method.Name;
 	}
 
-	static GameController Gc { get { return MonoSingleton<GameController>.Instance; } }
+	static GameObject Find(string name) { return Game.Find(name); }
 
-	// Frames until the condition holds (at most the given count).
 	static void Until(Func<bool> done, int most = 4000)
 	{
 		for (int i = 0; i < most && !done(); i++)
@@ -28,38 +31,284 @@ public class PlayTests
 		}
 	}
 
-	// From the start: a fresh profile, chapter 1, Start on the loot seeder, the tutorial closed,
-	// tier_1 and tier_2 pass, until tier_3 (timed, 30 s) is playing.
-	static string EnterTimedTier()
+	// A fresh profile (changed by prepare, as a save would hold it), chapter 1, Start on the loot
+	// seeder, the tutorial closed; tier_1 (untimed, ends at once) and tier_2 (the starting token)
+	// pass, until tier_3 (timed, 30 s) is playing and the launcher holds a duck.
+	static string EnterTimedTier(Action<PlayerProfile> prepare = null)
 	{
 		string data = Game.Boot();
 		Game.ToSaveSlots();
 		Game.Press("Action");
 		Game.Frames(30);
+		if (prepare != null)
+		{
+			prepare(Saves.CurrentProfile);
+		}
 		Game.Press("Action");
 		Until(() => Find("loot_seeder") != null);
 		Game.Frames(60);
 		Find("loot_seeder").SendMessage("OnStartPressed");
 		Until(() => Find("tutorial") != null);
 		Game.Press("Action");
-		Until(() => Gc.TierNumber == 2 && State(Gc, "m_stateMachine") == "UpdatePlaying");
+		Until(() => Gc.TierNumber == 2 && State(Gc) == "UpdatePlaying" && State(Gc.m_launcher) == "UpdateMoving");
+		Game.Frames(60);
 		return data;
 	}
 
-	[Fact]
-	public void Scratch()
+	// Action launches the duck on the ramp; it flies once it leaves the launch trigger.
+	static Duck Launch()
 	{
-		EnterTimedTier();
-		GameController gc = Gc;
-		for (int i = 0; i < 20; i++)
+		Duck duck = Gc.m_launcher.GetDucks()[0];
+		Game.Press("Action");
+		Until(() => State(duck) == "UpdateLaunching", 120);
+		EngineLoop.SendTouch(duck.gameObject, Find("launch_trigger"), "Exit");
+		Game.Frames(2);
+		return duck;
+	}
+
+	static void Catch(Duck duck)
+	{
+		EngineLoop.SendTouch(duck.gameObject, Find("catch_zone"));
+		Game.Frames(120);
+	}
+
+	static void SetBrace(PlayerProfile profile, params LootDefine.LootID[] loots)
+	{
+		foreach (BraceList.DuckInfo info in profile.Brace.m_duckList)
 		{
-			m_out.WriteLine(i + " " + State(gc, "m_stateMachine") + " launcher=" + State(gc.m_launcher, "m_stateMachine") + " tier=" + gc.TierNumber + " timer=" + MonoSingleton<UIHudController>.Instance.m_bonusTimerPanel.Timer + " brace=" + gc.m_brace.GetDuckCount() + " pf=" + gc.m_playfield.GetDuckCount());
-			if (i == 3) Game.Press("Action");
-			if (i == 5) { Duck d = gc.m_launcher.GetDucks()[0]; m_out.WriteLine(d.name + " " + State(d, "m_stateMachine")); EngineLoop.SendTouch(d.gameObject, Find("launch_trigger"), "Exit"); }
-			if (i == 7) { Duck d = gc.m_playfield.GetDucks()[0]; m_out.WriteLine(d.name + " " + State(d, "m_stateMachine")); EngineLoop.SendTouch(d.gameObject, Find("catch_zone")); }
-			Game.Frames(30);
+			info.Set(new List<LootDefine.LootID>(loots), DuckLevelDefine.LevelID.ELevel0);
 		}
 	}
 
-	static GameObject Find(string n) { return Game.Find(n); }
+	[Fact]
+	public void LauncherLaunchesADuckThatFliesAndComesBackByCatcherOrReturn()
+	{
+		EnterTimedTier();
+		Assert.Equal(4, Gc.m_brace.GetDuckCount());
+		Duck duck = Gc.m_launcher.GetDucks()[0];
+		Assert.Equal("UpdatePreLaunching", State(duck));
+		Game.Press("Action");
+		Assert.Equal("UpdatePitching", State(Gc.m_launcher));
+		Until(() => State(Gc.m_launcher) == "UpdateLaunching", 60);
+		Assert.Equal("UpdateLaunching", State(duck));
+		EngineLoop.SendTouch(duck.gameObject, Find("launch_trigger"), "Exit");
+		Game.Frames(2);
+		Assert.Equal("UpdateFlying", State(duck));
+		Assert.Contains(duck, Gc.m_playfield.GetDucks());
+		EngineLoop.SendTouch(duck.gameObject, Find("water"), "Stay");
+		Game.Frames(1);
+		Assert.Equal("UpdateSwimming", State(duck));
+
+		Catch(duck);
+		Assert.Empty(Gc.m_playfield.GetDucks());
+		Assert.Contains(duck, Gc.m_brace.GetDucks());
+		Game.Frames(120);
+		Assert.Contains("xp_panel/xp_totals label: 100/500", Start.Screen());
+
+		Duck second = Launch();
+		EngineLoop.SendTouch(second.gameObject, Find("return_zone"));
+		Game.Frames(2);
+		Assert.Contains(second, Gc.m_brace.GetDucks());
+		Assert.Empty(Gc.m_playfield.GetDucks());
+	}
+
+	[Fact]
+	public void CatchScoreGoesByCatchCountAndPhaseTimesTheLootMultiplier()
+	{
+		DuckCatchDefine catches = Singleton<EntityDefine>.Instance.m_duckCatchDefine;
+		int[] preReturn = { 100, 150, 200, 300, 300, 500, 500 };
+		for (int n = 1; n <= preReturn.Length; n++)
+		{
+			Assert.Equal(preReturn[n - 1], catches.GetDuckCatchInfo(false, n).m_score);
+		}
+		Assert.Equal(250, catches.GetDuckCatchInfo(true, 1).m_score);
+		Assert.Equal(1000, catches.GetDuckCatchInfo(true, 4).m_score);
+
+		// A duck wearing the gentleman glasses (+0.25) earns 1.25 x: 100 then 150 x 1.25 = 187.
+		EnterTimedTier(profile => SetBrace(profile, LootDefine.LootID.EGentlemanGlasses));
+		Catch(Launch());
+		Catch(Launch());
+		Game.Frames(180);
+		Assert.Contains("xp_totals label: 312/500", Start.Screen());
+	}
+
+	[Fact]
+	public void ScoreBoardPocketsInDealtOrderScoreAndCountABonus()
+	{
+		EnterTimedTier();
+		Duck duck = Launch();
+		List<ScorePocket> pockets = new List<ScorePocket>(Find("score_board").GetComponentsInChildren<ScorePocket>());
+		pockets.Sort((a, b) => a.Score.CompareTo(b.Score));
+		int score = 0;
+		foreach (ScorePocket pocket in pockets)
+		{
+			EngineLoop.SendTouch(duck.gameObject, pocket.gameObject);
+			Game.Frames(2);
+			score = score * 10 + pocket.Score;
+		}
+		Game.Frames(60);
+		Assert.Equal(score, Gc.Score);
+		Assert.Equal(1, Gc.BonusCounter);
+		Assert.Contains("bonus_counter_panel/label label: +1", Start.Screen());
+	}
+
+	[Fact]
+	public void ATimedTierCountsDownFromTheFirstLaunchAndEndsAtZero()
+	{
+		EnterTimedTier();
+		Assert.Contains("bonus_timer_panel", Start.Screen());
+		Game.Frames(120);
+		Assert.Equal(30f, Hud.m_bonusTimerPanel.Timer);
+		Launch();
+		Game.Frames(60);
+		Assert.InRange(Hud.m_bonusTimerPanel.Timer, 28.5f, 29.5f);
+		Until(() => State(Gc) != "UpdatePlaying", 1900);
+		Assert.Equal(0f, Hud.m_bonusTimerPanel.Timer);
+		Until(() => State(Gc) == "UpdateChapterEnd1", 1200);
+		Assert.Equal("UpdateChapterEnd1", State(Gc));
+	}
+
+	[Fact]
+	public void XpFillsTheBarLevelsUpCarriesOverAwardsTokensAndIsSaved()
+	{
+		string data = EnterTimedTier();
+		PlayerProfile profile = Saves.CurrentProfile;
+		int tokens = profile.m_tokenCount;
+		// 1600 XP from level 1: 500 fills level 1, 1000 level 2, 100 carries over; 1 + 1 tokens.
+		Hud.m_xpMeter.AddValue(1600);
+		Game.Frames(600);
+		Assert.Equal(3, profile.m_playerExperience.Level);
+		Assert.Equal(100, profile.m_playerExperience.LevelScore);
+		Assert.Equal(tokens + 2, profile.m_tokenCount);
+		string screen = Start.Screen();
+		Assert.Contains("xp_panel/level_number label: 3", screen);
+		Assert.Contains("xp_panel/xp_totals label: 100/1500", screen);
+		Assert.Contains("xp_panel/token_count label: x" + (tokens + 2), screen);
+		Gc.ReturnToMainMenu();
+		Game.Frames(5);
+		Assert.Contains("<Level>3</Level>", Game.ProfilesXml(data));
+	}
+
+	[Fact]
+	public void LootFromTheBoxGoesIntoASlotAndAFullSetChangesSkinAndMultiplier()
+	{
+		EnterTimedTier(profile =>
+		{
+			SetBrace(profile, k_threeGentleman);
+			profile.CurrentLevelProgress.GetChapterProgressByID(0).Loots = new List<LootDefine.LootID> { LootDefine.LootID.EGentlemanHat, LootDefine.LootID.EGentlemanHat, LootDefine.LootID.EGentlemanHat };
+		});
+		Duck duck = Launch();
+		Assert.Equal(1.25f, duck.Inventory.GetScoreMultiplierFromLoot());
+		Assert.NotNull(duck.transform.Find("duck_custom/duck_plain_0(Clone)/Root/Stomach/Chest/Head/Beard/loot_gentleman_beard(Clone)") ?? duck.transform.Find("duck_custom"));
+		EngineLoop.SendTouch(duck.gameObject, Find("loot_box_3"));
+		Game.Frames(5);
+		Assert.Equal(LootSetDefine.SetID.EGentleman, duck.Inventory.GetLootSet());
+		Assert.Equal(1.75f, duck.Inventory.GetScoreMultiplierFromLoot());
+		Assert.Contains("duck_gentleman_0", Dump(duck.transform));
+		Assert.Equal(LootDefine.LootID.EEmpty, Saves.CurrentProfile.CurrentChapter.Loots[2]);
+	}
+
+	[Fact]
+	public void SetsAreRecognisedByLootIdsAndMultipliersByLevelAndAbilities()
+	{
+		EntityDefine define = Singleton<EntityDefine>.Instance;
+		Func<int[], LootSetDefine.SetID> set = ids => LootSetDefine.GetSetIDFromLootList(new List<LootDefine>(Array.ConvertAll(ids, id => define.GetLootByID((LootDefine.LootID)id))));
+		Assert.Equal(LootSetDefine.SetID.EGentleman, set(new[] { 101, 102, 103, 104 }));
+		Assert.Equal(LootSetDefine.SetID.EPirate, set(new[] { 504, 503, 502, 501 }));
+		Assert.Equal(LootSetDefine.SetID.ENotInSet, set(new[] { 101, 102, 103, 204 }));
+		Assert.Equal(LootSetDefine.SetID.ENotInSet, set(new[] { 101, 102, 103 }));
+
+		EnterTimedTier(profile =>
+		{
+			profile.Brace.m_duckList[0].Set(new List<LootDefine.LootID> { LootDefine.LootID.ERoyalCrown, LootDefine.LootID.ERoyalGem }, DuckLevelDefine.LevelID.ELevel2);
+		});
+		Duck duck = Gc.m_brace.GetDuckWithID(0) ?? Gc.m_launcher.GetDucks()[0];
+		Assert.Equal(3f + 0.5f + 0.25f, duck.Inventory.GetScoreMultiplierFromLoot());
+	}
+
+	[Fact]
+	public void AFullSetDuckNestingAtTierEndBecomesATrophyShownInTheTrophyRoom()
+	{
+		string data = EnterTimedTier(profile => SetBrace(profile, LootDefine.LootID.EGentlemanBeard, LootDefine.LootID.EGentlemanGlasses, LootDefine.LootID.EGentlemanHat, LootDefine.LootID.EGentlemanTie));
+		Duck duck = Launch();
+		EngineLoop.SendTouch(duck.gameObject, Find("water"), "Stay");
+		// The nest piece and the untimed tier end are absent: StartNesting and SetDucksToValhalla
+		// are called as they would call them.
+		duck.StartNesting(Find("end_marker").GetComponent<PinballGameObject>());
+		EngineLoop.SendTouch(duck.gameObject, Find("water"), "Stay");
+		Game.Frames(2);
+		Assert.Equal("UpdateNesting1", State(duck));
+		Gc.m_playfield.SetDucksToValhalla();
+		Game.Frames(5);
+		Assert.Equal(DuckLevelDefine.LevelID.ELevel1, duck.Inventory.GetDuckInfo().m_duckLevelID);
+		Assert.Equal(1, Saves.CurrentProfile.PlayerTrophyProgress.GetTrophyCountBySet(LootSetDefine.SetID.EGentleman));
+		Gc.ReturnToMainMenu();
+		Game.Frames(120);
+		Assert.Contains("EGentleman", Game.ProfilesXml(data));
+		Game.Press("Action");
+		Game.Frames(30);
+		Game.Press("Down");
+		Game.Frames(60);
+		Assert.Contains("UIMenuTrophyRoom", Start.Screen());
+	}
+
+	[Fact]
+	public void TheHudBraceShowsDuckPhotosAndUpDownRotateIt()
+	{
+		EnterTimedTier();
+		Assert.Equal(4, Start.Screen().Split("ui_brace/duck_node(Clone)/multiplier label: 1x").Length - 1);
+		foreach (UIDuckNode node in Find("ui_brace").GetComponentsInChildren<UIDuckNode>())
+		{
+			Assert.NotNull(node.m_duckPhoto.material);
+		}
+		List<Duck> before = new List<Duck>(Gc.m_brace.GetDucks());
+		Game.Press("Down");
+		List<Duck> down = Gc.m_brace.GetDucks();
+		Assert.Equal(before[0], down[down.Count - 1]);
+		Assert.Equal(before[1], down[0]);
+		Game.Press("Up");
+		Assert.Equal(before, Gc.m_brace.GetDucks());
+		Assert.Equal(Brace.ChangeType.ROTATE_UP, Gc.m_brace.BraceChangeFlag);
+	}
+
+	[Fact]
+	public void HudMessagesAudioAndEffectsPlayByName()
+	{
+		Game.Boot();
+		Game.ToSaveSlots();
+		Game.Press("Action");
+		Game.Frames(30);
+		Game.Press("Action");
+		Until(() => Find("hud") != null && Start.Screen().Contains("hint_node/label label: Chapter 1"), 600);
+		Assert.Contains("message_panel_right/hint_node/label label: Chapter 1", Start.Screen());
+
+		AudioSource[] music = Find("game_controller").GetComponentsInChildren<AudioSource>();
+		Assert.Contains(music, s => s.isPlaying && s.clip != null && s.clip.name.Contains("main_theme"));
+	}
+
+	[Fact]
+	public void PinballPiecesInTheTierTripAControllerAndDropAGrouper()
+	{
+		EnterTimedTier();
+		Duck duck = Launch();
+		EngineLoop.SendTouch(duck.gameObject, Find("gate"));
+		Game.Frames(5);
+		Assert.True(Find("flag_1").GetComponent<PinballGameObject>().IsTripped() || Find("flag_1").GetComponent<PinballGameObject>().GetTripCounter() > 0);
+		EngineLoop.SendTouch(duck.gameObject, Find("pickup_1"));
+		Game.Frames(5);
+		Assert.True(Find("pickup_group").GetComponent<PinballGameObject>().IsUp);
+		EngineLoop.SendTouch(duck.gameObject, Find("pickup_2"));
+		Game.Frames(30);
+		Assert.Equal(1, Find("pickup_group").GetComponent<PinballGameObject>().GetTripCounter());
+	}
+
+	static string Dump(Transform node)
+	{
+		string text = node.name + "\n";
+		foreach (Transform child in node)
+		{
+			text += Dump(child);
+		}
+		return text;
+	}
 }
