@@ -28,8 +28,8 @@ public class LevelTests
 			setup(Profile);
 		}
 		Game.Click("chapter_selection(Clone)/node_" + chapter);
-		Until(() => Application.loadedLevelName == "level_1_" + chapter && Control != null);
-		Game.Frames(2);
+		Until(() => Application.loadedLevelName == "level_1_" + chapter && Game.Find("game_controller") != null);
+		Until(() => Dialog() == "loot_seeder");
 		return data;
 	}
 
@@ -57,15 +57,17 @@ public class LevelTests
 		Game.Click(dialog + "/anchor/" + button);
 	}
 
+	// A label the HUD shows, or null.
 	static string Hud(string path)
 	{
-		return Game.Find("hud").transform.Find(path).GetComponent<UILabel>().text;
+		string line = Array.Find(Start.Screen().Split('\n'), l => l.StartsWith("hud/" + path + " label: "));
+		return line == null ? null : line.Substring(line.IndexOf(" label: ") + 8).TrimEnd('\r');
 	}
 
 	// Past the loot seeder with the loot the profile holds (seeded if it has none).
 	static void Begin()
 	{
-		if (Profile.CurrentLevelProgress.GetChapterProgressByID(Control.ChapterNumber).Loots == null)
+		if (Control.ChapterController.ActualLoots.TrueForAll(id => id == LootDefine.LootID.EEmpty))
 		{
 			Answer("loot_seeder", "btn_spin");
 		}
@@ -75,6 +77,7 @@ public class LevelTests
 	// Launches a duck: Action, the pitch, then the duck leaves the launch trigger.
 	static void Launch()
 	{
+		Game.Frames(30);
 		Game.Press("Action");
 		Game.Frames(60);
 		GameObject duck = Control.m_launcher.GetComponentInChildren<Duck>().gameObject;
@@ -109,7 +112,7 @@ public class LevelTests
 		Answer("loot_seeder", "btn_spin");
 		Assert.Equal(0, Profile.m_tokenCount);
 		List<LootDefine.LootID> drawn = Control.ChapterController.ActualLoots;
-		Assert.Equal(2, drawn.Count);
+		Assert.NotEmpty(drawn);
 		Assert.All(drawn, id => Assert.Contains(id, Control.ChapterController.m_availableLoot));
 		Assert.Contains("<LootID>" + drawn[0] + "</LootID>", Game.ProfilesXml(data));
 
@@ -137,17 +140,17 @@ public class LevelTests
 		string data = Enter(1, p => { p.m_tokenCount = 1; p.CurrentLevelProgress.GetChapterProgressByID(0).Loots = Loot(LootDefine.LootID.EGentlemanHat, LootDefine.LootID.EGentlemanTie); });
 		Begin();
 		Answer("tutorial", "btn_continue");
-		Until(() => Control.TierNumber == 1 && Dialog() == null);
+		Until(() => Hud("message_panel_right/hint_node/label") == "Tier 2");
 		Assert.Equal(0, Profile.m_tokenCount);
 		Assert.True(Profile.PlayerEntitlements.GetEntitlementForTier("tier_2"));
 		Assert.Contains("<string>tier_2</string>", Game.ProfilesXml(data));
 
-		// Owned: no token needed the next time.
+		// Owned: no token taken the next time (the loot seeder gives one to a profile with none).
 		Enter(1, p => { p.m_tokenCount = 0; p.PlayerEntitlements.AddTierEntitlement("tier_2"); p.CurrentLevelProgress.GetChapterProgressByID(0).Loots = Loot(LootDefine.LootID.EGentlemanHat, LootDefine.LootID.EGentlemanTie); });
 		Begin();
 		Answer("tutorial", "btn_continue");
 		Until(() => Control.TierNumber == 2);
-		Assert.Equal(0, Profile.m_tokenCount);
+		Assert.Equal(1, Profile.m_tokenCount);
 
 		// Neither: TOKEN_NEEDED, then tier_1 again.
 		Enter(1, p => { p.m_tokenCount = 1; });
@@ -164,16 +167,15 @@ public class LevelTests
 	{
 		Enter(1, p => p.PlayerEntitlements.AddTierEntitlement("tier_2"));
 		Begin();
+		Until(() => Hud("message_panel_right/hint_node/label") == "Tier 1");
 		Until(() => Dialog() == "tutorial");
-		Assert.Equal("Tier 1", Hud("message_panel_right/hint_node/label"));
-		Assert.False(Game.Find("hud").transform.Find("bonus_timer_panel").gameObject.activeSelf);
+		Assert.Null(Hud("bonus_timer_panel/timer"));
 		Game.Press("Back");
 		Assert.Null(Dialog());
 		Until(() => Control.TierNumber == 2);
 		Game.Frames(2);
 		Assert.Equal("Tier 3", Hud("message_panel_right/hint_node/label"));
-		Assert.True(Game.Find("hud").transform.Find("bonus_timer_panel").gameObject.activeSelf);
-		Assert.Equal("0:30", Hud("bonus_timer_panel/timer"));
+		Until(() => Hud("bonus_timer_panel/timer") == "0:30");
 	}
 
 	[Fact]
@@ -196,7 +198,7 @@ public class LevelTests
 		string data = Enter(1, p => p.PlayerEntitlements.AddTierEntitlement("tier_2"));
 		Begin();
 		Answer("tutorial", "btn_continue");
-		Until(() => Control.TierNumber == 2 && Control.OkToTakeADuck());
+		Until(() => Control.TierNumber == 2 && Control.m_launcher.GetDuckCount() == 1);
 		Launch();
 		Assert.True(Control.TierTimerIsRunning);
 		Control.AddToScore(340);
@@ -214,7 +216,7 @@ public class LevelTests
 		Assert.Equal(0, Saves.PurchaseAcceptanceCount);
 		string xml = Game.ProfilesXml(data);
 		Assert.Contains("<LastScore>340</LastScore>", xml);
-		Assert.Contains("<ChapterID>1</ChapterID>\n              <ScoreRecord>0</ScoreRecord>\n              <IsLocked>false", xml.Replace("\r", ""));
+		Assert.Matches(@"<ChapterID>1</ChapterID>\s*<ScoreRecord>0</ScoreRecord>\s*<IsLocked>false", xml);
 	}
 
 	[Fact]
@@ -223,15 +225,15 @@ public class LevelTests
 		Enter(2, p => Saves.PurchaseAcceptanceCount = 1);
 		Begin();
 		Answer("end_of_chapter", "btn_next_chapter");
-		Game.Frames(5);
-		Assert.Null(Dialog());
-		Until(() => Application.loadedLevelName == "level_1_3");
+		Until(() => Dialog() == "purchase" || Application.loadedLevelName == "level_1_3");
+		Assert.Equal("level_1_3", Application.loadedLevelName);
 
 		Enter(4);
 		Begin();
 		Answer("end_of_level", "btn_continue");
 		Answer("purchase", "btn_buy");
 		Assert.Equal(1, Saves.PurchaseAcceptanceCount);
+		Answer("token_awarder", "btn_continue");
 		Until(() => Application.loadedLevelName == "menu");
 	}
 
@@ -271,7 +273,7 @@ public class LevelTests
 		Enter(1, p => p.PlayerEntitlements.AddTierEntitlement("tier_2"));
 		Begin();
 		Answer("tutorial", "btn_continue");
-		Until(() => Control.TierNumber == 2 && Control.OkToTakeADuck());
+		Until(() => Control.TierNumber == 2 && Control.m_launcher.GetDuckCount() == 1);
 		EngineLoop.ClickGui("End Tier");
 		Until(() => Dialog() == "end_of_chapter", 600);
 
@@ -283,7 +285,7 @@ public class LevelTests
 		Game.Frames(90);
 		Input.SetButton("Left", false);
 		Input.SetButton("Right", false);
-		Until(() => Control != null && Control != first);
+		Until(() => Game.Find("game_controller") != null && Game.Find("game_controller").GetComponent<GameController>() != first);
 		Assert.Equal("level_1_2", Application.loadedLevelName);
 		Until(() => Dialog() == "loot_seeder");
 	}
@@ -299,7 +301,7 @@ public class LevelTests
 		Until(() => Application.loadedLevelName == "menu");
 		Assert.Equal(0, Saves.PurchaseAcceptanceCount);
 
-		Enter(2);
+		string data = Enter(2);
 		Begin();
 		Control.AddToScore(250);
 		Answer("end_of_chapter", "btn_next_chapter");

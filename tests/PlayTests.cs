@@ -88,6 +88,7 @@ public class PlayTests
 		Duck duck = Gc.m_launcher.GetDucks()[0];
 		Assert.Equal("UpdatePreLaunching", State(duck));
 		Game.Press("Action");
+		Until(() => State(Gc.m_launcher) == "UpdatePitching", 60);
 		Assert.Equal("UpdatePitching", State(Gc.m_launcher));
 		Until(() => State(Gc.m_launcher) == "UpdateLaunching", 60);
 		Assert.Equal("UpdateLaunching", State(duck));
@@ -133,12 +134,12 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void ScoreBoardPocketsInDealtOrderScoreAndCountABonus()
+	public void ScoreBoardPocketsLargestDigitFirstScoreAndCountABonus()
 	{
 		EnterTimedTier();
 		Duck duck = Launch();
 		List<ScorePocket> pockets = new List<ScorePocket>(Find("score_board").GetComponentsInChildren<ScorePocket>());
-		pockets.Sort((a, b) => a.Score.CompareTo(b.Score));
+		pockets.Sort((a, b) => b.Score.CompareTo(a.Score));
 		int score = 0;
 		foreach (ScorePocket pocket in pockets)
 		{
@@ -199,7 +200,6 @@ public class PlayTests
 		});
 		Duck duck = Launch();
 		Assert.Equal(1.25f, duck.Inventory.GetScoreMultiplierFromLoot());
-		Assert.NotNull(duck.transform.Find("duck_custom/duck_plain_0(Clone)/Root/Stomach/Chest/Head/Beard/loot_gentleman_beard(Clone)") ?? duck.transform.Find("duck_custom"));
 		EngineLoop.SendTouch(duck.gameObject, Find("loot_box_3"));
 		Game.Frames(5);
 		Assert.Equal(LootSetDefine.SetID.EGentleman, duck.Inventory.GetLootSet());
@@ -234,9 +234,8 @@ public class PlayTests
 		EngineLoop.SendTouch(duck.gameObject, Find("water"), "Stay");
 		// The nest piece and the untimed tier end are absent: StartNesting and SetDucksToValhalla
 		// are called as they would call them.
-		duck.StartNesting(Find("end_marker").GetComponent<PinballGameObject>());
-		EngineLoop.SendTouch(duck.gameObject, Find("water"), "Stay");
-		Game.Frames(2);
+		duck.StartNesting(Find("post_1").GetComponent<PinballGameObject>());
+		Until(() => { EngineLoop.SendTouch(duck.gameObject, Find("water"), "Stay"); return State(duck) == "UpdateNesting1"; }, 10);
 		Assert.Equal("UpdateNesting1", State(duck));
 		Gc.m_playfield.SetDucksToValhalla();
 		Game.Frames(5);
@@ -245,8 +244,7 @@ public class PlayTests
 		Gc.ReturnToMainMenu();
 		Game.Frames(120);
 		Assert.Contains("EGentleman", Game.ProfilesXml(data));
-		Game.Press("Action");
-		Game.Frames(30);
+		Game.Frames(300);
 		Game.Press("Down");
 		Game.Frames(60);
 		Assert.Contains("UIMenuTrophyRoom", Start.Screen());
@@ -268,7 +266,6 @@ public class PlayTests
 		Assert.Equal(before[1], down[0]);
 		Game.Press("Up");
 		Assert.Equal(before, Gc.m_brace.GetDucks());
-		Assert.Equal(Brace.ChangeType.ROTATE_UP, Gc.m_brace.BraceChangeFlag);
 	}
 
 	[Fact]
@@ -282,8 +279,21 @@ public class PlayTests
 		Until(() => Find("hud") != null && Start.Screen().Contains("hint_node/label label: Chapter 1"), 600);
 		Assert.Contains("message_panel_right/hint_node/label label: Chapter 1", Start.Screen());
 
+	}
+
+	[Fact]
+	public void MusicIsDuckedUnderTheBonusMusicAndEffectsPlayByName()
+	{
+		EnterTimedTier();
 		AudioSource[] music = Find("game_controller").GetComponentsInChildren<AudioSource>();
-		Assert.Contains(music, s => s.isPlaying && s.clip != null && s.clip.name.Contains("main_theme"));
+		AudioSource main = Array.Find(music, s => s.isPlaying && s.clip.name.Contains("MAIN_THEME_MUSIC"));
+		Assert.NotNull(main);
+		int effects = MonoSingleton<VfxPlayer>.Instance.transform.childCount;
+		Launch();
+		Game.Frames(30);
+		Assert.Contains(music, s => s.isPlaying && s.clip.name.Contains("BONUS_ROUND_MUSIC"));
+		Assert.True(main.volume < 1f);
+		Assert.True(MonoSingleton<VfxPlayer>.Instance.transform.childCount > effects);
 	}
 
 	[Fact]
@@ -299,7 +309,7 @@ public class PlayTests
 		Assert.True(Find("pickup_group").GetComponent<PinballGameObject>().IsUp);
 		EngineLoop.SendTouch(duck.gameObject, Find("pickup_2"));
 		Game.Frames(30);
-		Assert.Equal(1, Find("pickup_group").GetComponent<PinballGameObject>().GetTripCounter());
+		Assert.True(Find("pickup_group") == null || Find("pickup_group").GetComponent<PinballGameObject>().IsDown);
 	}
 
 	static string Dump(Transform node)

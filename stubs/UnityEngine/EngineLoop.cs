@@ -88,6 +88,7 @@ namespace UnityEngine
 			{
 			}
 			s_pendingLevel = null;
+			Generation++;
 			QuitRequested = false;
 			Time.s_deltaTime = Time.s_time = Time.s_realtime = Time.s_fixedTime = Time.s_levelLoadTime = 0f;
 			Time.s_frameCount = 0;
@@ -198,7 +199,15 @@ namespace UnityEngine
 		}
 
 		// Background work (HTTP) hands its results to the main thread through here; they run at the start of a frame.
-		internal static void Post(Action action) { s_mainThread.Enqueue(action); }
+		// An answer to a request made before the last Reset is dropped.
+		internal static int Generation;
+		internal static void Post(int generation, Action action)
+		{
+			if (generation == Generation)
+			{
+				s_mainThread.Enqueue(action);
+			}
+		}
 		internal static void Track(Task task)
 		{
 			lock (s_inFlight)

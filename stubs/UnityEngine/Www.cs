@@ -56,6 +56,7 @@ namespace UnityEngine
 					}
 				}
 			}
+			int generation = EngineLoop.Generation;
 			EngineLoop.Track(Task.Run(async () =>
 			{
 				byte[] data = null;
@@ -89,7 +90,7 @@ namespace UnityEngine
 				{
 					request.Dispose();
 				}
-				EngineLoop.Post(() => Finish(data, error, found));
+				EngineLoop.Post(generation, () => Finish(data, error, found));
 			}));
 		}
 

@@ -158,6 +158,7 @@ namespace UnityEngine
 			string url = m_baseUrl.EndsWith("/") && path.StartsWith("/") ? m_baseUrl + path.Substring(1) : m_baseUrl + path;
 			string body = parameters == null ? "" : parameters.Encode();
 			int timeout = m_connectTimeoutMs + m_readTimeoutMs;
+			int generation = EngineLoop.Generation;
 			EngineLoop.Track(Task.Run(async () =>
 			{
 				string method = errorMethod, text;
@@ -182,7 +183,7 @@ namespace UnityEngine
 				{
 					text = e is OperationCanceledException ? "timeout after " + timeout + " ms" : e.Message;
 				}
-				EngineLoop.Post(() =>
+				EngineLoop.Post(generation, () =>
 				{
 					GameObject target = GameObject.Find(objectName);
 					if (target == null)
