@@ -52,7 +52,7 @@ public static class Start
 		return true;
 	}
 
-	// The active menus, dialogs, labels and sprites, and what IMGUI drew (the on-screen console among it).
+	// The active menus, dialogs, labels and sprites, the ducks in play, and what IMGUI drew (the on-screen console among it).
 	public static string Screen()
 	{
 		StringBuilder text = new StringBuilder();
@@ -83,7 +83,7 @@ public static class Start
 			{
 				text.AppendLine(path + " sprite: " + ((UISprite)c).spriteName);
 			}
-			else if (c is UIMenuBase || c is UIDialogBase)
+			else if (c is UIMenuBase || c is UIDialogBase || c is Duck)
 			{
 				text.AppendLine(path + " " + c.GetType().Name);
 			}
