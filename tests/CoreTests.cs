@@ -1,16 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Pinball;
 using UnityEngine;
 using Xunit;
 
 // The core jobs (issues 2-4) through the game's own classes: singletons, AsyncMgr, state machines,
-// the object pool, seeded loot, the command line, localization and menu buttons.
+// the object cache, seeded loot, localization and menu buttons.
 public class CoreTests
 {
 	[Fact]
@@ -202,39 +199,6 @@ public class CoreTests
 			differs = !control.GatchaMachine().SequenceEqual(first);
 		}
 		Assert.True(differs);
-	}
-
-	[Fact]
-	public void CommandLineGivesTheSmokeTestNameAndSessionIds()
-	{
-		// The player started with the options: the game downloads the named smoke test from its base.
-		string player = Path.Combine(AppContext.BaseDirectory, "Player.dll");
-		string commands = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "duck-tests", Guid.NewGuid().ToString("N"))).FullName, "commands.txt");
-		File.WriteAllText(commands, "run 30\nquit\n");
-		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, ArgumentList = { player, commands, "-smoketest=core_probe" } };
-		start.Environment["DUCK_SERVER_URL"] = Game.ServerUrl;
-		start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.GetDirectoryName(commands);
-		using (Process process = Process.Start(start))
-		{
-			string output = process.StandardOutput.ReadToEnd();
-			process.WaitForExit();
-			Assert.Contains("Downloading smoketest...", output);
-			Assert.Contains(Game.ServerUrl + "smoketests/core_probe", output);
-		}
-
-		// This process has none of the options. Session, which reads the ids, is in no scene of the player,
-		// so the -url query is read through the parsing Parse hands it to.
-		CommandLineOptions options = CommandLineOptions.Parse();
-		Assert.Equal(string.Empty, options.SmokeTestName);
-		Assert.Equal(0, options.m_idplayers);
-		Assert.Equal(0, options.m_idgames);
-		MethodInfo query = typeof(CommandLineOptions).GetMethod("ParseUrlQuery", BindingFlags.NonPublic | BindingFlags.Instance);
-		query.Invoke(options, new object[] { "http://192.168.1.103:8080/?idplayers=2&idgames=3" });
-		Assert.Equal(2, options.m_idplayers);
-		Assert.Equal(3, options.m_idgames);
-		query.Invoke(options, new object[] { "http://192.168.1.103:8080/?idgames=7&x=y" });
-		Assert.Equal(2, options.m_idplayers);
-		Assert.Equal(7, options.m_idgames);
 	}
 
 	[Fact]

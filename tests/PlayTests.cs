@@ -5,7 +5,8 @@ using Pinball;
 using UnityEngine;
 using Xunit;
 
-// Jobs 17-20, 27 and 29-36: playing a tier, entered from the start as the player enters it.
+// Jobs 17-20, 27, 29-32 and 34-36: playing a tier, entered from the start as the player enters it (HUD messages, job 33, are
+// in LevelTests: the chapter and tier names).
 // Physics contacts are reported as the start's touch/leave commands report them.
 public class PlayTests
 {
@@ -266,19 +267,6 @@ public class PlayTests
 		Assert.Equal(before[1], down[0]);
 		Game.Press("Up");
 		Assert.Equal(before, Gc.m_brace.GetDucks());
-	}
-
-	[Fact]
-	public void HudMessagesAudioAndEffectsPlayByName()
-	{
-		Game.Boot();
-		Game.ToSaveSlots();
-		Game.Press("Action");
-		Game.Frames(30);
-		Game.Press("Action");
-		Until(() => Find("hud") != null && Start.Screen().Contains("hint_node/label label: Chapter 1"), 600);
-		Assert.Contains("message_panel_right/hint_node/label label: Chapter 1", Start.Screen());
-
 	}
 
 	[Fact]
