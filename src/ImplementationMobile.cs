@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Input implementation that reads keys and axes from Unity Input and turns the primary pointer
-/// (mouse button 0 at Input.mousePosition) into single-touch events.
+/// Input implementation that reads keys and axes from Unity Input through ImplementationKeyboard, and
+/// turns the primary pointer (mouse button 0 at Input.mousePosition) into single-touch events.
 /// </summary>
-public class ImplementationMobile : ImplementationBase
+public class ImplementationMobile : ImplementationKeyboard
 {
 	// Pointer state of the frame before m_frame, and of m_frame. Events are derived from the change
 	// between them, so every GetEvents call within one frame gives the same events.
@@ -14,26 +14,6 @@ public class ImplementationMobile : ImplementationBase
 	private Vector2 m_lastPosition;
 	private bool m_isDown;
 	private Vector2 m_position;
-
-	public override bool GetKeyDown(KeyCode kc)
-	{
-		return Input.GetKeyDown(kc);
-	}
-
-	public override bool GetKeyUp(KeyCode kc)
-	{
-		return Input.GetKeyUp(kc);
-	}
-
-	public override bool GetKey(KeyCode kc)
-	{
-		return Input.GetKey(kc);
-	}
-
-	public override float GetAxis(string an)
-	{
-		return Input.GetAxis(an);
-	}
 
 	/// <summary>
 	/// Began when the button goes down, Moved while it is held and the pointer moves, Ended when it
