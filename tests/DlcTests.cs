@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
@@ -39,7 +37,7 @@ public class DlcTests
 	{
 		PutDirectory(k_shippedDir);
 		string data = Game.Boot();
-		ServerJobsTests.PastTitle();
+		Game.ToSaveSlots();
 		Update();
 		Assert.Equal(CDNBase.StatusType.Idle, CDNBase.Current.Status);
 		Assert.False(File.Exists(Path.Combine(data, "_json", "dir.txt")));
@@ -50,7 +48,7 @@ public class DlcTests
 	{
 		PutDirectory("{" + Upload("_bundles/hats.bytes", "hat", "a pirate hat") + ", " + Upload("_bundles/boots.bytes", "boot", "red boots") + "}");
 		string data = Game.Boot();
-		ServerJobsTests.PastTitle();
+		Game.ToSaveSlots();
 		Update();
 		string hats = Path.Combine(data, "_mock", "_bundles", "hats.bytes");
 		Assert.Contains("a pirate hat", File.ReadAllText(hats));
@@ -66,12 +64,9 @@ public class DlcTests
 	[Fact]
 	public void ServerDownLeavesEverythingAsItWas()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = Game.FreePort();
 		string data = Game.Boot();
-		ServerJobsTests.PastTitle();
+		Game.ToSaveSlots();
 		Environment.SetEnvironmentVariable("S3_SERVICE_URL", "http://127.0.0.1:" + port);
 		EngineLoop.RethrowExceptions = false;
 		try
@@ -90,7 +85,7 @@ public class DlcTests
 	public void DocumentAndBundleOpenThroughTheDirectory()
 	{
 		Game.Boot();
-		ServerJobsTests.PastTitle();
+		Game.ToSaveSlots();
 		DLCBundle<JSONData> news = FileSystem.Instance.OpenJSON("_json/news.txt");
 		DLCBundle<TextAsset> hat = FileSystem.Instance.Open<TextAsset>("_bundles/hats.bytes", "hat");
 		DLCBundle<TextAsset> again = FileSystem.Instance.Open<TextAsset>("_bundles/hats.bytes", "hat");

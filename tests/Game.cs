@@ -18,16 +18,23 @@ public static class Game
 
 	static string StartServer()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = FreePort();
 		new Thread(() => new Server(ServerData).Run(port)) { IsBackground = true }.Start();
 		string url = "http://127.0.0.1:" + port + "/";
 		Start.ServerUrl = url;
 		Environment.SetEnvironmentVariable("S3_SERVICE_URL", url.TrimEnd('/'));
 		Thread.Sleep(200);
 		return url;
+	}
+
+	// A loopback port nothing listens on.
+	public static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
 	}
 
 	public static string Boot(string data = null)
@@ -39,6 +46,9 @@ public static class Game
 		Singleton<ApplicationManager>.Destroy();
 		Singleton<SaveLoadManager>.Destroy();
 		Singleton<EntityDefine>.Destroy();
+		Singleton<L8N>.Destroy();
+		Singleton<FileSystem>.Destroy();
+		Singleton<BundleMgr>.Destroy();
 		Start.Boot();
 		return data;
 	}

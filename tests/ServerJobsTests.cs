@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
@@ -11,16 +9,6 @@ using Xunit;
 // Telemetry (job 28), the online Session and the localization download (job 26b), against the server stand-in.
 public class ServerJobsTests
 {
-	// The title banner's end runs ApplicationManager.DeferedInit; the title's end opens save_game, which loads the
-	// profiles.
-	internal static void PastTitle()
-	{
-		Singleton<L8N>.Destroy();
-		Singleton<FileSystem>.Destroy();
-		Singleton<BundleMgr>.Destroy();
-		Game.ToSaveSlots();
-	}
-
 	// One tier's record, through the calls GameController makes at a tier's start and end.
 	static void PlayTier(int tier)
 	{
@@ -41,7 +29,7 @@ public class ServerJobsTests
 	public void TierRecordIsPostedWhenSharingIsOn()
 	{
 		Game.Boot();
-		PastTitle();
+		Game.ToSaveSlots();
 		PlayTier(41);
 		Game.Frames(5);
 		Assert.Equal(1, Records(Game.ServerData, 41));
@@ -51,7 +39,7 @@ public class ServerJobsTests
 	public void NothingIsPostedWhenSharingIsOff()
 	{
 		Game.Boot();
-		PastTitle();
+		Game.ToSaveSlots();
 		Singleton<SaveLoadManager>.Instance.OKToTransmitTelemetry = false;
 		PlayTier(42);
 		Game.Frames(5);
@@ -61,13 +49,10 @@ public class ServerJobsTests
 	[Fact]
 	public void FailedPostIsRetried()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = Game.FreePort();
 		Game.Boot();
 		Globals.Instance.mURLRoot = "http://127.0.0.1:" + port + "/";
-		PastTitle();
+		Game.ToSaveSlots();
 		PlayTier(43);
 		Game.Frames(5);
 		string data = Path.Combine(Game.ServerData, "late-" + port);
@@ -102,7 +87,7 @@ public class ServerJobsTests
 	public void LocalizationTableIsDownloadedAndCached()
 	{
 		string data = Game.Boot();
-		PastTitle();
+		Game.ToSaveSlots();
 		Assert.Equal("Chapter 1", L8N.Get("chapter_name_1"));
 		Assert.Contains("Chapter 1", File.ReadAllText(Path.Combine(data, "_json", "l8n.txt")));
 	}
@@ -113,7 +98,7 @@ public class ServerJobsTests
 		string data = Game.Boot();
 		Directory.CreateDirectory(Path.Combine(data, "_json"));
 		File.WriteAllText(Path.Combine(data, "_json", "l8n.txt"), "{\"lang\": [\"SKIP\", \"SKIP\", \"chapter_name_1\",], \"en\": [\"English\", \"en\", \"Cached chapter\",],}");
-		PastTitle();
+		Game.ToSaveSlots();
 		Assert.Equal("Cached chapter", L8N.Get("chapter_name_1"));
 	}
 }
