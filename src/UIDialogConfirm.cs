@@ -38,6 +38,7 @@ public class UIDialogConfirm : UIDialogPause
 
 	public override void OnBackButtonPressed(EventArguments args)
 	{
+		MonoSingleton<UIDialogController>.Instance.DialogResponseOK = false;
 		base.OnBackButtonPressed(args);
 	}
 

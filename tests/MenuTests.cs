@@ -67,6 +67,15 @@ public class MenuTests
 		Game.Click("save_game/btn_delete_3");
 		Game.Click("confirm_delete/btn_yes");
 		Assert.DoesNotContain("<Level>4</Level>", Game.ProfilesXml(data));
+
+		// Back after that Yes answers as No does.
+		Saves.GetPlayerProfile(2).m_playerExperience.Level = 4;
+		Saves.Save();
+		Game.Click("save_game/btn_manage");
+		Game.Click("save_game/btn_delete_3");
+		Game.Press("Back");
+		Game.Frames(30);
+		Assert.Contains("<Level>4</Level>", Game.ProfilesXml(data));
 	}
 
 	[Fact]
