@@ -292,6 +292,7 @@ public class PlayTests
 		EngineLoop.SendTouch(duck.gameObject, Find("gate"));
 		Game.Frames(5);
 		Assert.True(Find("flag_1").GetComponent<PinballGameObject>().IsTripped() || Find("flag_1").GetComponent<PinballGameObject>().GetTripCounter() > 0);
+		Assert.True(Find("sequenced_target").GetComponent<PinballGameObject>().IsDown);
 		EngineLoop.SendTouch(duck.gameObject, Find("pickup_1"));
 		Game.Frames(5);
 		Assert.True(Find("pickup_group").GetComponent<PinballGameObject>().IsUp);

@@ -30,6 +30,19 @@ public class ToolsTests
 	}
 
 	[Fact]
+	public void MenuDebugButtonsMoveTheFocusAndOkPressesIt()
+	{
+		Game.Boot();
+		Game.ToSaveSlots();
+		Assert.Contains("gui: [OK]", Start.Screen());
+		Touch(1170, 205);    // Down, 130 px from the right edge and 230 from the bottom
+		Touch(1170, 255);    // OK
+		Game.Frames(30);
+		Assert.Same(Singleton<SaveLoadManager>.Instance.GetPlayerProfile(1), Singleton<SaveLoadManager>.Instance.CurrentProfile);
+		Assert.Contains("UIMenuChapterSelection", Start.Screen());
+	}
+
+	[Fact]
 	public void InputManagerDispatchesTouchAndKeyboardEvents()
 	{
 		Game.Boot();
