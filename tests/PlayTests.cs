@@ -204,6 +204,9 @@ public class PlayTests
 		EngineLoop.SendTouch(duck.gameObject, Find("loot_box_3"));
 		Game.Frames(5);
 		Assert.Equal(LootSetDefine.SetID.EGentleman, duck.Inventory.GetLootSet());
+		string screen = Start.Screen();
+		Assert.Contains("message_panel_right/hint_node/label label: Picked up an item!", screen);
+		Assert.Contains("loot_info_panel/loot_1/name label: Gentleman Hat", screen);
 		Assert.Equal(1.75f, duck.Inventory.GetScoreMultiplierFromLoot());
 		Assert.Contains("duck_gentleman_0", Dump(duck.transform));
 		Assert.Equal(LootDefine.LootID.EEmpty, Saves.CurrentProfile.CurrentChapter.Loots[2]);

@@ -3,7 +3,7 @@ namespace Pinball
     /// <summary>
     /// A loot-box piece of the table. ChapterControlComponent counts them per chapter to size the
     /// chapter's loot; each box takes the next index when its tier starts, and a duck tripping it
-    /// picks up the chapter's loot at that index (what it drops stays in the box).
+    /// picks up the chapter's loot at that index (what it drops stays in the box), shown on the HUD.
     /// </summary>
     public class Looter : PinballComponent
     {
@@ -22,6 +22,7 @@ namespace Pinball
             {
                 LootDefine dropped = PinballGameObjectInstance.DuckRef.Inventory.PickUpLoot(loot);
                 chapter.SetLootForLootBoxWithIndex(m_index, dropped != null ? dropped.m_ID : LootDefine.LootID.EEmpty);
+                MonoSingleton<UIHudController>.Instance.ShowLoot(loot, dropped);
             }
         }
     }
