@@ -13,7 +13,7 @@ public class LevelTests
 
 	// Boots, picks the first save slot, lets `setup` change its profile (the chapter before is
 	// unlocked), then picks chapter `chapter` on chapter selection and waits for its level.
-	static string Enter(int chapter, Action<PlayerProfile> setup = null)
+	internal static string Enter(int chapter, Action<PlayerProfile> setup = null)
 	{
 		string data = Game.Boot();
 		Game.ToSaveSlots();
@@ -33,7 +33,7 @@ public class LevelTests
 		return data;
 	}
 
-	static void Until(Func<bool> done, int frames = 4000)
+	internal static void Until(Func<bool> done, int frames = 4000)
 	{
 		for (int i = 0; i < frames && !done(); i++)
 		{
@@ -50,7 +50,7 @@ public class LevelTests
 	}
 
 	// Waits for the dialog, lets its opening run, and presses `button` (as a click).
-	static void Answer(string dialog, string button)
+	internal static void Answer(string dialog, string button)
 	{
 		Until(() => Dialog() == dialog);
 		Game.Frames(200);
@@ -65,7 +65,7 @@ public class LevelTests
 	}
 
 	// Past the loot seeder with the loot the profile holds (seeded if it has none).
-	static void Begin()
+	internal static void Begin()
 	{
 		if (Control.ChapterController.ActualLoots.TrueForAll(id => id == LootDefine.LootID.EEmpty))
 		{

@@ -19,10 +19,10 @@ public class ServerJobsTests
 		telemetry.OnEndOfTier();
 	}
 
-	static int Records(string serverData, int tier)
+	static int Records(string serverData, int tier, int chapter = 0)
 	{
 		string log = Path.Combine(serverData, "telemetry.log");
-		return File.Exists(log) ? Regex.Matches(File.ReadAllText(log), "\"tierID\":" + tier + ",").Count : 0;
+		return File.Exists(log) ? Regex.Matches(File.ReadAllText(log), "\"chapterID\":" + chapter + ",\"tierID\":" + tier + ",").Count : 0;
 	}
 
 	[Fact]
@@ -33,6 +33,15 @@ public class ServerJobsTests
 		PlayTier(41);
 		Game.Frames(5);
 		Assert.Equal(1, Records(Game.ServerData, 41));
+
+		// Chapter 2's one tier is posted when Next Chapter loads the next level.
+		LevelTests.Enter(2, p => Singleton<SaveLoadManager>.Instance.PurchaseAcceptanceCount = 1);
+		LevelTests.Begin();
+		int posted = Records(Game.ServerData, 1, 1);
+		LevelTests.Answer("end_of_chapter", "btn_next_chapter");
+		LevelTests.Until(() => Application.loadedLevelName == "level_1_3");
+		Game.Frames(5);
+		Assert.Equal(posted + 1, Records(Game.ServerData, 1, 1));
 	}
 
 	[Fact]

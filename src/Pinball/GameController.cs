@@ -105,6 +105,7 @@ namespace Pinball {
         Singleton<SaveLoadManager>.Instance.Save();
       }
 		
+      MonoSingleton<TelemetryManager>.Instance.OnEndOfTier();
       ApplicationManager.Instance.StartNextChapter();
 
       return stillGoing;
