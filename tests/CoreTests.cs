@@ -68,43 +68,6 @@ public class CoreTests
 	static IEnumerator Wait(float seconds) { yield return new WaitForSeconds(seconds); }
 
 	[Fact]
-	public void ExperienceMeterFillsTheBarLevelsUpAndAwardsTokensOverFrames()
-	{
-		Game.Boot();
-		Singleton<SaveLoadManager>.Instance.InitSaveData();
-		PlayerProfile profile = Singleton<SaveLoadManager>.Instance.GetPlayerProfile(0);
-		int tokens = profile.m_tokenCount;
-		UIExperienceMeter meter = PinballTests.XpMeter(null);
-		Game.Frames(2);
-		Assert.Equal("1", meter.m_levelNumberLabel.text);
-		Assert.Equal("0/500", meter.m_xpTotalsLabel.text);
-		Assert.False(meter.IsAnimating());
-
-		// 600 points on a 500-point level: the bar grows over 0.75 s, drains, and the level goes up.
-		meter.AddValue(600);
-		Game.Frames(20);
-		Assert.True(meter.IsAnimating());
-		Assert.InRange(meter.m_barBody.fillAmount, 0.3f, 0.99f);
-		Assert.Equal("500/500", meter.m_xpTotalsLabel.text);
-		// At 1 s the full bar is draining, still on level 1.
-		Game.Frames(40);
-		Assert.InRange(meter.m_barBody.fillAmount, 0.3f, 0.99f);
-		Assert.Equal("1", meter.m_levelNumberLabel.text);
-		Game.Frames(40);
-		Assert.Equal("2", meter.m_levelNumberLabel.text);
-		Assert.True(profile.PlayerExperience.Level == 2 && profile.PlayerExperience.LevelScore == 100);
-		// The level's token comes one second later, then the bar grows to the carried-over 100/1000.
-		Assert.Equal(tokens, profile.m_tokenCount);
-		Game.Frames(62);
-		Assert.Equal(tokens + 1, profile.m_tokenCount);
-		Assert.Equal("x" + (tokens + 1), meter.m_tokenCounterLabel.text);
-		Game.Frames(60);
-		Assert.False(meter.IsAnimating());
-		Assert.Equal(0.1f, meter.m_barBody.fillAmount, 3);
-		Assert.Equal("100/1000", meter.m_xpTotalsLabel.text);
-	}
-
-	[Fact]
 	public void MenuButtonsReachTheirHandlersAndTheDeleteModeChangesOnTheNextFrame()
 	{
 		Game.Boot();

@@ -139,8 +139,38 @@ public class PlayTests
 	{
 		EnterTimedTier();
 		Duck duck = Launch();
+		PinballGameObject board = Find("score_board").GetComponent<PinballGameObject>();
+		TextMesh text = Find("score_text").GetComponent<TextMesh>();
+		int xp = Saves.CurrentProfile.PlayerExperience.LevelScore;
+		Assert.Equal("___", text.text);
+		int score = TouchPockets(duck, descending: true);
+		Assert.Equal(score.ToString(), text.text);
+		Game.Frames(60);
+		Assert.Equal(score, Gc.Score);
+		Assert.Equal(1, Gc.BonusCounter);
+		Assert.True(board.IsDown && board.IsTripped());
+		Assert.Contains("bonus_counter_panel/label label: +1", Start.Screen());
+		// The score flew to the XP meter and landed on the profile.
+		Game.Frames(30);
+		Assert.Equal(xp + score, Saves.CurrentProfile.PlayerExperience.LevelScore);
+
+		// Back up with the rest of the deck (no digit three times): smallest first is out of order,
+		// so the board drops disarmed, without a bonus.
+		board.GoUp();
+		Game.Frames(5);
+		Assert.Equal("___", text.text);
+		int second = TouchPockets(duck, descending: false);
+		Game.Frames(60);
+		Assert.True(board.IsDown && !board.IsTripped());
+		Assert.Equal(1, Gc.BonusCounter);
+		Assert.Equal(score + second, Gc.Score);
+	}
+
+	// The duck touches the three pockets one at a time in digit order; returns the number they spell.
+	static int TouchPockets(Duck duck, bool descending)
+	{
 		List<ScorePocket> pockets = new List<ScorePocket>(Find("score_board").GetComponentsInChildren<ScorePocket>());
-		pockets.Sort((a, b) => b.Score.CompareTo(a.Score));
+		pockets.Sort((a, b) => descending ? b.Score.CompareTo(a.Score) : a.Score.CompareTo(b.Score));
 		int score = 0;
 		foreach (ScorePocket pocket in pockets)
 		{
@@ -148,10 +178,7 @@ public class PlayTests
 			Game.Frames(2);
 			score = score * 10 + pocket.Score;
 		}
-		Game.Frames(60);
-		Assert.Equal(score, Gc.Score);
-		Assert.Equal(1, Gc.BonusCounter);
-		Assert.Contains("bonus_counter_panel/label label: +1", Start.Screen());
+		return score;
 	}
 
 	[Fact]
@@ -178,7 +205,15 @@ public class PlayTests
 		int tokens = profile.m_tokenCount;
 		// 1600 XP from level 1: 500 fills level 1, 1000 level 2, 100 carries over; 1 + 1 tokens.
 		Hud.m_xpMeter.AddValue(1600);
-		Game.Frames(600);
+		// Over frames: the bar fills level 1 first, and the level goes up only once it has drained.
+		Game.Frames(20);
+		Assert.True(Hud.m_xpMeter.IsAnimating());
+		Assert.Contains("xp_panel/xp_totals label: 500/500", Start.Screen());
+		Game.Frames(40);
+		Assert.Contains("xp_panel/level_number label: 1", Start.Screen());
+		Game.Frames(540);
+		Assert.False(Hud.m_xpMeter.IsAnimating());
+		Assert.Equal(100f / 1500f, Hud.m_xpMeter.m_barBody.fillAmount, 3);
 		Assert.Equal(3, profile.m_playerExperience.Level);
 		Assert.Equal(100, profile.m_playerExperience.LevelScore);
 		Assert.Equal(tokens + 2, profile.m_tokenCount);
@@ -292,16 +327,39 @@ public class PlayTests
 	{
 		EnterTimedTier();
 		Duck duck = Launch();
-		EngineLoop.SendTouch(duck.gameObject, Find("gate"));
+		PinballGameObject group = Piece("pickup_group"), pickup1 = Piece("pickup_1"), pickup2 = Piece("pickup_2");
+		// The grouper drops, disarmed, once both its pickups have tripped.
+		EngineLoop.SendTouch(duck.gameObject, pickup1.gameObject);
 		Game.Frames(5);
-		Assert.True(Find("flag_1").GetComponent<PinballGameObject>().IsTripped() || Find("flag_1").GetComponent<PinballGameObject>().GetTripCounter() > 0);
-		Assert.True(Find("sequenced_target").GetComponent<PinballGameObject>().IsDown);
-		EngineLoop.SendTouch(duck.gameObject, Find("pickup_1"));
-		Game.Frames(5);
-		Assert.True(Find("pickup_group").GetComponent<PinballGameObject>().IsUp);
-		EngineLoop.SendTouch(duck.gameObject, Find("pickup_2"));
+		Assert.True(group.IsUp);
+		EngineLoop.SendTouch(duck.gameObject, pickup2.gameObject);
 		Game.Frames(30);
-		Assert.True(Find("pickup_group") == null || Find("pickup_group").GetComponent<PinballGameObject>().IsDown);
+		Assert.True(group.IsDown && !group.IsTripped());
+
+		// The gate's controller, set to act on the second trip, raises the group, drops post_2
+		// without tripping it and trips flag_1; the Sequencer drops its piece once the gate trips.
+		PinballGameObject gate = Piece("gate"), flag = Piece("flag_1"), post = Piece("post_2");
+		Controller control = gate.GetComponent<Controller>();
+		control.m_tripCounterForControl = 2;
+		control.m_PBGameObjectsSetToUp.Add(group);
+		control.m_PBGameObjectsSetToDown.Add(post);
+		EngineLoop.SendTouch(duck.gameObject, gate.gameObject);
+		Game.Frames(5);
+		Assert.True(gate.IsTripped() && Piece("sequenced_target").IsDown);
+		Assert.True(flag.IsUp && post.IsUp && group.IsDown);
+		gate.GoUp();
+		Game.Frames(5);
+		EngineLoop.SendTouch(duck.gameObject, gate.gameObject);
+		Game.Frames(10);
+		Assert.True(flag.IsDown && flag.IsTripped());
+		Assert.Equal(1, flag.GetTripCounter());
+		Assert.True(post.IsDown && !post.IsTripped());
+		Assert.True(group.IsUp && pickup1.IsUp && !pickup1.IsTripped() && pickup2.IsUp && !pickup2.IsTripped());
+	}
+
+	static PinballGameObject Piece(string name)
+	{
+		return Find(name).GetComponent<PinballGameObject>();
 	}
 
 	static string Dump(Transform node)

@@ -126,17 +126,12 @@ public class ToolsTests
 		int builds = Builds();
 		Menu("QA/Push Build");
 		Assert.Equal(builds + 1, Builds());
-	}
 
-	[Fact]
-	public void DebugMenuRunsOnlyWhenEnabled()
-	{
-		Game.Boot();
+		// Without the setting the menu is neither drawn nor run.
 		Globals.Instance.m_systemSettings.m_enableDebugMenu = false;
-		int builds = Builds();
 		Menu("QA/Push Build");
 		Assert.DoesNotContain("[QA/Push Build]", EngineLoop.GuiLines);
-		Assert.Equal(builds, Builds());
+		Assert.Equal(builds + 1, Builds());
 	}
 
 	[Fact]
@@ -167,7 +162,8 @@ public class ToolsTests
 			Console.SetOut(original);
 		}
 		Assert.Contains("GET http://qa-server.example:5000/smoketests -> 200", server.ToString());
-		Assert.Contains("POST http://qa-server.example:5000/smoketests/test3 -> ", server.ToString());
+		// The code posts "fake", which is not a JSON object: the server refuses it.
+		Assert.Contains("POST http://qa-server.example:5000/smoketests/test3 -> 400", server.ToString());
 	}
 
 	[Fact]

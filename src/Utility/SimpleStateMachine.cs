@@ -9,7 +9,6 @@ namespace Utility
 	{
 		public delegate void StateUpdateHandler(float stateTime);
 
-		private readonly string m_name;
 		private StateUpdateHandler m_currentState;
 		private float m_stateTime;
 		private float m_deltaTime;
@@ -17,7 +16,6 @@ namespace Utility
 
 		public SimpleStateMachine(string name)
 		{
-			m_name = name;
 		}
 
 		public StateUpdateHandler CurrentState
@@ -63,11 +61,6 @@ namespace Utility
 			{
 				m_stateTime = System.Math.Max(m_stateTime + deltaTime, float.Epsilon);
 			}
-		}
-
-		public override string ToString()
-		{
-			return m_name ?? base.ToString();
 		}
 	}
 }
