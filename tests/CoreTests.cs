@@ -139,8 +139,14 @@ public class CoreTests
 			box.AddComponent<Looter>();
 			box.SetActive(i != 2);
 		}
-		// The level's game controller takes the chapter and starts the profile.
-		PinballTests.LevelControllers(tiers);
+		// The level's game controller takes the chapter and starts the profile (its flow not started).
+		GameObject host = new GameObject("game_controller");
+		host.SetActive(false);
+		host.AddComponent<TierController>();
+		GameController game = host.AddComponent<GameController>();
+		game.m_tiers = tiers;
+		game.enabled = false;
+		host.SetActive(true);
 
 		RandomExt.Init(1234);
 		List<LootDefine.LootID> first = new List<LootDefine.LootID>(control.GatchaMachine());

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Pinball;
 using UnityEngine;
 using Xunit;
@@ -17,10 +16,10 @@ public class PinballTests
 	// The tier resets every piece under it (position, state, arming), as at the start of a tier.
 	static void InitTier() { s_tier.GetComponent<TierSubController>().Init(); }
 
-	static PinballGameObject Piece(string name, GameObject parent = null, bool up = true)
+	static PinballGameObject Piece(string name, bool up = true)
 	{
 		GameObject go = new GameObject(name);
-		go.transform.parent = (parent ?? s_tier).transform;
+		go.transform.parent = s_tier.transform;
 		PinballGameObject piece = go.AddComponent<PinballGameObject>();
 		piece.m_defaultPositionIsUp = up;
 		return piece;
@@ -34,19 +33,6 @@ public class PinballTests
 		step.m_targetState = state;
 		step.m_pbGameObjects.AddRange(pieces);
 		return step;
-	}
-
-	// The level's game controller around the given tiers, its flow not started.
-	internal static GameController LevelControllers(GameObject tiers)
-	{
-		GameObject host = new GameObject("game_controller");
-		host.SetActive(false);
-		host.AddComponent<TierController>();
-		GameController game = host.AddComponent<GameController>();
-		game.m_tiers = tiers;
-		game.enabled = false;
-		host.SetActive(true);
-		return game;
 	}
 
 	[Fact]

@@ -139,7 +139,7 @@ public class PlayTests
 	{
 		EnterTimedTier();
 		Duck duck = Launch();
-		PinballGameObject board = Find("score_board").GetComponent<PinballGameObject>();
+		PinballGameObject board = Piece("score_board");
 		TextMesh text = Find("score_text").GetComponent<TextMesh>();
 		int xp = Saves.CurrentProfile.PlayerExperience.LevelScore;
 		Assert.Equal("___", text.text);
