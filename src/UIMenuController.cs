@@ -44,14 +44,19 @@ public class UIMenuController : MonoSingleton<UIMenuController>
             return;
         }
 
+        // A single menu has none below it to return to, so it stays as it is.
+        if( UIMenuStack.Instance.GetMenuCount() == 1 )
+        {
+            return;
+        }
+
         if( m_currentMenu != null )
         {
             m_currentMenu.OnExit();
             m_currentMenu.gameObject.SetActive( false );
         }
 
-        // PopMenu drops the top entry and spawns the one below it; with a single entry left this
-        // throws.
+        // PopMenu drops the top entry and spawns the one below it.
         m_currentMenu = UIMenuStack.Instance.PopMenu();
 		m_currentMenu.gameObject.SetActive( true );
         m_currentMenu.OnEnter( args );

@@ -99,6 +99,9 @@ public class CoreTests
 	{
 		Game.Boot();
 		UIMenuBase splash = UIMenuController.Instance.GetCurrentMenu();
+		// Back with the one menu on the stack: there is none below it, so it stays.
+		UIMenuController.Instance.GetBack(new EventArguments());
+		Assert.True(splash == UIMenuController.Instance.GetCurrentMenu() && splash.gameObject.activeSelf);
 		UIMenuController.Instance.SwitchMenu("save_game", new EventArguments());
 		UIMenuBase saveGame = Assert.IsType<UIMenuMain>(UIMenuController.Instance.GetCurrentMenu());
 		Game.Frames(1);
