@@ -129,6 +129,12 @@ public class UIDialogBase : MonoBehaviour
     ///  Dialog button action, handle any event
     /// </summary>
     public virtual void OnDialogButtonPressed(EventArguments args){
+        // A dialog without a focus button has no button to move from or press
+        if(m_currentFocusButton == null)
+        {
+            return;
+        }
+
         // Process first
         m_currentFocusButton = m_currentFocusButton.ProcessButtonEvent(args);
     }
