@@ -16,6 +16,7 @@ public class InputManager : MonoSingleton<InputManager> {
     private ImplementationBase m_Implementation = null;
     private ImplementationKeyboard m_keyboard = null;
     private List<EventArgs> events = null;
+    private int eventsFrame = -1;
     private List<EventArgs> fakeEvents = new List<EventArgs>();
     
     private InputLayerBase[] m_InputLayers = {};
@@ -202,11 +203,13 @@ public class InputManager : MonoSingleton<InputManager> {
     }
     
     /// <summary>
-    /// Events are gathered at most once per frame: the list is cached until Update resets it to
-    /// null. Fake events are added after real ones, so GetEvent prefers real events.
+    /// Events are cached for the frame they were gathered in: a new frame, or Update resetting the
+    /// list to null, gathers them again. Fake events are added after real ones, so GetEvent
+    /// prefers real events.
     /// </summary>
     protected static void UpdateEvents() {
-        if (Instance.events == null) {
+        if (Instance.events == null || Instance.eventsFrame != Time.frameCount) {
+            Instance.eventsFrame = Time.frameCount;
             Instance.events = Instance.m_Implementation.GetEvents();
             if (Instance.m_keyboard != null) {
                 Instance.events.AddRange(Instance.m_keyboard.GetEvents());

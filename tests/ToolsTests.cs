@@ -51,6 +51,13 @@ public class ToolsTests
 		Touch(5, 6);
 		Game.Press("Action");
 		Assert.Equal(new[] { "Began 5,6", "Ended 5,6", "up Action" }, seen.Select(l => l.Substring(l.IndexOf(' ') + 1)));
+		// The screenshot tool reads the events after the manager's update: each touch still reaches
+		// the layers once, in its own frame.
+		Menu("QA/Screenshot");
+		seen.Clear();
+		int frame = Time.frameCount;
+		Touch(7, 8);
+		Assert.Equal(new[] { (frame + 1) + " Began 7,8", (frame + 2) + " Ended 7,8" }, seen);
 	}
 
 	[Fact]
