@@ -211,7 +211,7 @@ public class UIFadingController : MonoBehaviour {
     // This function is used to make a new UI system for dialog. We need to copy the current states of the existing one.
     public void CopyState(UIFadingController obj) {
         m_currentState = obj.m_currentState;
-        SetColor(obj.m_textureMat.color);
+        SetColor(obj.GetColor());
         m_showingTime = obj.m_showingTime;
         m_isAlwaysShowing = obj.m_isAlwaysShowing;
         m_tempState = obj.m_tempState;
