@@ -50,7 +50,9 @@ public class UIBonusCounterPanel : MonoBehaviour
 	
 	public void SetBonusCounterActive( bool isActive )
 	{
-		if( isActive != gameObject.activeSelf )
+		// A panel still fading out counts as hidden, so showing it again is not skipped.
+		bool isShown = gameObject.activeSelf && gameObject.GetComponent<TweenAlpha>().callWhenFinished != "OnEndOfFadeOut";
+		if( isActive != isShown )
 		{
 			if( !isActive )
 			{

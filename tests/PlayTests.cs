@@ -164,6 +164,12 @@ public class PlayTests
 		Assert.True(board.IsDown && !board.IsTripped());
 		Assert.Equal(1, Gc.BonusCounter);
 		Assert.Equal(score + second, Gc.Score);
+		// Hidden and shown again before its fade-out ends, the counter stays.
+		Hud.SetBonusCounterActive(false);
+		Game.Frames(2);
+		Hud.SetBonusCounterActive(true);
+		Game.Frames(60);
+		Assert.Contains("bonus_counter_panel/label label: +1", Start.Screen());
 	}
 
 	// The duck touches the three pockets one at a time in digit order; returns the number they spell.
@@ -186,7 +192,12 @@ public class PlayTests
 	{
 		EnterTimedTier();
 		Assert.Contains("bonus_timer_panel", Start.Screen());
+		// Hidden and shown again before its fade-out ends, the timer stays.
+		Hud.SetTimerActive(false);
+		Game.Frames(2);
+		Hud.SetTimerActive(true);
 		Game.Frames(120);
+		Assert.Contains("bonus_timer_panel", Start.Screen());
 		Assert.Equal(30f, Hud.m_bonusTimerPanel.Timer);
 		Launch();
 		Game.Frames(60);
