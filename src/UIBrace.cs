@@ -51,6 +51,7 @@ public class UIBrace : MonoBehaviour
 		m_stateMachine = new SimpleStateMachine(null);
 		m_stateMachine.SetState(null);
 		m_lastTime = Time.realtimeSinceStartup;
+		m_endingPosition = transform.localPosition;
 	}
 	
 	private void UpdateSlideDown( float stateTimer )
@@ -60,10 +61,9 @@ public class UIBrace : MonoBehaviour
 		{
 			DrawBrace();
 			
-			// Starts one offset away and eases back to the current position, so the row ends where
-			// it started.
-			m_startingPosition = transform.localPosition + m_iconOffset;
-			m_endingPosition = transform.localPosition;
+			// Starts one offset away and eases back to the rest position kept from Awake, so the row
+			// ends at rest even when it was still sliding.
+			m_startingPosition = m_endingPosition + m_iconOffset;
 		}
 		
 		if( UpdateSliding(stateTimer) ) 
@@ -78,8 +78,7 @@ public class UIBrace : MonoBehaviour
 		{
 			DrawBrace();
 			
-			m_startingPosition = transform.localPosition - m_iconOffset;
-			m_endingPosition = transform.localPosition;
+			m_startingPosition = m_endingPosition - m_iconOffset;
 		}
 		
 		if( UpdateSliding(stateTimer) ) 

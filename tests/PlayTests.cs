@@ -310,12 +310,16 @@ public class PlayTests
 			Assert.NotNull(node.m_duckPhoto.material);
 		}
 		List<Duck> before = new List<Duck>(Gc.m_brace.GetDucks());
+		Vector3 rest = Find("ui_brace").transform.localPosition;
 		Game.Press("Down");
 		List<Duck> down = Gc.m_brace.GetDucks();
 		Assert.Equal(before[0], down[down.Count - 1]);
 		Assert.Equal(before[1], down[0]);
 		Game.Press("Up");
 		Assert.Equal(before, Gc.m_brace.GetDucks());
+		// Up came while the Down slide was still running: the row still slides back to rest.
+		Game.Frames(60);
+		Assert.Equal(rest, Find("ui_brace").transform.localPosition);
 	}
 
 	[Fact]
