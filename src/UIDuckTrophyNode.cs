@@ -114,6 +114,7 @@ public class UIDuckTrophyNode : MonoBehaviour
 			if( m_setNameLabel != null )
 			{
 				m_setNameLabel.text = Singleton<EntityDefine>.Instance.GetLootSetByID( m_trophy.SetID ).Name;
+				m_setNameLabel.gameObject.SetActive(true);
 			}
 			
 			if( m_dateLabel != null )

@@ -298,6 +298,7 @@ public class PlayTests
 		Game.Press("Down");
 		Game.Frames(60);
 		Assert.Contains("UIMenuTrophyRoom", Start.Screen());
+		Assert.Contains("duck_trophy_node(Clone)/set_name label: Gentleman Set", Start.Screen());
 	}
 
 	[Fact]
