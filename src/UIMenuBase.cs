@@ -89,11 +89,11 @@ public class UIMenuBase : MonoBehaviour
 		// check if we can proceed without keeping the button in focus
 		if (!CanProceed())
 		{
+		    // When CanProceed refuses, the new button is switched off and focus goes back to the
+		    // original one, which is switched on last in case it is the same button.
+		    m_currentFocusButton.SwitchState(false);
 		    // set initial button in focus
 			initialButton.SwitchState(true);
-		    // When CanProceed refuses, the new button is switched off and focus goes back to the
-		    // original one.
-		    m_currentFocusButton.SwitchState(false);
 			m_currentFocusButton = initialButton;
 		} 
 		else if (initialButton != m_currentFocusButton)
