@@ -76,9 +76,8 @@ public class UIDuckTrophyNode : MonoBehaviour
 		// Dressing and the photo happen in separate states, so the outfit is applied one frame
 		// before the shot.
 		m_stateMachine.SetState(UpdateInitDuck);
-		// This start time uses level time, but Update measures with real time, so the first step's
-		// time is off.
-		m_lastTime = Time.timeSinceLevelLoad;
+		// Real time, as Update measures it.
+		m_lastTime = Time.realtimeSinceStartup;
 		m_trophy = trophy;
 	}
 

@@ -39,7 +39,7 @@ public class UIMenuMain : UIMenuBase
 		// A fresh machine on every entry drops any pending delete state.
 		m_stateMachine = new SimpleStateMachine( null );
 		m_stateMachine.SetState( null );
-		m_lastTime = Time.timeSinceLevelLoad;
+		m_lastTime = Time.realtimeSinceStartup;
 	}
 
 	private void Update()
