@@ -22,10 +22,12 @@ public class UIBonusTimerPanel : MonoBehaviour
 	private bool		m_alreadyWarned;
 	private float		m_totalTimer;
 	private int			m_lastWarnedSecond;
+	private Color		m_frameColor;
 	
 	public void Awake()
 	{
 		TimerIsRunning = false;
+		m_frameColor = m_timerFrame.color;
 	}
 
 	private void Update()
@@ -102,6 +104,8 @@ public class UIBonusTimerPanel : MonoBehaviour
 				m_lastWarnedSecond = 11;
 				TimerIsRunning = false;
 				gameObject.SetActive( isActive );
+				// After SetActive, so a first activation's Awake has kept the frame's own colour.
+				m_timerFrame.color = m_frameColor;
 				StartFade(true);
 			}
 		}
