@@ -127,10 +127,6 @@ public class DLCBundle<T> : AsyncWork where T : UnityEngine.Object
 			yield break;
 		}
         
-        // The bundle is registered before loading starts, so other loads of the same path share
-        // it.
-        bundle = BundleMgr.Instance.AddBundle(bundlePath);
-
         // Otherwise load it in from the resource folder.
         byte[] data = null;
         // Paths under the resources root come from built-in Resources in the platform folder; all
@@ -171,6 +167,9 @@ public class DLCBundle<T> : AsyncWork where T : UnityEngine.Object
                 }
             }
         }
+        // The bundle is registered once its data is found, before it is created, so other loads
+        // of the same path share it; a failed load leaves no entry behind.
+        bundle = BundleMgr.Instance.AddBundle(bundlePath);
 		AssetBundleCreateRequest  request = AssetBundle.CreateFromMemory( data );
 		while ( ! request.isDone) {
 			yield return null;

@@ -90,6 +90,12 @@ public class DlcTests
 		DLCBundle<TextAsset> hat = FileSystem.Instance.Open<TextAsset>("_bundles/hats.bytes", "hat");
 		DLCBundle<TextAsset> again = FileSystem.Instance.Open<TextAsset>("_bundles/hats.bytes", "hat");
 		Game.Frames(5);
+		// A bundle that is nowhere fails each time it is opened, the second time as the first.
+		FileSystem.Instance.Open<TextAsset>("_bundles/capes.bytes", "cape");
+		Game.Frames(5);
+		DLCBundle<TextAsset> cape = FileSystem.Instance.Open<TextAsset>("_bundles/capes.bytes", "cape");
+		Game.Frames(5);
+		Assert.True(cape.isDone && cape.isFailed);
 		Assert.Equal("Ducks ahoy", news.m_object.m_data["headline"]);
 		Assert.Equal("a top hat", hat.m_object.text);
 		Assert.Equal("a top hat", again.m_object.text);
