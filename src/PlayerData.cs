@@ -29,12 +29,12 @@ public class PlayerProfile
         allDucks.AddRange(MonoSingleton<Pinball.GameController>.Instance.m_brace.GetDucks());
         allDucks.AddRange(MonoSingleton<Pinball.GameController>.Instance.m_playfield.GetDucks());
 
-        // A count mismatch is only logged. The copy below still runs, and it indexes
-        // Brace.m_duckList, which Reset sizes to k_ducksInBraceCount.
+        // A count mismatch is only logged. The copy below still runs, for as many ducks as
+        // Brace.m_duckList has slots (Reset sizes it to k_ducksInBraceCount).
         if (allDucks.Count != Globals.k_ducksInBraceCount)
             UnityEngine.Debug.LogError("duck number to save incorrect, please check: "  + allDucks.Count);
 
-        for (int i = 0; i < allDucks.Count; i++)
+        for (int i = 0; i < allDucks.Count && i < Brace.m_duckList.Count; i++)
         {
             Brace.m_duckList[i] = allDucks[i].Inventory.GetDuckInfo();
         }
