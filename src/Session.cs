@@ -150,14 +150,19 @@ public class Session : MonoSingleton<Session>
 			// we don't have any IDs, request an idPlayers first and also an idGames
 			m_session = postPlayers();
 			// This listener runs after the one that postPlayers added, reads the new player id and
-			// only then asks for a session.
+			// only then asks for a session, or, with a game id given, loads its turns.
 			m_session.m_onFinishListeners += delegate(AsyncWork asyncWork)
 			{
+				var s = getReturnValue(asyncWork as AsyncWWW);
+				m_idplayers = System.Convert.ToInt32(s);
 				if (m_idgames == 0)
 				{
-					var s = getReturnValue(asyncWork as AsyncWWW);
-					m_idplayers = System.Convert.ToInt32(s);
 					m_session = postSessions(m_idplayers);
+				}
+				else
+				{
+					// load the currently active turn
+					m_session = getTurns();
 				}
 			};
 		}
