@@ -149,8 +149,8 @@ public class BasicHTTPClientInterface : MonoBehaviour {
     }
 
     private void startAsyncRequestAndroid() {
-        // The record is put into the query string as it is.
-        string debuggerMessage = recordQueue[0];
+        // The record is escaped for the query string, so its text reaches the server whole.
+        string debuggerMessage = System.Uri.EscapeDataString(recordQueue[0]);
         string method;
 
         if (ApplicationManager.Instance.IsGoogleTV)

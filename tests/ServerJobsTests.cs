@@ -33,6 +33,10 @@ public class ServerJobsTests
 		PlayTier(41);
 		Game.Frames(5);
 		Assert.Equal(1, Records(Game.ServerData, 41));
+		// A record's text reaches the server whole, whatever its characters.
+		BasicHTTPClientInterface.AddRecord("{\"chapterID\":0,\"tierID\":44,\"note\":\"#1 & 2+3\"}");
+		Game.Frames(5);
+		Assert.Contains("\"tierID\":44,\"note\":\"#1 & 2+3\"}", File.ReadAllText(Path.Combine(Game.ServerData, "telemetry.log")));
 
 		// Chapter 2's one tier is posted when Next Chapter loads the next level.
 		LevelTests.Enter(2, p => Singleton<SaveLoadManager>.Instance.PurchaseAcceptanceCount = 1);
