@@ -45,16 +45,14 @@ public abstract class IJSONDocument
 		if (val == string.Empty)
 			return string.Empty;
 
-		// Values are written without escaping, so a quote or backslash in val yields invalid JSON.
-		return indent + "\"" + key + "\": \"" + val + "\",\n";
+		// Values are written as JSON strings, so a quote or backslash in val is escaped.
+		return indent + "\"" + key + "\": " + MiniJSON.jsonEncode(val) + ",\n";
 	}
 
 	public static string StringifyArrayValue(string indent, string val)
 	{
-		if (val == string.Empty)
-			return string.Empty;
-
-		return indent + "\"" + val + "\",\n";
+		// Every item is written, an empty one too, so indexes stay aligned with the source array.
+		return indent + MiniJSON.jsonEncode(val) + ",\n";
 	}
 }
 

@@ -103,6 +103,22 @@ public class ServerJobsTests
 		Game.ToSaveSlots();
 		Assert.Equal("Chapter 1", L8N.Get("chapter_name_1"));
 		Assert.Contains("Chapter 1", File.ReadAllText(Path.Combine(data, "_json", "l8n.txt")));
+
+		// The cache reads back as downloaded: an empty translation keeps its place, quotes and backslashes their text.
+		string served = Path.Combine(Game.ServerData, "text.json");
+		File.WriteAllText(served, "{\"lang\": [\"SKIP\", \"SKIP\", \"a\", \"b\"], \"en\": [\"English\", \"en\", \"\", \"Say \\\"quack\\\" \\\\o/\"]}");
+		try
+		{
+			data = Game.Boot();
+			Game.ToSaveSlots();
+		}
+		finally
+		{
+			File.Delete(served);
+		}
+		Game.Boot(data);
+		Game.ToSaveSlots();
+		Assert.Equal("Say \"quack\" \\o/", L8N.Get("b"));
 	}
 
 	[Fact]
