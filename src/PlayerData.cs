@@ -42,10 +42,10 @@ public class PlayerProfile
 
     public void UnlockChapter(int chapterIndex)
     {
-        // The chapter index is zero-based, and the chapter after it is looked up at index + 1 in
-        // both calls. Unlocking chapter 0 opens the next chapter.
+        // The chapter index is zero-based, and the chapter after it is looked up at index + 1; its
+        // progress is then found by that chapter's ID. Unlocking chapter 0 opens the next chapter.
         m_currentChapterID = Singleton<EntityDefine>.Instance.GetChapterByIndex(chapterIndex + 1).ChapterID;
-        PlayerChapterProgress pData = CurrentLevelProgress.GetChapterProgressByID(chapterIndex + 1);
+        PlayerChapterProgress pData = CurrentLevelProgress.GetChapterProgressByID(m_currentChapterID);
 
         if (pData != null)
         {
