@@ -17,9 +17,10 @@ public class LSMGuid
         m_GuidString = m_Guid.ToString();
     }
 
+    // The engine saves only the string, so the id is read back from it.
     public Guid guid
     {
-        get { return m_Guid; }
+        get { return new Guid(m_GuidString); }
     }
 
     public string guidStr
