@@ -70,9 +70,9 @@ public class PrefabLimitation : MonoBase {
             foreach (var file in files)
             {
                 sb.Remove(0, sb.Length);
-                // Copies keep only the immediate parent folder's name, so prefabs with the same
-                // name from different folders overwrite each other.
-                sb.Append(ResourceFolder).Append(file.Directory.Name).Append("/");
+                // Copies keep their folders from the test folder's own name down, e.g.
+                // "_pinball/sub/", so loading the test folder's last segment finds nested ones too.
+                sb.Append(ResourceFolder).Append(file.DirectoryName.Substring(targetDir.Parent.FullName.Length + 1)).Append("/");
 
                 if (!Directory.Exists(sb.ToString()))
                     Directory.CreateDirectory(sb.ToString());
