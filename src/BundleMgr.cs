@@ -72,7 +72,8 @@ public class BundleMgr : Singleton<BundleMgr> {
 		int index = path.IndexOf(RESOURCE_DIR);
 		string basePath = string.Empty;
 		if ( index > 0 ) {
-			basePath = System.IO.Path.GetDirectoryName(path.Substring(index+RESOURCE_DIR.Length))+"/";
+			string subPath = System.IO.Path.GetDirectoryName(path.Substring(index+RESOURCE_DIR.Length));
+			basePath = subPath+(subPath == string.Empty ? string.Empty : "/");
 		} else {
 			string dirPath = System.IO.Path.GetDirectoryName(path);
 			basePath = dirPath+(dirPath == string.Empty ? string.Empty : "/");
@@ -103,7 +104,8 @@ public class BundleMgr : Singleton<BundleMgr> {
         if ( index > 0 ) {
 			path = path.Substring(index+RESOURCE_DIR.Length);
 		}
-		return System.IO.Path.GetDirectoryName(path) + "/" 
+		string dirPath = System.IO.Path.GetDirectoryName(path);
+		return dirPath + (dirPath == string.Empty ? string.Empty : "/") 
 		+ System.IO.Path.GetFileNameWithoutExtension(path);
     }
 }
