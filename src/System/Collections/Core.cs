@@ -119,7 +119,7 @@ public static class DebugExt
 	[System.Diagnostics.Conditional("DEBUG")]
 	public static void Log(string msg)
 	{
-		if (!Application.isEditor && Verbose >= 2)
+		if (Application.isEditor && Verbose >= 2)
 		{
 			Debug.Log("[UNKNOWN] : " + msg);
 		}
