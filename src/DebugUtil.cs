@@ -140,6 +140,7 @@ public class DebugUtil
         Globals.Instance.StartCoroutine(DebugUtil.CoCroppedScreenShot((texShot) =>
         {
             SaveAsPNG(texShot, "screenshot.png");
+            UnityEngine.Object.Destroy(texShot);
         }));
     }
     #endregion
