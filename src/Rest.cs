@@ -121,8 +121,8 @@ public class Rest
 	
 	public static WWW Post(string url, string data, ContentType contentType)
 	{
-		// ASCII encoding turns every non-ASCII character in the body into '?'.
-		byte[] bodyRaw  = Encoding.ASCII.GetBytes(data);
+		// The body is sent as UTF-8, so non-ASCII characters survive.
+		byte[] bodyRaw  = Encoding.UTF8.GetBytes(data);
 		
 		WWWForm form = new WWWForm();
 		Hashtable headers = form.headers;
@@ -145,7 +145,7 @@ public class Rest
 		
 		Hashtable	headers = PostAuthHeaders(username, password, ContentType.JSON, form);
 		
-		byte[]	bodyRaw  = Encoding.ASCII.GetBytes(data);
+		byte[]	bodyRaw  = Encoding.UTF8.GetBytes(data);
 		
 		WWW postWWW = new WWW(url, bodyRaw, headers);
 		
