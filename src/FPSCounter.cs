@@ -30,14 +30,14 @@ public class FPSCounter : MonoSingleton<FPSCounter>
 		m_label = gameObject.GetComponent<UILabel>();
 
 		// The counter starts hidden and ToggleActive shows it. The label is cached first, because
-		// Start and Update do not run until the object is active.
+		// OnEnable and Update do not run until the object is active.
 		gameObject.SetActive(false);
 	}
 
 	// Use this for initialization
-	private void Start()
+	private void OnEnable()
 	{
-		// The first readout comes a quarter second after Start.
+		// The first readout comes a quarter second after the counter is shown.
 		m_nextUpdateTime = Time.time + (1f / k_updateRate);
 		m_frameCount = 0f;
 		m_counts = 0f;
