@@ -33,6 +33,10 @@ public class ServerJobsTests
 		PlayTier(41);
 		Game.Frames(5);
 		Assert.Equal(1, Records(Game.ServerData, 41));
+		// A record's text reaches the server whole, whatever its characters.
+		BasicHTTPClientInterface.AddRecord("{\"chapterID\":0,\"tierID\":44,\"note\":\"#1 & 2+3\"}");
+		Game.Frames(5);
+		Assert.Contains("\"tierID\":44,\"note\":\"#1 & 2+3\"}", File.ReadAllText(Path.Combine(Game.ServerData, "telemetry.log")));
 
 		// Chapter 2's one tier is posted when Next Chapter loads the next level.
 		LevelTests.Enter(2, p => Singleton<SaveLoadManager>.Instance.PurchaseAcceptanceCount = 1);
@@ -99,6 +103,22 @@ public class ServerJobsTests
 		Game.ToSaveSlots();
 		Assert.Equal("Chapter 1", L8N.Get("chapter_name_1"));
 		Assert.Contains("Chapter 1", File.ReadAllText(Path.Combine(data, "_json", "l8n.txt")));
+
+		// The cache reads back as downloaded: an empty translation keeps its place, quotes and backslashes their text.
+		string served = Path.Combine(Game.ServerData, "text.json");
+		File.WriteAllText(served, "{\"lang\": [\"SKIP\", \"SKIP\", \"a\", \"b\"], \"en\": [\"English\", \"en\", \"\", \"Say \\\"quack\\\" \\\\o/\"]}");
+		try
+		{
+			data = Game.Boot();
+			Game.ToSaveSlots();
+		}
+		finally
+		{
+			File.Delete(served);
+		}
+		Game.Boot(data);
+		Game.ToSaveSlots();
+		Assert.Equal("Say \"quack\" \\o/", L8N.Get("b"));
 	}
 
 	[Fact]
