@@ -219,7 +219,7 @@ public class Server
 
     private Response Telemetry(Request req)
     {
-        // The client puts the JSON into the query as it is, so everything after "data=" is the record.
+        // The client escapes the JSON into the query, so everything after "data=" is the record.
         string query = req.m_query;
         int at = query.StartsWith("data=") ? 0 : query.IndexOf("&data=");
         if (at < 0) return Text(400, "missing data", "telemetry without data=");
