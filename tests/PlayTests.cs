@@ -305,6 +305,18 @@ public class PlayTests
 		Assert.Equal(before[1], down[0]);
 		Game.Press("Up");
 		Assert.Equal(before, Gc.m_brace.GetDucks());
+
+		// With every duck launched out of it (a tier that lets all of them on the pond), Down and Up
+		// leave the empty brace as it is.
+		Gc.GetComponent<TierController>().CurrentTier.m_mostDucksOnThePond = 5;
+		for (int i = 0; i < 5 && Gc.m_brace.GetDuckCount() > 0; i++)
+		{
+			Until(() => Gc.m_launcher.GetDucks().Count == 1, 300);
+			Launch();
+		}
+		Game.Press("Down");
+		Game.Press("Up");
+		Assert.Equal(0, Gc.m_brace.GetDuckCount());
 	}
 
 	[Fact]

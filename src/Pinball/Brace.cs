@@ -59,8 +59,11 @@ namespace Pinball
 
         public void RotateDucksDown()
         {
-            // Rotating down moves the head duck to the tail. On an empty brace the null duck would
-            // reach TakeADuck.
+            // Rotating down moves the head duck to the tail. An empty brace is left as it is.
+            if (GetDuckCount() == 0)
+            {
+                return;
+            }
             Duck tailDuck = base.GiveADuck(transform);
             TakeADuck(tailDuck);
             BraceChangeFlag = ChangeType.ROTATE_DOWN;
@@ -69,7 +72,11 @@ namespace Pinball
 
         public void RotateDucksUp()
         {
-            // Rotating up moves the tail duck to the front.
+            // Rotating up moves the tail duck to the front. An empty brace is left as it is.
+            if (GetDuckCount() == 0)
+            {
+                return;
+            }
             Duck tailDuck = GiveADuckAtPosition(transform, GetDuckCount() - 1);
             TakeADuckAtPosition(tailDuck, 0);
             BraceChangeFlag = ChangeType.ROTATE_UP;
