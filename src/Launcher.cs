@@ -742,14 +742,14 @@ public class Launcher : DuckKeeperBase
     public override Duck GiveADuck(Transform newParent)
     {
         // The launched duck comes first; the duck on the ramp is handed out only if there is no
-        // launched duck.
+        // launched duck, and otherwise stays on the ramp.
         Duck duck = m_oldDuck;
         if (duck == null)
         {
             duck = m_duck;
+            m_duck = null;
         }
         m_oldDuck = null;
-        m_duck = null;
 
         return duck;
     }
