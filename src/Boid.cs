@@ -92,8 +92,8 @@ public class Boid : MonoBehaviour
 
         if (Swarm.GetInstance().avoidWalls)
         {
-            // Each wall pushes away with inverse-square distance weighting, times 5. At zero
-            // distance the weight divides by zero and gives NaN, which the checks log.
+            // Each wall pushes away with inverse-square distance weighting, times 5. A boid on a
+            // wall, where the wrap puts it, gets no push from that wall.
             acc = acc + avoid(new Vector3(pos.x, heightH, pos.z), true) * 5;
             checkForNan(acc);
             acc = acc + avoid(new Vector3(pos.x, heightL, pos.z), true) * 5;
@@ -225,7 +225,9 @@ public class Boid : MonoBehaviour
         if (weight)
         {
             float d = Vector3.Distance(pos, target);
-            steer *= 1.0f / (d * d);
+            // d > 0 skips a target at the boid's own position, where steer is zero anyway.
+            if (d > 0)
+                steer *= 1.0f / (d * d);
         }
 
         return steer;

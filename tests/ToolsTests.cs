@@ -224,6 +224,10 @@ public class ToolsTests
 		Assert.NotEqual(before, ((Boid)boids[0]).transform.position);
 		Assert.All(boids, b => Assert.InRange(((Boid)b).transform.position.x, -8f, 8f));
 		Assert.All(boids, b => Assert.InRange(((Boid)b).transform.position.z, 3f, 24f));
+		// A fish wrapped onto a wall (x = 0) swims on.
+		((Boid)boids[0]).pos.x = 0f;
+		Game.Frames(10);
+		Assert.InRange(((Boid)boids[0]).transform.position.x, -8f, 8f);
 	}
 
 	// Clicks a debug menu or smoke test window button, as `click <text>` does.
