@@ -77,13 +77,13 @@ public class PinballTests
 	public void TriggerTripsItsPieceWhenADuckStaysOnItsChildColliderFromTheFront()
 	{
 		NewTier();
-		PinballGameObject target = Piece("target"), back = Piece("back");
+		PinballGameObject target = Piece("target"), back = Piece("back"), exit = Piece("exit");
 		GameObject duck = new GameObject("duck");
 		duck.tag = "Duck";
 		duck.AddComponent<SphereCollider>();
 		GameObject stranger = new GameObject("stone");
 		stranger.AddComponent<SphereCollider>();
-		foreach (PinballGameObject piece in new[] { target, back })
+		foreach (PinballGameObject piece in new[] { target, back, exit })
 		{
 			GameObject body = new GameObject("body");
 			body.AddComponent<BoxCollider>();
@@ -91,6 +91,7 @@ public class PinballTests
 			Trigger trigger = piece.gameObject.AddComponent<Trigger>();
 			trigger.m_minContactTime = 0.5f;
 			trigger.m_facingSideOnly = piece == back;
+			trigger.m_type = piece == exit ? Trigger.triggerType.EXIT : Trigger.triggerType.ENTRY;
 		}
 		InitTier();
 		duck.transform.position = new Vector3(0f, 0f, -1f);
@@ -109,6 +110,16 @@ public class PinballTests
 		duck.transform.position = new Vector3(0f, 0f, 1f);
 		Hold(duck, backBody, 40);
 		Assert.True(back.IsDown && back.IsTripped());
+
+		// An exit trigger trips once the duck has stayed out for the contact time, not when it
+		// comes back in before that.
+		GameObject exitBody = exit.transform.Find("body").gameObject;
+		Hold(duck, exitBody, 5);
+		Game.Frames(25);
+		Hold(duck, exitBody, 40);
+		Assert.True(exit.IsUp);
+		Game.Frames(60);
+		Assert.True(exit.IsDown && exit.IsTripped());
 	}
 
 	// What physics reports each frame while the two stay in contact.

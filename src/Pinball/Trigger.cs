@@ -70,7 +70,7 @@ namespace Pinball
                 if (! m_isDeadRecord)
                 {
                     // The arm time is set once. ENTRY measures from first contact, and EXIT from
-                    // the first frame outside.
+                    // the first frame outside; an EXIT collider back inside clears it.
                     if (m_armTime == 0.0f)
                     {
                         if (IsWithinTrigger)
@@ -84,6 +84,10 @@ namespace Pinball
                         {
                             m_armTime = Time.time + m_parent.m_minContactTime;
                         }
+                    }
+                    else if (IsWithinTrigger && m_parent.m_type == triggerType.EXIT)
+                    {
+                        m_armTime = 0.0f;
                     }
 
                     if (m_armTime != 0.0f && m_armTime <= Time.time)
