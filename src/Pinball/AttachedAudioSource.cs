@@ -78,8 +78,11 @@ namespace Pinball {
 						m_lastClip = clipType;
 					}
 					// Counted even when the record has no clip, so PlayCount tracks requests
-					// rather than audible plays.
-					soundRecord.PlayCount++;
+					// rather than audible plays; without a record there is nothing to count.
+					if( soundRecord != null )
+					{
+						soundRecord.PlayCount++;
+					}
 				}
 			}
 		}
