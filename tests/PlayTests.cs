@@ -326,6 +326,13 @@ public class PlayTests
 		AudioSource[] music = Find("game_controller").GetComponentsInChildren<AudioSource>();
 		AudioSource main = Array.Find(music, s => s.isPlaying && s.clip.name.Contains("MAIN_THEME_MUSIC"));
 		Assert.NotNull(main);
+		// A voice clip shorter than the 0.7 s duck-in lowers the music and gives it back in full.
+		MonoSingleton<AudioManager>.Instance.m_soundDictionary.GetRecordFromClipType(SoundDictionary.ClipType.VALHALLA).m_clip = new AudioClip { length = 0.5f };
+		Gc.DuckMusicForClip(SoundDictionary.ClipType.VALHALLA);
+		Game.Frames(10);
+		Assert.True(main.volume < 1f);
+		Game.Frames(60);
+		Assert.Equal(1f, main.volume);
 		int effects = MonoSingleton<VfxPlayer>.Instance.transform.childCount;
 		Launch();
 		Game.Frames(30);

@@ -251,6 +251,12 @@ namespace Pinball {
 						m_audioSource.volume = 0;
 						m_audioSource.Pause();
 					}
+					// The step that ends the duck gives the full volume back, also when a clip
+					// shorter than the duck-in ends it before the duck-out.
+					if( IsDucking() == false )
+					{
+						m_audioSource.volume = m_fullVolume;
+					}
 				}
 			}
 		}
