@@ -9,9 +9,11 @@ public class DuckPhotoBooth : MonoSingleton<DuckPhotoBooth> {
         // Render camera buffer to texture
         if (targetTexture != null && m_camera != null)
         {
-            // The parent and active state are saved so the duck goes back where it was after the
-            // shot.
+            // The parent, pose and active state are saved so the duck goes back where it was after
+            // the shot.
             Transform parent = duck.transform.parent;
+            Vector3 position = duck.transform.localPosition;
+            Quaternion rotation = duck.transform.localRotation;
             bool isActive = duck.transform.gameObject.activeSelf;
 
             // The duck is moved to the booth's origin and shown so the booth camera frames it.
@@ -26,6 +28,8 @@ public class DuckPhotoBooth : MonoSingleton<DuckPhotoBooth> {
             m_camera.targetTexture = null;
 
             duck.transform.parent = parent;
+            duck.transform.localPosition = position;
+            duck.transform.localRotation = rotation;
             duck.transform.gameObject.SetActive(isActive);
         }
 	}

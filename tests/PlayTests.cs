@@ -305,6 +305,11 @@ public class PlayTests
 		Assert.Equal(before[1], down[0]);
 		Game.Press("Up");
 		Assert.Equal(before, Gc.m_brace.GetDucks());
+		// Retaken photos leave each duck where it sits in the brace.
+		List<Vector3> at = before.ConvertAll(d => d.transform.localPosition);
+		before.ForEach(d => d.DuckPhoto.IsDirty = true);
+		Game.Press("Down");
+		Assert.Equal(at, before.ConvertAll(d => d.transform.localPosition));
 
 		// With every duck launched out of it (a tier that lets all of them on the pond), Down and Up
 		// leave the empty brace as it is.
