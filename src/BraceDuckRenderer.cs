@@ -21,9 +21,11 @@ public class BraceDuckRenderer : MonoBehaviour {
 
 	public Texture2D TakeAPhoto2 (RenderTexture targetTexture)
 	{
+		// The camera's own target comes back after this render, for TakeAPhoto to read.
+		RenderTexture ownTexture = m_camera.targetTexture;
 		m_camera.targetTexture = targetTexture;
 		m_camera.Render();
-		m_camera.targetTexture = null;
+		m_camera.targetTexture = ownTexture;
 
 		return null;
 	}
