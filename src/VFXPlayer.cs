@@ -21,7 +21,7 @@ public class VfxPlayer : MonoSingleton<VfxPlayer>
 
     /// <summary>
     /// Without a parent, effects go under this player and the position and rotation are always
-    /// applied locally.
+    /// applied locally; under a given parent, offsetLocal false applies them in world space.
     /// </summary>
     public void Play(string vfx_name, Vector3 position, Quaternion rotation, Transform parent = null, bool offsetLocal = true)
     {
@@ -42,6 +42,11 @@ public class VfxPlayer : MonoSingleton<VfxPlayer>
             {
                 parGo.transform.localPosition = position;
                 parGo.transform.localRotation = rotation; 
+            }
+            else
+            {
+                parGo.transform.position = position;
+                parGo.transform.rotation = rotation;
             }
             
             par.PlayAll();

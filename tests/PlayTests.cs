@@ -344,6 +344,10 @@ public class PlayTests
 		Assert.Contains(music, s => s.isPlaying && s.clip.name.Contains("BONUS_ROUND_MUSIC"));
 		Assert.True(main.volume < 1f);
 		Assert.True(MonoSingleton<VfxPlayer>.Instance.transform.childCount > effects);
+		// Under a parent, without a local offset, an effect takes the world position given.
+		Transform brace = Find("brace").transform;
+		MonoSingleton<VfxPlayer>.Instance.Play("launch_duck1", new Vector3(1f, 2f, 3f), Quaternion.identity, brace, false);
+		Assert.Equal(new Vector3(1f, 2f, 3f), brace.Find("VFX_launch_duck1").position);
 	}
 
 	[Fact]
