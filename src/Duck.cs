@@ -91,9 +91,10 @@ public class Duck : MonoBehaviour
 		this.m_rearBuoy = base.transform.FindChild("Buoy_Rear");
 		this.m_buoys.Add(this.m_rearBuoy);
 		// A duck created with a parent, such as one placed on the launcher, starts idle instead of
-		// flying.
+		// flying; a flying one starts with a full watchdog.
 		if (base.transform.parent == null)
 		{
+			this.ResetWatchDog();
 			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateFlying));
 		}
 		else
