@@ -116,8 +116,8 @@ namespace Pinball
             }
             else
             {
-                // Only a non-zero score is sent out. -1 marks it as already sent.
-                if (Score != 0)
+                // Only a score above zero is sent out. -1 marks it as already sent.
+                if (Score > 0)
                 {
                     MonoSingleton<UIFlyingNodeController>.Instance.AddToScore(Score, m_flyNodeStartPoint.transform, m_flyNodeType);
                     Score = -1;
