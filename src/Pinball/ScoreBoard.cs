@@ -5,8 +5,8 @@ namespace Pinball
 {
 	/// <summary>
 	/// Deals one digit to each pocket. After three pocket trips it awards a bonus when the score,
-	/// read in trip order, matches the dealt digits sorted ascending, for example 1, 2, 3 giving
-	/// 123. Otherwise it drops disarmed, with no trip.
+	/// read in trip order, is the largest number the dealt digits make, for example 3, 2, 1 giving
+	/// 321. Otherwise it drops disarmed, with no trip.
 	/// </summary>
 	public class ScoreBoard : PinballComponent
 	{
