@@ -325,15 +325,14 @@ public class Boid : MonoBehaviour
             }
         }
 
-        // With no neighbours posSum stays zero, so the steer points toward the origin, still
-        // clamped to maxSteerForce.
+        // Steers toward the neighbours' average position, clamped to maxSteerForce. With no
+        // neighbours the result stays zero.
         if (count > 0)
         {
             posSum /= count;
+            steer = posSum - pos;
+            steer = Vector3.ClampMagnitude(steer, Swarm.GetInstance().maxSteerForce);
         }
-
-        steer = posSum - pos;
-        steer = Vector3.ClampMagnitude(steer, Swarm.GetInstance().maxSteerForce);
 
         return steer;
     }
