@@ -240,6 +240,7 @@ public class Duck : MonoBehaviour
 		this.ApplyGravity();
 		if (!this.IsInWater)
 		{
+			this.HandleWaterExit();
 			if (this.IsOnSlide)
 			{
 				this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateSliding));
