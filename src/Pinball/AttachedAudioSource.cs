@@ -270,9 +270,12 @@ namespace Pinball {
 			if( m_volumeDucker == null)
 			{
 				SoundDictionaryRecord soundRecord = GetSoundRecordFromDictionary( clipType ); 
-				// The duck lasts for the catalogued clip's length; the record and its clip must
-				// both exist here.
-				m_volumeDucker = new VolumeDucker( MyAudioSource, soundRecord.m_clip.length );
+				// The duck lasts for the catalogued clip's length, and a record's clip must exist
+				// here; as in Play, a clip type without a record does nothing.
+				if( soundRecord != null )
+				{
+					m_volumeDucker = new VolumeDucker( MyAudioSource, soundRecord.m_clip.length );
+				}
 			}
 		}
 
