@@ -321,6 +321,23 @@ public class PlayTests
 		// Up came while the Down slide was still running: the row still slides back to rest.
 		Game.Frames(60);
 		Assert.Equal(rest, Find("ui_brace").transform.localPosition);
+		// Retaken photos leave each duck where it sits in the brace.
+		List<Vector3> at = before.ConvertAll(d => d.transform.localPosition);
+		before.ForEach(d => d.DuckPhoto.IsDirty = true);
+		Game.Press("Down");
+		Assert.Equal(at, before.ConvertAll(d => d.transform.localPosition));
+
+		// With every duck launched out of it (a tier that lets all of them on the pond), Down and Up
+		// leave the empty brace as it is.
+		Gc.GetComponent<TierController>().CurrentTier.m_mostDucksOnThePond = 5;
+		for (int i = 0; i < 5 && Gc.m_brace.GetDuckCount() > 0; i++)
+		{
+			Until(() => Gc.m_launcher.GetDucks().Count == 1, 300);
+			Launch();
+		}
+		Game.Press("Down");
+		Game.Press("Up");
+		Assert.Equal(0, Gc.m_brace.GetDuckCount());
 	}
 
 	[Fact]
@@ -330,12 +347,23 @@ public class PlayTests
 		AudioSource[] music = Find("game_controller").GetComponentsInChildren<AudioSource>();
 		AudioSource main = Array.Find(music, s => s.isPlaying && s.clip.name.Contains("MAIN_THEME_MUSIC"));
 		Assert.NotNull(main);
+		// A voice clip shorter than the 0.7 s duck-in lowers the music and gives it back in full.
+		MonoSingleton<AudioManager>.Instance.m_soundDictionary.GetRecordFromClipType(SoundDictionary.ClipType.VALHALLA).m_clip = new AudioClip { length = 0.5f };
+		Gc.DuckMusicForClip(SoundDictionary.ClipType.VALHALLA);
+		Game.Frames(10);
+		Assert.True(main.volume < 1f);
+		Game.Frames(60);
+		Assert.Equal(1f, main.volume);
 		int effects = MonoSingleton<VfxPlayer>.Instance.transform.childCount;
 		Launch();
 		Game.Frames(30);
 		Assert.Contains(music, s => s.isPlaying && s.clip.name.Contains("BONUS_ROUND_MUSIC"));
 		Assert.True(main.volume < 1f);
 		Assert.True(MonoSingleton<VfxPlayer>.Instance.transform.childCount > effects);
+		// Under a parent, without a local offset, an effect takes the world position given.
+		Transform brace = Find("brace").transform;
+		MonoSingleton<VfxPlayer>.Instance.Play("launch_duck1", new Vector3(1f, 2f, 3f), Quaternion.identity, brace, false);
+		Assert.Equal(new Vector3(1f, 2f, 3f), brace.Find("VFX_launch_duck1").position);
 	}
 
 	[Fact]

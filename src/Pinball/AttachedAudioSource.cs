@@ -78,8 +78,11 @@ namespace Pinball {
 						m_lastClip = clipType;
 					}
 					// Counted even when the record has no clip, so PlayCount tracks requests
-					// rather than audible plays.
-					soundRecord.PlayCount++;
+					// rather than audible plays; without a record there is nothing to count.
+					if( soundRecord != null )
+					{
+						soundRecord.PlayCount++;
+					}
 				}
 			}
 		}
@@ -248,6 +251,12 @@ namespace Pinball {
 						m_audioSource.volume = 0;
 						m_audioSource.Pause();
 					}
+					// The step that ends the duck gives the full volume back, also when a clip
+					// shorter than the duck-in ends it before the duck-out.
+					if( IsDucking() == false )
+					{
+						m_audioSource.volume = m_fullVolume;
+					}
 				}
 			}
 		}
@@ -261,9 +270,12 @@ namespace Pinball {
 			if( m_volumeDucker == null)
 			{
 				SoundDictionaryRecord soundRecord = GetSoundRecordFromDictionary( clipType ); 
-				// The duck lasts for the catalogued clip's length; the record and its clip must
-				// both exist here.
-				m_volumeDucker = new VolumeDucker( MyAudioSource, soundRecord.m_clip.length );
+				// The duck lasts for the catalogued clip's length, and a record's clip must exist
+				// here; as in Play, a clip type without a record does nothing.
+				if( soundRecord != null )
+				{
+					m_volumeDucker = new VolumeDucker( MyAudioSource, soundRecord.m_clip.length );
+				}
 			}
 		}
 
