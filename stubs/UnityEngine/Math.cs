@@ -77,7 +77,7 @@ namespace UnityEngine
 				float ex, ey, ez;
 				if (Math.Abs(sinx) > 0.9999f)
 				{
-					ex = (float)Math.Sign(sinx) * 90f;
+					ex = Math.Sign(sinx) * 90f;
 					ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z)) * Mathf.Rad2Deg;
 					ez = 0f;
 				}
