@@ -156,7 +156,7 @@ public class UIMenuMain : UIMenuBase
 		{
 			// Buttons map to profile slots by list order; a null profile draws as empty.
 			PlayerProfile profile = Singleton<SaveLoadManager>.Instance.GetPlayerProfile( buttonIndex );
-			UIProfileWidget profileWidget = ( button.ButtonWidget as UIProfileWidget ) as UIProfileWidget;
+			UIProfileWidget profileWidget = button.ButtonWidget as UIProfileWidget;
 			profileWidget.Init();
 			profileWidget.Draw( profile );
 			button.SetEnabled( true, true );
