@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 using Pinball;
 using Utility;
 
@@ -23,8 +22,6 @@ public class UIButtonController : MonoBase
     public bool     IsSelected {get; private set;}
     
     private UIButtonMessage m_buttonMsg = null;
-
-    private static Dictionary<string, int> dn;
     
     public UIButtonDisplayWidget ButtonWidget {
         get { return m_buttonWidget; } 
