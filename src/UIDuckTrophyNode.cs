@@ -107,7 +107,6 @@ public class UIDuckTrophyNode : MonoBehaviour
 		if( m_trophy != null )
 		{
 			Duck duckToShoot = MonoSingleton<UIMenuBraceController>.Instance.m_brace.GetDuckWithID(0);
-			duckToShoot = MonoSingleton<UIMenuBraceController>.Instance.m_brace.GetDuckWithID(0);
 			TakePhoto( duckToShoot );
 			
 			if( m_setNameLabel != null )
