@@ -20,7 +20,7 @@ public class UILootInfoPanel : MonoBehaviour
 		public UISprite m_lootIcon;
 	}
 	
-	public UILootInfoPanel.LootSubPanel[] m_subPanels;
+	public LootSubPanel[] m_subPanels;
 	
 	/// <summary>
 	/// Needs at least two sub panels and a non-null lootD1.
@@ -39,7 +39,7 @@ public class UILootInfoPanel : MonoBehaviour
 		StartAnimations(transform);
 	}
 	
-	private void ShowPanel(UILootInfoPanel.LootSubPanel subPanel, LootDefine lootD)
+	private void ShowPanel(LootSubPanel subPanel, LootDefine lootD)
 	{
 		subPanel.m_lootName.text = lootD.Name;
 		subPanel.m_setName.text = Singleton<EntityDefine>.Instance.GetLootSetByID(lootD.m_setID).Name;
