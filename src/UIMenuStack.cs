@@ -16,8 +16,7 @@ public class UIMenuStack : MonoSingleton<UIMenuStack>
         m_menuStack.Add( menu_name );
         // Every push spawns a fresh instance from ObjectCacheManager; nothing is reused from the
         // stack.
-        UIMenuBase menu = GetMenu( menu_name ) ; 
-        return menu;
+        return GetMenu( menu_name );
     }
 
     public UIMenuBase PopMenu()
@@ -33,9 +32,7 @@ public class UIMenuStack : MonoSingleton<UIMenuStack>
         if( index == -1 )
             return null;
 			
-		UIMenuBase menu = ObjectCacheManager.Spawn<UIMenuBase>(UIMenuController.Instance.m_menuList[index], Vector3.zero, Quaternion.identity);
-		
-        return menu;
+		return ObjectCacheManager.Spawn<UIMenuBase>(UIMenuController.Instance.m_menuList[index], Vector3.zero, Quaternion.identity);
     }
     
     public UIMenuBase GetTopMenu()
