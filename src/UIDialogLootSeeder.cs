@@ -175,20 +175,20 @@ public class UIDialogLootSeeder : UIDialogBase
 
     void UpdateSpin2(float stateTime)
     {
-        // isDoneSpining becomes true as soon as any chest reports IsSpinning. The state advances
+        // isStillSpinning becomes true as soon as any chest reports IsSpinning. The state advances
         // only when none do, then waits k_delayAfterSpin before reopening.
-        bool isDoneSpining = false;
+        bool isStillSpinning = false;
         for (int i = 0; i < GetBoxCount(); i++) 
         {
             UILootChestNode chest = GetLootBoxWithIndex(i);
             if(chest.IsSpinning == true)
             {
-                isDoneSpining = true;
+                isStillSpinning = true;
                 break;
             }
         }
 
-        if (isDoneSpining == false)
+        if (isStillSpinning == false)
         {
             m_stateMachine.SetState(UpdateSpin3);
         }
