@@ -67,10 +67,10 @@ public class InputRecorder:ScriptableObject{
 
     private void Awake()
     {
-        InputRecorderLayer l = new InputRecorderLayer(this);
+        InputRecorderLayer layer = new InputRecorderLayer(this);
 
         m_manager = InputManager.Instance;
-        InputManager.AddLayer(l);
+        InputManager.AddLayer(layer);
     }
 
     #region property

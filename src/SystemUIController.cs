@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class SystemUIController : MonoBase
 {
-    private static AndroidJavaObject cv;
+    private static AndroidJavaObject m_decorView;
     public static void Run()
     {
-        if (cv != null)
+        if (m_decorView != null)
         {
-            cv.Call("setSystemUiVisibility", 2);
+            m_decorView.Call("setSystemUiVisibility", 2);
         }
     }
 
@@ -18,12 +18,12 @@ public class SystemUIController : MonoBase
             var unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             var activity = unity.GetStatic<AndroidJavaObject>("currentActivity");
             var window = activity.Call<AndroidJavaObject>("getWindow");
-            cv = window.Call<AndroidJavaObject>("getDecorView");
+            m_decorView = window.Call<AndroidJavaObject>("getDecorView");
 
             // View calls must run on the Android UI thread, so Run is posted there instead of
             // called directly.
-            var p = new AndroidJavaRunnable(Run);
-            activity.Call("runOnUiThread", p);
+            var runnable = new AndroidJavaRunnable(Run);
+            activity.Call("runOnUiThread", runnable);
         }
     }
 

@@ -192,8 +192,8 @@ public class UIFadingController : MonoBehaviour {
     /// <summary>
     /// Play resumes the state kept by Pause, or FadeIn after Reset.
     /// </summary>
-    public void Play(bool isAwalyShowing = false) {
-        m_isAlwaysShowing = isAwalyShowing;
+    public void Play(bool isAlwaysShowing = false) {
+        m_isAlwaysShowing = isAlwaysShowing;
         m_currentState = m_tempState;
     }
 	
@@ -209,15 +209,15 @@ public class UIFadingController : MonoBehaviour {
 	}
 
     // This function is used to make a new UI system for dialog. We need to copy the current states of the existing one.
-    public void CopyState(UIFadingController obj) {
-        m_currentState = obj.m_currentState;
-        SetColor(obj.GetColor());
-        m_showingTime = obj.m_showingTime;
-        m_isAlwaysShowing = obj.m_isAlwaysShowing;
-        m_tempState = obj.m_tempState;
-        m_isAuto = obj.m_isAuto;
-        m_isIncoming = obj.m_isIncoming;
-        m_isFlickering = obj.m_isFlickering;
-        m_lastingTime = obj.m_lastingTime;
+    public void CopyState(UIFadingController source) {
+        m_currentState = source.m_currentState;
+        SetColor(source.GetColor());
+        m_showingTime = source.m_showingTime;
+        m_isAlwaysShowing = source.m_isAlwaysShowing;
+        m_tempState = source.m_tempState;
+        m_isAuto = source.m_isAuto;
+        m_isIncoming = source.m_isIncoming;
+        m_isFlickering = source.m_isFlickering;
+        m_lastingTime = source.m_lastingTime;
     }
 }

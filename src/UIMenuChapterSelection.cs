@@ -104,10 +104,10 @@ public class UIMenuChapterSelection : UIMenuBase
 		int chapterID				= obj.transform.GetComponent< UIChapterNode >().m_chapterID;
 		// Reads the profile's current level, not m_levelID, to decide whether the chapter is
 		// locked.
-		PlayerChapterProgress ppcp  = Singleton<SaveLoadManager>.Instance.CurrentProfile.CurrentLevelProgress.GetChapterProgressByID( chapterID );
+		PlayerChapterProgress chapterProgress = Singleton<SaveLoadManager>.Instance.CurrentProfile.CurrentLevelProgress.GetChapterProgressByID( chapterID );
 		
 		//This is the check to see if its avaliable for now
-		if( ppcp.IsLocked )
+		if( chapterProgress.IsLocked )
 		{
 			MonoSingleton<UIDialogController>.Instance.ShowMessageDialog( m_lockedDialog, new EventArguments(), true );
 		}
