@@ -44,11 +44,11 @@ public class UIHudController : MonoSingleton<UIHudController>
 	{
 	  T returnVal = null;
 	  
-	  Transform temp = transform.Find(name);
+	  Transform child = transform.Find(name);
       
-	  if (temp)
+	  if (child)
       {
-          returnVal = temp.GetComponent<T>();
+          returnVal = child.GetComponent<T>();
       }
       return returnVal;
 	}

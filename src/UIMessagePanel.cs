@@ -11,11 +11,11 @@ public class UIMessagePanel : MonoBehaviour
     
     void Awake()
     { 
-        Transform temp = transform.Find("hint_node");
+        Transform hintTransform = transform.Find("hint_node");
         
-        if (temp) 
+        if (hintTransform) 
         {
-            m_hintNode = temp.GetComponent<UILeafHint>();   
+            m_hintNode = hintTransform.GetComponent<UILeafHint>();   
         }
        
         m_messageQueue = new List<string>();
