@@ -20,7 +20,7 @@ public class UIDialogLootSeeder : UIDialogBase
     private Utility.SimpleStateMachine m_stateMachine;
     private float m_lastTime;
     private int m_lootBoxShowCount;
-    private Utility.SimpleStateMachine.StateUpdateHandler m_stateSaver;
+    private Utility.SimpleStateMachine.StateUpdateHandler m_savedState;
 
     public override void OnEnter(EventArguments args)
     {
@@ -208,7 +208,7 @@ public class UIDialogLootSeeder : UIDialogBase
     void ShowBoxAndWait(bool isOpen)
     {
         ShowLootBox(m_lootBoxShowCount, isOpen);
-        m_stateSaver = m_stateMachine.CurrentState;
+        m_savedState = m_stateMachine.CurrentState;
         m_stateMachine.SetState(UpdateWaitForNextLootBox);
     }
 
@@ -217,7 +217,7 @@ public class UIDialogLootSeeder : UIDialogBase
         if (stateTime >= k_delayBetweenLootPieces)
         {
             m_lootBoxShowCount++;
-            m_stateMachine.SetState(m_stateSaver);
+            m_stateMachine.SetState(m_savedState);
         }
     }
 
