@@ -37,7 +37,7 @@ public class UITrophySetsPanel : MonoBehaviour
 			{
 			    LootSetDefine lootSet = EntityDefine.Instance.m_lootTable.m_lootSetDefines[m_indexOnPage];
 			    
-			    // Sets with ID NONE are skipped but still take up a slot, so node indices stay
+			    // Sets with ID ENotInSet are skipped but still take up a slot, so node indices stay
 			    // aligned with set indices.
 			    if(lootSet.m_setID != LootSetDefine.SetID.ENotInSet)
 			    {
