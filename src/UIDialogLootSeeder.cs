@@ -20,7 +20,7 @@ public class UIDialogLootSeeder : UIDialogBase
     private Utility.SimpleStateMachine m_stateMachine;
     private float m_lastTime;
     private int m_lootBoxShowCount;
-    private Utility.SimpleStateMachine.StateUpdateHandler m_stateSaver;
+    private Utility.SimpleStateMachine.StateUpdateHandler m_savedState;
 
     public override void OnEnter(EventArguments args)
     {
@@ -175,20 +175,20 @@ public class UIDialogLootSeeder : UIDialogBase
 
     void UpdateSpin2(float stateTime)
     {
-        // isDoneSpining becomes true as soon as any chest reports IsSpinning. The state advances
+        // isStillSpinning becomes true as soon as any chest reports IsSpinning. The state advances
         // only when none do, then waits k_delayAfterSpin before reopening.
-        bool isDoneSpining = false;
+        bool isStillSpinning = false;
         for (int i = 0; i < GetBoxCount(); i++) 
         {
             UILootChestNode chest = GetLootBoxWithIndex(i);
             if(chest.IsSpinning == true)
             {
-                isDoneSpining = true;
+                isStillSpinning = true;
                 break;
             }
         }
 
-        if (isDoneSpining == false)
+        if (isStillSpinning == false)
         {
             m_stateMachine.SetState(UpdateSpin3);
         }
@@ -208,7 +208,7 @@ public class UIDialogLootSeeder : UIDialogBase
     void ShowBoxAndWait(bool isOpen)
     {
         ShowLootBox(m_lootBoxShowCount, isOpen);
-        m_stateSaver = m_stateMachine.CurrentState;
+        m_savedState = m_stateMachine.CurrentState;
         m_stateMachine.SetState(UpdateWaitForNextLootBox);
     }
 
@@ -217,7 +217,7 @@ public class UIDialogLootSeeder : UIDialogBase
         if (stateTime >= k_delayBetweenLootPieces)
         {
             m_lootBoxShowCount++;
-            m_stateMachine.SetState(m_stateSaver);
+            m_stateMachine.SetState(m_savedState);
         }
     }
 
