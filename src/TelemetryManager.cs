@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-#region ClassF
+#region TelemetryManager
 /// <summary>
 /// Collects one record per tier and sends it as JSON at tier end. Every public On* call does
 /// nothing unless Start enabled collection.
