@@ -25,10 +25,10 @@ public class Session : MonoSingleton<Session>
 		// JSON whose root is a Base64 turn.
 		var top = MiniJSON.jsonDecode(www.m_www.text) as Hashtable;
 		var list = top[ROOT] as ArrayList;
-		foreach (var i in list)
+		foreach (var item in list)
 		{
-			var l = i as ArrayList;
-			var json = l[2] as string;
+			var row = item as ArrayList;
+			var json = row[2] as string;
 			var subjson = MiniJSON.jsonDecode(json) as Hashtable;
 			var enc = subjson[ROOT] as string;
 			result.Add(System.Convert.FromBase64String(enc));
