@@ -141,12 +141,12 @@ public class TelemetryManager : MonoSingleton<TelemetryManager>
 		/// </summary>
 		public FlagData OpenRecord()
 		{
-			FlagData temp = new FlagData();
-			m_flags.Add(temp);
+			FlagData record = new FlagData();
+			m_flags.Add(record);
 
-			this.CurrentFlag = temp;
+			this.CurrentFlag = record;
 
-			return temp;
+			return record;
 		}
 
 
@@ -272,17 +272,17 @@ public class TelemetryManager : MonoSingleton<TelemetryManager>
 		{
 			// The flag completes the open record, or a new one if none is open, then closes it.
 			// The next trigger or flag starts another record.
-			FlagData obj = this.m_currentTierData.m_tierFlags.CurrentFlag;
+			FlagData record = this.m_currentTierData.m_tierFlags.CurrentFlag;
 
-			if (obj == null)
+			if (record == null)
 			{
-				obj = this.m_currentTierData.m_tierFlags.OpenRecord();
+				record = this.m_currentTierData.m_tierFlags.OpenRecord();
 			}
 
-			obj.ID = flagID;
-			obj.m_duckID = duckID;
-			obj.score = score;
-			obj.m_timeStamp  = Time.timeSinceLevelLoad;
+			record.ID = flagID;
+			record.m_duckID = duckID;
+			record.score = score;
+			record.m_timeStamp  = Time.timeSinceLevelLoad;
 			this.m_currentTierData.m_tierFlags.CloseRecord();
 		}
 		else Debug.LogWarning("Tier Data Null On Flag Trip");
@@ -300,14 +300,14 @@ public class TelemetryManager : MonoSingleton<TelemetryManager>
 		{
 			// Triggers add to the open record and open one if needed. It stays open until the next
 			// flag trip.
-			FlagData obj = this.m_currentTierData.m_tierFlags.CurrentFlag;
+			FlagData record = this.m_currentTierData.m_tierFlags.CurrentFlag;
 
-			if (obj == null)
+			if (record == null)
 			{
-				obj = this.m_currentTierData.m_tierFlags.OpenRecord();
+				record = this.m_currentTierData.m_tierFlags.OpenRecord();
 			}
 
-			obj.AggregateTrigger(inGroupNumber, inType);
+			record.AggregateTrigger(inGroupNumber, inType);
 
 		}
 		else Debug.LogWarning("Tier Data Null On Trigger Trip");
