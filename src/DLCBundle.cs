@@ -280,12 +280,12 @@ public class DLCBundle<T> : AsyncWork where T : UnityEngine.Object
             }
         }
         Hashtable jsonData = (MiniJSON.jsonDecode(data) as Hashtable);
-        JSONData obj = JSONData.CreateInstance<JSONData>();
-        obj.m_data = jsonData;
+        JSONData json = JSONData.CreateInstance<JSONData>();
+        json.m_data = jsonData;
         // The hash is taken over the raw text, so any change in the text gives a different hash.
-        obj.m_md5 = MD5Hash(data);
+        json.m_md5 = MD5Hash(data);
 		// This cast succeeds only when T is JSONData.
-		m_object = (T)(object)obj;
+		m_object = (T)(object)json;
 		m_isDone = true;
 		yield return null;
     }
