@@ -140,14 +140,14 @@ public class SmokeTestMgr
         postData[KEY_RECORDING] = base64;
         postData[KEY_RNGSEED] = RandomExt.Seed.ToString();
 
-        string str = MiniJsonExtensions.toJson(postData);
+        string json = MiniJsonExtensions.toJson(postData);
 
         // Generate url
         string url = JiraBugReport.URIPathCombine(Globals.Instance.m_systemSettings.m_debugSettings.m_smoketestUrlBase, test);
 
         // Submit job
         #pragma warning disable 219
-        AsyncWWW r = new AsyncWWW(Rest.Post(url, str, Rest.ContentType.JSON));
+        AsyncWWW r = new AsyncWWW(Rest.Post(url, json, Rest.ContentType.JSON));
         #pragma warning restore 219
     }
     #endregion
