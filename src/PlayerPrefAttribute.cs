@@ -118,10 +118,10 @@ public class PlayerPrefAttribute : PrefAttribute
 
             foreach (Attribute attribute in attributes)
             {
-                var editorPrefAttribute = attribute as PlayerPrefAttribute;
-                if (editorPrefAttribute == null) continue;
+                var prefAttribute = attribute as PlayerPrefAttribute;
+                if (prefAttribute == null) continue;
 
-                string name = editorPrefAttribute.GetPrefName(info);
+                string name = prefAttribute.GetPrefName(info);
                 if (!PlayerPrefs.HasKey(name)) continue;
 
                 Type infoType = info.FieldType;
@@ -169,10 +169,10 @@ public class PlayerPrefAttribute : PrefAttribute
 
             foreach (Attribute attribute in attributes)
             {
-                var editorPrefAttribute = attribute as PlayerPrefAttribute;
-                if (editorPrefAttribute == null) continue;
+                var prefAttribute = attribute as PlayerPrefAttribute;
+                if (prefAttribute == null) continue;
 
-                string name = editorPrefAttribute.GetPrefName(info);
+                string name = prefAttribute.GetPrefName(info);
 
                 Type typeObj = info.FieldType;
 
