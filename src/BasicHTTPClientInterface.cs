@@ -150,16 +150,16 @@ public class BasicHTTPClientInterface : MonoBehaviour {
 
     private void startAsyncRequestAndroid() {
         // The record is escaped for the query string, so its text reaches the server whole.
-        string debuggerMessage = System.Uri.EscapeDataString(recordQueue[0]);
+        string escapedRecord = System.Uri.EscapeDataString(recordQueue[0]);
         string method;
 
         if (ApplicationManager.Instance.IsGoogleTV)
         {
-            method = "quick_dump.php?session_hash=" + sessionID + "&device_type=DUXGTV&data=" + debuggerMessage;
+            method = "quick_dump.php?session_hash=" + sessionID + "&device_type=DUXGTV&data=" + escapedRecord;
         }
         else
         {
-            method = "quick_dump.php?session_hash=" + sessionID + "&device_type=DUCKSA&data=" + debuggerMessage;
+            method = "quick_dump.php?session_hash=" + sessionID + "&device_type=DUCKSA&data=" + escapedRecord;
         }
 
         System.Uri uri = new System.Uri(baseUri, method);
