@@ -8,7 +8,7 @@ using UnityEngine;
  */
 public class EntityDefine : Singleton<EntityDefine>
 {
-    private const string k_tierKeySuffix = "tier_name_";
+    private const string k_tierKeyPrefix = "tier_name_";
     
     public List<ChapterDefine> m_chapterTable;
     public List<LevelDefine> m_levelTable;
@@ -154,7 +154,7 @@ public class EntityDefine : Singleton<EntityDefine>
     public string GetTierNameFromNumber(int tierNumber)
     {
         // The key is the constant followed by the number, for example tier 3 gives "tier_name_3".
-        string key = string.Format("{0}{1}", k_tierKeySuffix, tierNumber);
+        string key = string.Format("{0}{1}", k_tierKeyPrefix, tierNumber);
         return Localization.instance.Get(key);
     }
 }
