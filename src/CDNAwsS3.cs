@@ -20,7 +20,7 @@ public class CDNAwsS3 : CDNBase
 	private const string	URL_BASE = "amazonaws.com";
 	private const string	BUCKET = "example-cdn-bucket";					// The name of your bucket
 	
-	private const string	REGION_HOST = "s3-ap-southeast-1" + "." + URL_BASE;	// e.g. s3-us-west-1.amazonaws.com
+	private const string	REGION_HOST = REGION_ENDPOINT + "." + URL_BASE;	// e.g. s3-us-west-1.amazonaws.com
 	private const string	VIRT_HOST = BUCKET + ".s3." + URL_BASE;
 	
     private const string ACCESS_KEY_ID = "YOUR_ACCESS_KEY_ID";
