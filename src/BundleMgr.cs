@@ -78,8 +78,7 @@ public class BundleMgr : Singleton<BundleMgr> {
 			string dirPath = System.IO.Path.GetDirectoryName(path);
 			basePath = dirPath+(dirPath == string.Empty ? string.Empty : "/");
 		}
-		string devicePath = PlatformResourceRoot + basePath;
-		return devicePath;
+		return PlatformResourceRoot + basePath;
     }
     
     public static string ResourceToPlatformPath( string path ) {

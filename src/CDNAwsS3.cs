@@ -52,9 +52,7 @@ public class CDNAwsS3 : CDNBase
 
 	protected static GetObjectRequest S3GetRequest(string bucket, string key)
 	{
-		var	req = new GetObjectRequest().WithBucketName(bucket).WithKey(key);
-		
-		return req;
+		return new GetObjectRequest().WithBucketName(bucket).WithKey(key);
 	}
 
 	protected static string S3Get(AmazonS3 client, GetObjectRequest req)

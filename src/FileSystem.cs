@@ -85,8 +85,7 @@ public class FileSystem : Singleton<FileSystem>
     	if( m_doc.m_data.TryGetValue(relativePath, out outSub ) ) {
     		bundlePath = outSub.m_path;
     	}
-    	DLCBundle<T> file = DLCBundle<T>.Load(string.Empty,0,bundlePath, assetPath);
-    	return file;
+    	return DLCBundle<T>.Load(string.Empty,0,bundlePath, assetPath);
     }
     
     public DLCBundle<JSONData> OpenJSON( string bundlePath ) {

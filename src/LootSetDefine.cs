@@ -76,16 +76,14 @@ public class LootSetDefine
         // Loot IDs are numbered in blocks of 100 per set, starting at 1. For example, IDs 101 to
         // 200 map to set 1 and IDs 201 to 300 map to set 2. An ID of 0 gives set 0, which is
         // ENotInSet.
-        SetID setID = (SetID)(((int)lootID - 1) / 100);
-        return setID;
+        return (SetID)(((int)lootID - 1) / 100);
     }
 
     public static LootDefine.LootID GetFirstLootIDFromSetID(SetID setID)
     {
         // This is the inverse of GetSetIDFromLootID. Set 2 gives 201, and the next SET_SIZE IDs
         // after it are that set's pieces.
-        LootDefine.LootID lootID = (LootDefine.LootID)((int)setID * 100 + 1);
-        return lootID;
+        return (LootDefine.LootID)((int)setID * 100 + 1);
     }
     
     public GameObject GetSkinForLevel(DuckLevelDefine.LevelID levelID)

@@ -23,9 +23,7 @@ public class Rest
 
 	private static IEnumerator TestGet(string url)
 	{
-		WWW	www = Get(url);
-		
-		yield return www;
+		yield return Get(url);
 	}
 	
 	[DebugMenuItem("QA/TEST Get")]
@@ -43,9 +41,7 @@ public class Rest
 
 	private static IEnumerator TestPost(string url, string data)
 	{
-		WWW	www = Post(url, data, ContentType.JSON);
-		
-		yield return www;
+		yield return Post(url, data, ContentType.JSON);
 	}
 
 	
@@ -102,9 +98,7 @@ public class Rest
 	
 	public static WWW Get(string url)
 	{
-		WWW www = new WWW(url);
-		
-		return www;
+		return new WWW(url);
 	}
 	
 	public static WWW Post(string url)
@@ -114,9 +108,7 @@ public class Rest
 				// instead of a GET.
 				form.AddBinaryData("ignore", new byte[]{0});
 	
-		WWW postWWW = new WWW(url, form);
-
-		return postWWW;
+		return new WWW(url, form);
 	}
 	
 	public static WWW Post(string url, string data, ContentType contentType)
@@ -128,15 +120,11 @@ public class Rest
 		Hashtable headers = form.headers;
 				  headers = ContentTypeHeader(headers, contentType);
 		
-		WWW postWWW = new WWW(url, bodyRaw, headers);
-
-		return postWWW;
+		return new WWW(url, bodyRaw, headers);
 	}
 	
 	public static WWW Post(string url, WWWForm form)
-	{	WWW postWWW = new WWW(url, form);
-		
-		return postWWW;
+	{	return new WWW(url, form);
 	}
 
 	public static WWW PostAuth(string url, string data, string username, string password)
@@ -147,18 +135,14 @@ public class Rest
 		
 		byte[]	bodyRaw  = Encoding.UTF8.GetBytes(data);
 		
-		WWW postWWW = new WWW(url, bodyRaw, headers);
-		
-		return postWWW;
+		return new WWW(url, bodyRaw, headers);
 	}
 	
 	public static WWW PostAuth(string url, WWWForm form, string username, string password, bool hasBinaryData = true)
 	{
 		Hashtable headers = PostAuthHeaders(username, password, hasBinaryData ? ContentType.JIRA_BINARY : ContentType.JSON, form);
 		
-							WWW postWWW = new WWW(url, form.data, headers);
-		
-		return postWWW;
+		return new WWW(url, form.data, headers);
 	}
 	
 	

@@ -45,8 +45,7 @@ public class Session : MonoSingleton<Session>
 		var list = top[ROOT] as ArrayList;
 		// The first root element must be a string; the callers then convert it with
 		// Convert.ToInt32.
-		var result = list[0] as string;
-		return result;
+		return list[0] as string;
 	}
 
 
