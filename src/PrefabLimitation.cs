@@ -99,7 +99,7 @@ public class PrefabLimitation : MonoBase {
             // since CalculateFPS reset the sums.
             accumTime += Time.timeScale/Time.deltaTime;
             ++frames;
-            currentFps = accumTime / (float)frames;
+            currentFps = accumTime / frames;
         }
     }
 
