@@ -109,7 +109,7 @@ public class CDNAwsS3 : CDNBase
 			string s3Obj = string.Empty;
 
 			{
-				GetObjectRequest req = S3GetRequest(BUCKET, BundleMgr.ResourceToPlatformPathExt("dir.txt"));
+				GetObjectRequest req = S3GetRequest(BUCKET, BundleMgr.ResourceToPlatformPathExt(FileSystem.DIR_FILE));
 					 // With a matching ETag S3 replies with no body, which this code treats as
 					 // "nothing new" below.
 					 req.WithETagToNotMatch(FileSystem.Instance.MD5);			// so we don't re-download this file every time @see Docs/S3GettingObjectUsingAmazonSDK.pdf for details
