@@ -163,7 +163,7 @@ public sealed class ApplicationManager : Singleton<ApplicationManager>
             {
                 // Checked once and cached. The match is case-sensitive, on "google" in the device
                 // model.
-                m_googleTVCheck = SystemInfo.deviceModel.Contains("google") ? 1 : 0;
+                m_googleTVCheck = SystemInfo.deviceModel.Contains("google") ? 1 : k_notGoogleTV;
             }
             return (m_googleTVCheck > k_notGoogleTV);
         }
