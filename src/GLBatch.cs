@@ -40,7 +40,7 @@ public class GLBatch : MonoSingleton<GLBatch>, ICache
     {
         get
         {
-            return MonoSingleton<GLBatch>.Instance.gameObject.activeSelf;
+            return Instance.gameObject.activeSelf;
         }
     }
 
@@ -50,7 +50,7 @@ public class GLBatch : MonoSingleton<GLBatch>, ICache
     /// </summary>
     public static void PushColor(Color color)
     {
-        MonoSingleton<GLBatch>.Instance.m_commands.Add(new GLColorCommand() { m_color = color });
+        Instance.m_commands.Add(new GLColorCommand() { m_color = color });
     }
 
     /// <summary>
@@ -59,8 +59,8 @@ public class GLBatch : MonoSingleton<GLBatch>, ICache
     /// </summary>
     public static void DrawLine(Vector3 begin, Vector3 end)
     {
-        MonoSingleton<GLBatch>.Instance.m_commands.Add(new GLVertex3Command() { m_vertex = begin });
-        MonoSingleton<GLBatch>.Instance.m_commands.Add(new GLVertex3Command() { m_vertex = end });
+        Instance.m_commands.Add(new GLVertex3Command() { m_vertex = begin });
+        Instance.m_commands.Add(new GLVertex3Command() { m_vertex = end });
     }
 
     void createLineMaterial()

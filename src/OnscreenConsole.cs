@@ -13,12 +13,12 @@ public class OnscreenConsole: Singleton<OnscreenConsole>
 
 	public static void Log(string s)
 	{
-		Singleton<OnscreenConsole>.Instance.LocalLog(s);
+		Instance.LocalLog(s);
 	}
 
 	public static ArrayList LogMessages
 	{
-		get{ return Singleton<OnscreenConsole>.Instance.messages;}
+		get{ return Instance.messages;}
 	}
 
 	void LocalLog(string s)
@@ -41,8 +41,8 @@ public class OnscreenConsoleView : MonoSingleton<OnscreenConsoleView>
 
 	public static bool IsVisible
 	{
-		get { return MonoSingleton<OnscreenConsoleView>.Instance.m_isVisible; }
-		set { MonoSingleton<OnscreenConsoleView>.Instance.m_isVisible = value; }
+		get { return Instance.m_isVisible; }
+		set { Instance.m_isVisible = value; }
 	}
 
 	void OnGUI()
