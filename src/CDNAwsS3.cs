@@ -20,7 +20,7 @@ public class CDNAwsS3 : CDNBase
 	private const string	URL_BASE = "amazonaws.com";
 	private const string	BUCKET = "example-cdn-bucket";					// The name of your bucket
 	
-	private const string	REGION_HOST = "s3-ap-southeast-1" + "." + URL_BASE;	// e.g. s3-us-west-1.amazonaws.com
+	private const string	REGION_HOST = REGION_ENDPOINT + "." + URL_BASE;	// e.g. s3-us-west-1.amazonaws.com
 	private const string	VIRT_HOST = BUCKET + ".s3." + URL_BASE;
 	
     private const string ACCESS_KEY_ID = "YOUR_ACCESS_KEY_ID";
@@ -52,9 +52,7 @@ public class CDNAwsS3 : CDNBase
 
 	protected static GetObjectRequest S3GetRequest(string bucket, string key)
 	{
-		var	req = new GetObjectRequest().WithBucketName(bucket).WithKey(key);
-		
-		return req;
+		return new GetObjectRequest().WithBucketName(bucket).WithKey(key);
 	}
 
 	protected static string S3Get(AmazonS3 client, GetObjectRequest req)
@@ -111,7 +109,7 @@ public class CDNAwsS3 : CDNBase
 			string s3Obj = string.Empty;
 
 			{
-				GetObjectRequest req = S3GetRequest(BUCKET, BundleMgr.ResourceToPlatformPathExt("dir.txt"));
+				GetObjectRequest req = S3GetRequest(BUCKET, BundleMgr.ResourceToPlatformPathExt(FileSystem.DIR_FILE));
 					 // With a matching ETag S3 replies with no body, which this code treats as
 					 // "nothing new" below.
 					 req.WithETagToNotMatch(FileSystem.Instance.MD5);			// so we don't re-download this file every time @see Docs/S3GettingObjectUsingAmazonSDK.pdf for details
