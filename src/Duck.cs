@@ -31,7 +31,7 @@ public class Duck : MonoBehaviour
 			// Water contact is a short countdown refreshed by OnTriggerStay, so a duck counts as
 			// in water for 0.04 s after the last trigger contact, about two fixed steps at the
 			// default 0.02 s.
-			this.m_inWaterTimer = ((!value) ? 0f : 0.04f);
+			this.m_inWaterTimer = ((!value) ? 0f : Duck.k_inWaterTimerConst);
 		}
 	}
 
@@ -45,7 +45,7 @@ public class Duck : MonoBehaviour
 		{
 			// Same countdown scheme as IsInWater, refreshed by OnCollisionStay on a "Slide"
 			// collider.
-			this.m_onSlideTimer = ((!value) ? 0f : 0.04f);
+			this.m_onSlideTimer = ((!value) ? 0f : Duck.k_onSlideTimerConst);
 		}
 	}
 
@@ -86,9 +86,9 @@ public class Duck : MonoBehaviour
 	{
 		this.m_stateMachine = new SimpleStateMachine(null);
 		this.m_buoys = new List<Transform>();
-		this.m_frontBuoy = base.transform.FindChild("Buoy_Front");
+		this.m_frontBuoy = base.transform.FindChild(Duck.FRONT_BUOY_NAME);
 		this.m_buoys.Add(this.m_frontBuoy);
-		this.m_rearBuoy = base.transform.FindChild("Buoy_Rear");
+		this.m_rearBuoy = base.transform.FindChild(Duck.REAR_BUOY_NAME);
 		this.m_buoys.Add(this.m_rearBuoy);
 		// A duck created with a parent, such as one placed on the launcher, starts idle instead of
 		// flying; a flying one starts with a full watchdog.
@@ -267,11 +267,11 @@ public class Duck : MonoBehaviour
 		// Stun recovery: angular drag and drag ramp back between 0.75 s and 1.75 s, then engine
 		// power ramps from 0 to full between 1.75 s and 2.25 s. At 1.25 s drag is halfway from 0.5
 		// to the water drag.
-		float b = this.SubStatePortion(stateTimer, 0.75f, 1.75f);
-		this.SetAngularDrag(Mathf.Lerp(0f, this.m_normalAngularDrag, b));
-		this.SetDrag(Mathf.Lerp(0.5f, this.m_waterDrag, b));
-		engineLerp = this.SubStatePortion(stateTimer, 1.75f, 2.25f);
-		if (stateTimer >= 2.25f)
+		float b = this.SubStatePortion(stateTimer, Duck.k_stunnedTime, Duck.k_stunEaseOutTime);
+		this.SetAngularDrag(Mathf.Lerp(Duck.k_stunAngularDrag, this.m_normalAngularDrag, b));
+		this.SetDrag(Mathf.Lerp(Duck.k_stunDrag, this.m_waterDrag, b));
+		engineLerp = this.SubStatePortion(stateTimer, Duck.k_stunEaseOutTime, Duck.k_thrustRecoverTime);
+		if (stateTimer >= Duck.k_thrustRecoverTime)
 		{
 			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateSwimming));
 		}
@@ -341,7 +341,7 @@ public class Duck : MonoBehaviour
 		}
 		this.UpdateFloating();
 		this.ApplyGravity();
-		if (stateTimer >= 2f && this.m_nest.IsHiding)
+		if (stateTimer >= Duck.k_valhallaTime && this.m_nest.IsHiding)
 		{
 			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateNesting3));
 		}
@@ -349,7 +349,7 @@ public class Duck : MonoBehaviour
 
 	public void UpdateNesting3(float stateTimer)
 	{
-		if (stateTimer >= 0.75f)
+		if (stateTimer >= Duck.k_nestWaitTime)
 		{
 			this.ResetWatchDog();
 			this.Sounds.PlayDuckCall();
@@ -503,15 +503,15 @@ public class Duck : MonoBehaviour
 	{
 		// Only walls hit head-on within 2 units start an avoidance turn. Glancing hits, where the
 		// normal is within 0.75 of the ray direction, are ignored.
-		if (this.LookForWall(2f, 0f, 0.75f) < 2f)
+		if (this.LookForWall(Duck.k_lookDistance1, 0f, Duck.k_maxHitNormal) < Duck.k_lookDistance1)
 		{
 			// The side is chosen once per approach, toward the side whose 45-degree ray is
 			// clearer, and kept until the path ahead is clear, so the duck does not flip between
 			// turns.
 			if (this.m_turnAcceleration == 0f)
 			{
-				float num = this.LookForWall(4f, -45f, 0f);
-				float num2 = this.LookForWall(4f, 45f, 0f);
+				float num = this.LookForWall(Duck.k_lookDistance2, -Duck.k_lookAngle, 0f);
+				float num2 = this.LookForWall(Duck.k_lookDistance2, Duck.k_lookAngle, 0f);
 				if (num > num2)
 				{
 					this.m_turnAcceleration = -this.k_lookAheadTurnAccelleration;
@@ -537,7 +537,7 @@ public class Duck : MonoBehaviour
 	private float LookForWall(float lookDistance, float lookAngle, float minHitNormal = 0f)
 	{
 		// float.MaxValue means no qualifying wall was found.
-		float num = 3.40282347E+38f;
+		float num = float.MaxValue;
 		RaycastHit raycastHit;
 		Vector3 a = base.transform.position + this.k_lookOffset;
 		Vector3 forward = base.transform.forward;
@@ -555,11 +555,11 @@ public class Duck : MonoBehaviour
 				float num2 = Vector3.Dot(lhs, vector);
 				if (Mathf.Abs(num2) < minHitNormal)
 				{
-					num = 3.40282347E+38f;
+					num = float.MaxValue;
 				}
 			}
 		}
-		Debug.DrawRay(a, vector * lookDistance, (num >= 3.40282347E+38f) ? Color.green : Color.red);
+		Debug.DrawRay(a, vector * lookDistance, (num >= float.MaxValue) ? Color.green : Color.red);
 		return num;
 	}
 
@@ -747,7 +747,7 @@ public class Duck : MonoBehaviour
 	public void TurnTowardAngleRelative(float deltaAngle, float angularAccelleration)
 	{
 		// Deltas within 2 degrees are treated as on target, so the duck does not jitter.
-		if (Mathf.Abs(deltaAngle) > 2f)
+		if (Mathf.Abs(deltaAngle) > Duck.k_turningAccuracy)
 		{
 			Vector3 angularVelocity = base.rigidbody.angularVelocity;
 			if (deltaAngle >= 0f)
