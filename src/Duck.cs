@@ -267,9 +267,9 @@ public class Duck : MonoBehaviour
 		// Stun recovery: angular drag and drag ramp back between 0.75 s and 1.75 s, then engine
 		// power ramps from 0 to full between 1.75 s and 2.25 s. At 1.25 s drag is halfway from 0.5
 		// to the water drag.
-		float b = this.SubStatePortion(stateTimer, Duck.k_stunnedTime, Duck.k_stunEaseOutTime);
-		this.SetAngularDrag(Mathf.Lerp(Duck.k_stunAngularDrag, this.m_normalAngularDrag, b));
-		this.SetDrag(Mathf.Lerp(Duck.k_stunDrag, this.m_waterDrag, b));
+		float dragLerp = this.SubStatePortion(stateTimer, Duck.k_stunnedTime, Duck.k_stunEaseOutTime);
+		this.SetAngularDrag(Mathf.Lerp(Duck.k_stunAngularDrag, this.m_normalAngularDrag, dragLerp));
+		this.SetDrag(Mathf.Lerp(Duck.k_stunDrag, this.m_waterDrag, dragLerp));
 		engineLerp = this.SubStatePortion(stateTimer, Duck.k_stunEaseOutTime, Duck.k_thrustRecoverTime);
 		if (stateTimer >= Duck.k_thrustRecoverTime)
 		{
@@ -486,8 +486,8 @@ public class Duck : MonoBehaviour
 		{
 			// Triggers when the duck faces within 0.34 rad of straight back while spinning faster
 			// than 1.5 rad/s. Very high angular drag then stops the spin.
-			bool flag = Mathf.Abs(Vector3.Dot(base.transform.forward, this.k_spinCorrectionDirection) - this.k_cosineZeroDegree) < Mathf.Abs(Mathf.Cos(this.k_spinCorrectionThresholdAng) - this.k_cosineZeroDegree) && base.rigidbody.angularVelocity.magnitude > this.k_spinCorrectionThresholdAngVel;
-			if (flag)
+			bool isSpinningBackward = Mathf.Abs(Vector3.Dot(base.transform.forward, this.k_spinCorrectionDirection) - this.k_cosineZeroDegree) < Mathf.Abs(Mathf.Cos(this.k_spinCorrectionThresholdAng) - this.k_cosineZeroDegree) && base.rigidbody.angularVelocity.magnitude > this.k_spinCorrectionThresholdAngVel;
+			if (isSpinningBackward)
 			{
 				this.SetAngularDrag(this.k_spikeAngularDrag);
 			}
@@ -510,9 +510,9 @@ public class Duck : MonoBehaviour
 			// turns.
 			if (this.m_turnAcceleration == 0f)
 			{
-				float num = this.LookForWall(Duck.k_lookDistance2, -Duck.k_lookAngle, 0f);
-				float num2 = this.LookForWall(Duck.k_lookDistance2, Duck.k_lookAngle, 0f);
-				if (num > num2)
+				float leftDistance = this.LookForWall(Duck.k_lookDistance2, -Duck.k_lookAngle, 0f);
+				float rightDistance = this.LookForWall(Duck.k_lookDistance2, Duck.k_lookAngle, 0f);
+				if (leftDistance > rightDistance)
 				{
 					this.m_turnAcceleration = -this.k_lookAheadTurnAccelleration;
 				}
@@ -537,30 +537,30 @@ public class Duck : MonoBehaviour
 	private float LookForWall(float lookDistance, float lookAngle, float minHitNormal = 0f)
 	{
 		// float.MaxValue means no qualifying wall was found.
-		float num = float.MaxValue;
+		float wallDistance = float.MaxValue;
 		RaycastHit raycastHit;
-		Vector3 a = base.transform.position + this.k_lookOffset;
+		Vector3 rayOrigin = base.transform.position + this.k_lookOffset;
 		Vector3 forward = base.transform.forward;
 		// The ray is flattened to the horizontal so pitching on waves does not aim it at the water
 		// or the sky.
 		forward.y = 0f;
-		Vector3 vector = Quaternion.Euler(0f, lookAngle, 0f) * forward;
-		if (Physics.Raycast(a, vector, out raycastHit, lookDistance, this.k_wallLayerMask))
+		Vector3 rayDirection = Quaternion.Euler(0f, lookAngle, 0f) * forward;
+		if (Physics.Raycast(rayOrigin, rayDirection, out raycastHit, lookDistance, this.k_wallLayerMask))
 		{
-			num = raycastHit.distance;
+			wallDistance = raycastHit.distance;
 			if (minHitNormal > 0f)
 			{
-				Vector3 lhs = new Vector3(raycastHit.normal.x, 0f, raycastHit.normal.z);
-				lhs = lhs.normalized;
-				float num2 = Vector3.Dot(lhs, vector);
-				if (Mathf.Abs(num2) < minHitNormal)
+				Vector3 hitNormal = new Vector3(raycastHit.normal.x, 0f, raycastHit.normal.z);
+				hitNormal = hitNormal.normalized;
+				float normalDot = Vector3.Dot(hitNormal, rayDirection);
+				if (Mathf.Abs(normalDot) < minHitNormal)
 				{
-					num = float.MaxValue;
+					wallDistance = float.MaxValue;
 				}
 			}
 		}
-		Debug.DrawRay(a, vector * lookDistance, (num >= float.MaxValue) ? Color.green : Color.red);
-		return num;
+		Debug.DrawRay(rayOrigin, rayDirection * lookDistance, (wallDistance >= float.MaxValue) ? Color.green : Color.red);
+		return wallDistance;
 	}
 
 	private void UpdateMoveUpField()
@@ -582,8 +582,8 @@ public class Duck : MonoBehaviour
 
 	private void TurnTowardHeadingWithAcceleration(Vector3 targetHeading, float angularAcceleration)
 	{
-		Vector3 vector = base.transform.rotation * Vector3.forward;
-		float deltaAngle = GameHelpers.AngleSigned(vector, targetHeading, Vector3.up);
+		Vector3 heading = base.transform.rotation * Vector3.forward;
+		float deltaAngle = GameHelpers.AngleSigned(heading, targetHeading, Vector3.up);
 		// Inside a 30-degree cone around the target heading no steering is applied.
 		if (Mathf.Abs(deltaAngle) > this.m_headingAngleRange)
 		{
@@ -683,10 +683,10 @@ public class Duck : MonoBehaviour
 		// head, always in the horizontal plane.
 		if (this.m_stateMachine.CurrentState != new SimpleStateMachine.StateUpdateHandler(this.UpdateFlying))
 		{
-			Vector3 vector = base.transform.rotation * Vector3.forward;
+			Vector3 heading = base.transform.rotation * Vector3.forward;
 			Duck.DuckPart duckpart = (amount < 0f) ? Duck.DuckPart.TAIL : Duck.DuckPart.HEAD;
-			vector.y = 0f;
-			this.AddForceAtDuckPart(vector.normalized * amount, duckpart);
+			heading.y = 0f;
+			this.AddForceAtDuckPart(heading.normalized * amount, duckpart);
 		}
 	}
 
@@ -722,26 +722,25 @@ public class Duck : MonoBehaviour
 
 	public void AddForceAtDuckPart(Vector3 impulse, Duck.DuckPart duckpart)
 	{
-		Vector3 zero = base.transform.position;
+		Vector3 position = base.transform.position;
 		switch (duckpart)
 		{
 		case Duck.DuckPart.HEAD:
-			zero = this.m_frontBuoy.transform.position;
+			position = this.m_frontBuoy.transform.position;
 			break;
 		case Duck.DuckPart.TAIL:
-			zero = this.m_rearBuoy.transform.position;
+			position = this.m_rearBuoy.transform.position;
 			break;
 		case Duck.DuckPart.KEEL:
 		{
-			bool isInWater = this.IsInWater;
 			// The keel offset applies only in water, so gravity in the air acts at the origin and
 			// does not tip the duck.
-			float num = (!isInWater) ? 0f : this.m_keelLength;
-			zero += base.transform.rotation * Vector3.down * num;
+			float keelOffset = (!this.IsInWater) ? 0f : this.m_keelLength;
+			position += base.transform.rotation * Vector3.down * keelOffset;
 			break;
 		}
 		}
-		this.AddForceAtPosition(impulse, zero);
+		this.AddForceAtPosition(impulse, position);
 	}
 
 	public void TurnTowardAngleRelative(float deltaAngle, float angularAccelleration)
@@ -886,7 +885,7 @@ public class Duck : MonoBehaviour
 
 	private T GetChildWithName<T>(string name) where T : Component
 	{
-		T result = (T)((object)null);
+		T result = null;
 		Transform transform = base.transform.FindChild(name);
 		if (transform)
 		{
