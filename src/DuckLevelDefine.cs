@@ -22,6 +22,6 @@ public class DuckLevelDefine
     {
         // The level is clamped at ELevel4. Asking for the level after ELevel4 returns ELevel4
         // again.
-        return (int)levelID < (int)LevelID.ELevel4 ? (LevelID)((int)levelID + 1) : levelID;
+        return levelID < LevelID.ELevel4 ? levelID + 1 : levelID;
     }
 }

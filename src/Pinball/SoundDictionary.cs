@@ -160,8 +160,7 @@ namespace Pinball {
 		{
 			// The record list is indexed by enum value, so it must hold a record at each position
 			// up to the highest clip used, or this throws.
-			SoundDictionaryRecord soundRecord = m_soundDictionaryRecords[(int)clipType];
-			return soundRecord;
+			return m_soundDictionaryRecords[(int)clipType];
 		}
 	}
 }

@@ -284,7 +284,7 @@ namespace Pinball
         {
             if (m_subTiers.ContainsKey(subTierName))
             {
-                TierSubController controller = m_subTiers[subTierName] as TierSubController;
+                TierSubController controller = m_subTiers[subTierName];
                 controller.StartShowing(percentage, delay);
             }
         }
@@ -293,7 +293,7 @@ namespace Pinball
         {
             if (m_subTiers.ContainsKey(subTierName))
             {
-                TierSubController controller = m_subTiers[subTierName] as TierSubController;
+                TierSubController controller = m_subTiers[subTierName];
                 controller.StartHiding(subTierDelay, childDelay);
             }
         }
