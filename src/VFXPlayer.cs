@@ -95,18 +95,18 @@ public class VfxPlayer : MonoSingleton<VfxPlayer>
 	//Play all particles
 	public void PlayAllVfx(Transform trans)
 	{
-	    ParticleSystem[] style = trans.GetComponentsInChildren<ParticleSystem>();
-	    for (int i = 0; i<style.Length; i++)
+	    ParticleSystem[] particleSystems = trans.GetComponentsInChildren<ParticleSystem>();
+	    for (int i = 0; i<particleSystems.Length; i++)
 	    {
 			// Rotate if requested;
-			if (style[i].GetComponent<RotationMarker>())
+			if (particleSystems[i].GetComponent<RotationMarker>())
 			{
 				// Maps the object's yaw of 0..360 degrees to -PI..PI radians, e.g. 90 degrees
 				// gives -PI/2.
-				style[i].startRotation =  style[i].transform.rotation.eulerAngles.y/360 * Mathf.PI * 2 - Mathf.PI;
+				particleSystems[i].startRotation =  particleSystems[i].transform.rotation.eulerAngles.y/360 * Mathf.PI * 2 - Mathf.PI;
 			}
 			
-			style[i].Play();
+			particleSystems[i].Play();
 	    }	
 	}
 }

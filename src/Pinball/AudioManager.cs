@@ -36,18 +36,18 @@ namespace Pinball
 
 		public AttachedAudioSource AttachAudioSourceOfKind(AudioSourceKind kind, GameObject gob ) {
 			AttachedAudioSource aas = null;
-			AudioSource t = GetAudioSourceTemplateWithKind(kind);
+			AudioSource template = GetAudioSourceTemplateWithKind(kind);
 			
-			if(t != null)
+			if(template != null)
 			{
 				// Each caller gets its own copy of the template, so per-object volume and clip
 				// changes leave the template as it is.
-				AudioSource obj = Instantiate(t, Vector3.zero, Quaternion.identity) as AudioSource;
-				obj.transform.parent = gob.transform;
+				AudioSource audioSource = Instantiate(template, Vector3.zero, Quaternion.identity) as AudioSource;
+				audioSource.transform.parent = gob.transform;
 				// Named template name first, then object name, e.g. "Hud_Player".
-				obj.transform.name = string.Format("{1}_{0}", gob.name, t.name);
+				audioSource.transform.name = string.Format("{1}_{0}", gob.name, template.name);
 				aas =gob.AddComponent(typeof(AttachedAudioSource)) as AttachedAudioSource;
-				aas.AttachToAudioSource(obj);
+				aas.AttachToAudioSource(audioSource);
 			}
 			return aas;
 		}

@@ -31,8 +31,8 @@ namespace Pinball
                 {
                     // Ducks are matched to saved slots by their child order. Each duck's ID
                     // becomes its slot index.
-                    BraceList.DuckInfo ductInfo = Singleton<SaveLoadManager>.Instance.CurrentProfile.Brace.GetDuckInfoByIndex(i);
-                    SetDuckInfo(duck, ductInfo);
+                    BraceList.DuckInfo duckInfo = Singleton<SaveLoadManager>.Instance.CurrentProfile.Brace.GetDuckInfoByIndex(i);
+                    SetDuckInfo(duck, duckInfo);
                     duck.gameObject.SetActive(false);
                     duck.ID = i;
                     ++i;
@@ -64,8 +64,8 @@ namespace Pinball
             {
                 return;
             }
-            Duck tailDuck = base.GiveADuck(transform);
-            TakeADuck(tailDuck);
+            Duck headDuck = base.GiveADuck(transform);
+            TakeADuck(headDuck);
             BraceChangeFlag = ChangeType.ROTATE_DOWN;
             MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.ROTATED_DUCKS, string.Empty, 0);
         }

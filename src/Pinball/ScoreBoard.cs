@@ -180,14 +180,14 @@ namespace Pinball
             // highest three are used.
             m_currentDigits.Sort((x, y) => { return x.CompareTo(y); } );
             
-            int lesters = 0;
+            int largestNumber = 0;
             for (int i = 0; i < k_scoreDigits; i++)
             {
                 // The sorted digits are weighted with the smallest first. 1, 2, 3 gives 1 + 20 +
                 // 300 = 321.
-                lesters += m_currentDigits[i + m_currentDigits.Count - 3] * placeMarker[i];
+                largestNumber += m_currentDigits[i + m_currentDigits.Count - 3] * placeMarker[i];
             }
-            return number == lesters;
+            return number == largestNumber;
         }
     }
 }
