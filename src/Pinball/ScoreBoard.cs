@@ -185,7 +185,7 @@ namespace Pinball
             {
                 // The sorted digits are weighted with the smallest first. 1, 2, 3 gives 1 + 20 +
                 // 300 = 321.
-                largestNumber += m_currentDigits[i + m_currentDigits.Count - 3] * placeMarker[i];
+                largestNumber += m_currentDigits[i + m_currentDigits.Count - k_scoreDigits] * placeMarker[i];
             }
             return number == largestNumber;
         }
