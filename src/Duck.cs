@@ -55,7 +55,7 @@ public class Duck : MonoBehaviour
 		{
 			// Delegates to the same instance method compare equal, so a new delegate can be tested
 			// against the current state.
-			return this.m_stateMachine.CurrentState == new SimpleStateMachine.StateUpdateHandler(this.UpdateStun);
+			return this.m_stateMachine.CurrentState == this.UpdateStun;
 		}
 	}
 
@@ -95,7 +95,7 @@ public class Duck : MonoBehaviour
 		if (base.transform.parent == null)
 		{
 			this.ResetWatchDog();
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateFlying));
+			this.m_stateMachine.SetState(this.UpdateFlying);
 		}
 		else
 		{
@@ -108,12 +108,12 @@ public class Duck : MonoBehaviour
 	public void OnPutOnLauncher()
 	{
 		base.gameObject.SetActive(true);
-		this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdatePreLaunching));
+		this.m_stateMachine.SetState(this.UpdatePreLaunching);
 	}
 
 	public void OnStartLaunching()
 	{
-		this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateLaunching));
+		this.m_stateMachine.SetState(this.UpdateLaunching);
 	}
 
 	public void StartNesting(PinballGameObject nest)
@@ -125,20 +125,20 @@ public class Duck : MonoBehaviour
 	{
 		// Only a duck already settled in the first nesting stage advances; calls in any other
 		// state are ignored.
-		if (this.m_stateMachine.CurrentState == new SimpleStateMachine.StateUpdateHandler(this.UpdateNesting1))
+		if (this.m_stateMachine.CurrentState == this.UpdateNesting1)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateNesting2));
+			this.m_stateMachine.SetState(this.UpdateNesting2);
 		}
 	}
 
 	public void OnStartStun()
 	{
-		this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateStun));
+		this.m_stateMachine.SetState(this.UpdateStun);
 	}
 
 	public void OnStartUTurn()
 	{
-		this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateBackup));
+		this.m_stateMachine.SetState(this.UpdateBackup);
 	}
 
 	private void OnDestroy()
@@ -194,7 +194,7 @@ public class Duck : MonoBehaviour
 		{
 			this.Sounds.PlayStinger();
 			MonoSingleton<VfxPlayer>.Instance.Play("launch_duck1", base.transform.position, base.transform.rotation, null, true);
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateFlying));
+			this.m_stateMachine.SetState(this.UpdateFlying);
 		}
 	}
 
@@ -212,11 +212,11 @@ public class Duck : MonoBehaviour
 		// Water wins over slide when both contacts are active.
 		if (this.IsInWater)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateSwimming));
+			this.m_stateMachine.SetState(this.UpdateSwimming);
 		}
 		else if (this.IsOnSlide)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateSliding));
+			this.m_stateMachine.SetState(this.UpdateSliding);
 		}
 	}
 
@@ -243,16 +243,16 @@ public class Duck : MonoBehaviour
 			this.HandleWaterExit();
 			if (this.IsOnSlide)
 			{
-				this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateSliding));
+				this.m_stateMachine.SetState(this.UpdateSliding);
 			}
 			else
 			{
-				this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateFlying));
+				this.m_stateMachine.SetState(this.UpdateFlying);
 			}
 		}
 		else if (this.IsNested)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateNesting1));
+			this.m_stateMachine.SetState(this.UpdateNesting1);
 		}
 	}
 
@@ -273,7 +273,7 @@ public class Duck : MonoBehaviour
 		engineLerp = this.SubStatePortion(stateTimer, Duck.k_stunEaseOutTime, Duck.k_thrustRecoverTime);
 		if (stateTimer >= Duck.k_thrustRecoverTime)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateSwimming));
+			this.m_stateMachine.SetState(this.UpdateSwimming);
 		}
 		this.UpdateFloating();
 		this.UpdateMoveUpField();
@@ -292,11 +292,11 @@ public class Duck : MonoBehaviour
 		this.ApplyGravity();
 		if (this.IsInWater)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateSwimming));
+			this.m_stateMachine.SetState(this.UpdateSwimming);
 		}
 		else if (!this.IsOnSlide)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateFlying));
+			this.m_stateMachine.SetState(this.UpdateFlying);
 		}
 	}
 
@@ -321,11 +321,11 @@ public class Duck : MonoBehaviour
 		// nest to hide.
 		if (this.Inventory.HasCompleteLootSet())
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateNesting2a));
+			this.m_stateMachine.SetState(this.UpdateNesting2a);
 		}
 		else if (this.m_nest.IsHiding)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateNesting3));
+			this.m_stateMachine.SetState(this.UpdateNesting3);
 		}
 	}
 
@@ -343,7 +343,7 @@ public class Duck : MonoBehaviour
 		this.ApplyGravity();
 		if (stateTimer >= Duck.k_valhallaTime && this.m_nest.IsHiding)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateNesting3));
+			this.m_stateMachine.SetState(this.UpdateNesting3);
 		}
 	}
 
@@ -353,7 +353,7 @@ public class Duck : MonoBehaviour
 		{
 			this.ResetWatchDog();
 			this.Sounds.PlayDuckCall();
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateSwimming));
+			this.m_stateMachine.SetState(this.UpdateSwimming);
 			// The nest is marked hidden before the reference is dropped; after this IsNested is
 			// false, so swimming does not re-enter nesting.
 			this.m_nest.IsHidden = true;
@@ -378,7 +378,7 @@ public class Duck : MonoBehaviour
 		}
 		if (stateTimer >= this.k_endBackupTime)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateSwimming));
+			this.m_stateMachine.SetState(this.UpdateSwimming);
 		}
 		this.UpdateFloating();
 		this.UpdateDuckEngine(engineLerp);
@@ -422,14 +422,14 @@ public class Duck : MonoBehaviour
 		base.transform.position = Vector3.Lerp(from, to, d);
 		if (stateTimer >= this.m_diveTime3)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateSwimming));
+			this.m_stateMachine.SetState(this.UpdateSwimming);
 		}
 	}
 
 	public void StartDiving(Transform target)
 	{
 		this.m_diveTarget = target;
-		this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateDiving));
+		this.m_stateMachine.SetState(this.UpdateDiving);
 	}
 
 	private void UpdateReturning(float stateTimer)
@@ -445,7 +445,7 @@ public class Duck : MonoBehaviour
 		this.ApplyGravity();
 		if (!this.IsInWater)
 		{
-			this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateFlying));
+			this.m_stateMachine.SetState(this.UpdateFlying);
 		}
 	}
 
@@ -681,7 +681,7 @@ public class Duck : MonoBehaviour
 	{
 		// A flying duck takes no thrust. Negative thrust pushes at the tail and positive at the
 		// head, always in the horizontal plane.
-		if (this.m_stateMachine.CurrentState != new SimpleStateMachine.StateUpdateHandler(this.UpdateFlying))
+		if (this.m_stateMachine.CurrentState != this.UpdateFlying)
 		{
 			Vector3 heading = base.transform.rotation * Vector3.forward;
 			Duck.DuckPart duckpart = (amount < 0f) ? Duck.DuckPart.TAIL : Duck.DuckPart.HEAD;
@@ -765,14 +765,14 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			return this.m_stateMachine.CurrentState != new SimpleStateMachine.StateUpdateHandler(this.UpdateIdle);
+			return this.m_stateMachine.CurrentState != this.UpdateIdle;
 		}
 		set
 		{
 			// Setting true does nothing; physics resumes only through another state change.
 			if (!value)
 			{
-				this.m_stateMachine.SetState(new SimpleStateMachine.StateUpdateHandler(this.UpdateIdle));
+				this.m_stateMachine.SetState(this.UpdateIdle);
 			}
 		}
 	}
@@ -782,7 +782,7 @@ public class Duck : MonoBehaviour
 		get
 		{
 			SimpleStateMachine.StateUpdateHandler currentState = this.m_stateMachine.CurrentState;
-			return currentState == new SimpleStateMachine.StateUpdateHandler(this.UpdateNesting1) || currentState == new SimpleStateMachine.StateUpdateHandler(this.UpdateNesting2) || currentState == new SimpleStateMachine.StateUpdateHandler(this.UpdateLaunching) || currentState == new SimpleStateMachine.StateUpdateHandler(this.UpdatePreLaunching);
+			return currentState == this.UpdateNesting1 || currentState == this.UpdateNesting2 || currentState == this.UpdateLaunching || currentState == this.UpdatePreLaunching;
 		}
 	}
 
@@ -796,7 +796,7 @@ public class Duck : MonoBehaviour
 	/// </summary>
 	private void OnTriggerExit(Collider other)
 	{
-		if (this.m_stateMachine.CurrentState == new SimpleStateMachine.StateUpdateHandler(this.UpdateLaunching) && other.CompareTag("Launch_Trigger"))
+		if (this.m_stateMachine.CurrentState == this.UpdateLaunching && other.CompareTag("Launch_Trigger"))
 		{
 			base.transform.parent = null;
 		}
