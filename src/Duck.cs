@@ -16,7 +16,7 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			return base.transform.parent != null && base.transform.parent.tag == "Launcher";
+			return transform.parent != null && transform.parent.tag == "Launcher";
 		}
 	}
 
@@ -24,14 +24,14 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			return this.m_inWaterTimer > 0f;
+			return m_inWaterTimer > 0f;
 		}
 		private set
 		{
 			// Water contact is a short countdown refreshed by OnTriggerStay, so a duck counts as
 			// in water for 0.04 s after the last trigger contact, about two fixed steps at the
 			// default 0.02 s.
-			this.m_inWaterTimer = ((!value) ? 0f : Duck.k_inWaterTimerConst);
+			m_inWaterTimer = ((!value) ? 0f : k_inWaterTimerConst);
 		}
 	}
 
@@ -39,13 +39,13 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			return this.m_onSlideTimer > 0f;
+			return m_onSlideTimer > 0f;
 		}
 		set
 		{
 			// Same countdown scheme as IsInWater, refreshed by OnCollisionStay on a "Slide"
 			// collider.
-			this.m_onSlideTimer = ((!value) ? 0f : Duck.k_onSlideTimerConst);
+			m_onSlideTimer = ((!value) ? 0f : k_onSlideTimerConst);
 		}
 	}
 
@@ -55,7 +55,7 @@ public class Duck : MonoBehaviour
 		{
 			// Delegates to the same instance method compare equal, so a new delegate can be tested
 			// against the current state.
-			return this.m_stateMachine.CurrentState == this.UpdateStun;
+			return m_stateMachine.CurrentState == UpdateStun;
 		}
 	}
 
@@ -63,82 +63,82 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			return this.m_nest != null;
+			return m_nest != null;
 		}
 	}
 
 	private void HandleWaterEntry()
 	{
-		this.VFX.StartSwimming();
-		this.Sounds.PlaySplash();
-		this.DAnimator.PlayAnimation(DuckAnimator.LANDING, false);
+		VFX.StartSwimming();
+		Sounds.PlaySplash();
+		DAnimator.PlayAnimation(DuckAnimator.LANDING, false);
 	}
 
 	private void HandleWaterExit()
 	{
-		if (this.VFX)
+		if (VFX)
 		{
-			this.VFX.StopVFXOfType(DuckVfx.DuckVFXType.SWIMMING);
+			VFX.StopVFXOfType(DuckVfx.DuckVFXType.SWIMMING);
 		}
 	}
 
 	private void Awake()
 	{
-		this.m_stateMachine = new SimpleStateMachine(null);
-		this.m_buoys = new List<Transform>();
-		this.m_frontBuoy = base.transform.FindChild(Duck.FRONT_BUOY_NAME);
-		this.m_buoys.Add(this.m_frontBuoy);
-		this.m_rearBuoy = base.transform.FindChild(Duck.REAR_BUOY_NAME);
-		this.m_buoys.Add(this.m_rearBuoy);
+		m_stateMachine = new SimpleStateMachine(null);
+		m_buoys = new List<Transform>();
+		m_frontBuoy = transform.FindChild(FRONT_BUOY_NAME);
+		m_buoys.Add(m_frontBuoy);
+		m_rearBuoy = transform.FindChild(REAR_BUOY_NAME);
+		m_buoys.Add(m_rearBuoy);
 		// A duck created with a parent, such as one placed on the launcher, starts idle instead of
 		// flying; a flying one starts with a full watchdog.
-		if (base.transform.parent == null)
+		if (transform.parent == null)
 		{
-			this.ResetWatchDog();
-			this.m_stateMachine.SetState(this.UpdateFlying);
+			ResetWatchDog();
+			m_stateMachine.SetState(UpdateFlying);
 		}
 		else
 		{
-			this.PhysicsEnabled = false;
+			PhysicsEnabled = false;
 		}
-		this.IsInWater = false;
-		this.IsOnSlide = false;
+		IsInWater = false;
+		IsOnSlide = false;
 	}
 
 	public void OnPutOnLauncher()
 	{
-		base.gameObject.SetActive(true);
-		this.m_stateMachine.SetState(this.UpdatePreLaunching);
+		gameObject.SetActive(true);
+		m_stateMachine.SetState(UpdatePreLaunching);
 	}
 
 	public void OnStartLaunching()
 	{
-		this.m_stateMachine.SetState(this.UpdateLaunching);
+		m_stateMachine.SetState(UpdateLaunching);
 	}
 
 	public void StartNesting(PinballGameObject nest)
 	{
-		this.m_nest = nest;
+		m_nest = nest;
 	}
 
 	public void OnStartNestingValhalla()
 	{
 		// Only a duck already settled in the first nesting stage advances; calls in any other
 		// state are ignored.
-		if (this.m_stateMachine.CurrentState == this.UpdateNesting1)
+		if (m_stateMachine.CurrentState == UpdateNesting1)
 		{
-			this.m_stateMachine.SetState(this.UpdateNesting2);
+			m_stateMachine.SetState(UpdateNesting2);
 		}
 	}
 
 	public void OnStartStun()
 	{
-		this.m_stateMachine.SetState(this.UpdateStun);
+		m_stateMachine.SetState(UpdateStun);
 	}
 
 	public void OnStartUTurn()
 	{
-		this.m_stateMachine.SetState(this.UpdateBackup);
+		m_stateMachine.SetState(UpdateBackup);
 	}
 
 	private void OnDestroy()
@@ -149,17 +149,17 @@ public class Duck : MonoBehaviour
 	{
 		// The state runs before the contact timers tick down, so a state sees contact set during
 		// the previous physics step.
-		this.m_stateMachine.Update(Time.fixedDeltaTime);
-		this.UpdateTimers();
+		m_stateMachine.Update(Time.fixedDeltaTime);
+		UpdateTimers();
 	}
 
 	public void UpdateIdle(float stateTimer)
 	{
 		// A stateTimer of zero marks the first tick after entering a state, which is where entry
 		// actions run.
-		if (stateTimer == 0f && this.VFX)
+		if (stateTimer == 0f && VFX)
 		{
-			this.VFX.StopVFXOfType(DuckVfx.DuckVFXType.SWIMMING);
+			VFX.StopVFXOfType(DuckVfx.DuckVFXType.SWIMMING);
 		}
 	}
 
@@ -169,15 +169,15 @@ public class Duck : MonoBehaviour
 		{
 			// Clears every leftover from the previous run so the duck starts its next launch
 			// fresh, including the watchdog.
-			this.IsInWater = false;
-			this.IsOnSlide = false;
-			this.m_engineThrust = 0f;
-			this.m_nest = null;
-			this.ResetWatchDog();
-			this.DAnimator.PlayAnimation(DuckAnimator.IDLE, false);
-			if (this.VFX)
+			IsInWater = false;
+			IsOnSlide = false;
+			m_engineThrust = 0f;
+			m_nest = null;
+			ResetWatchDog();
+			DAnimator.PlayAnimation(DuckAnimator.IDLE, false);
+			if (VFX)
 			{
-				this.VFX.StopAllVFX();
+				VFX.StopAllVFX();
 			}
 		}
 	}
@@ -186,15 +186,15 @@ public class Duck : MonoBehaviour
 	{
 		if (stateTimer == 0f)
 		{
-			this.SetDrag(this.m_airDrag);
-			this.SetAngularDrag(this.m_normalAngularDrag);
+			SetDrag(m_airDrag);
+			SetAngularDrag(m_normalAngularDrag);
 		}
 		// The launch ends when OnTriggerExit unparents the duck from the launcher.
-		if (!this.IsOnLauncher)
+		if (!IsOnLauncher)
 		{
-			this.Sounds.PlayStinger();
-			MonoSingleton<VfxPlayer>.Instance.Play("launch_duck1", base.transform.position, base.transform.rotation, null, true);
-			this.m_stateMachine.SetState(this.UpdateFlying);
+			Sounds.PlayStinger();
+			MonoSingleton<VfxPlayer>.Instance.Play("launch_duck1", transform.position, transform.rotation, null, true);
+			m_stateMachine.SetState(UpdateFlying);
 		}
 	}
 
@@ -202,21 +202,21 @@ public class Duck : MonoBehaviour
 	{
 		if (stateTimer == 0f)
 		{
-			this.SetDrag(this.m_airDrag);
-			this.SetAngularDrag(this.m_normalAngularDrag);
-			this.DAnimator.PlayAnimation(DuckAnimator.FLY, false);
+			SetDrag(m_airDrag);
+			SetAngularDrag(m_normalAngularDrag);
+			DAnimator.PlayAnimation(DuckAnimator.FLY, false);
 		}
-		this.UpdateAirMovement();
-		this.UpdateWatchdog();
-		this.ApplyGravity();
+		UpdateAirMovement();
+		UpdateWatchdog();
+		ApplyGravity();
 		// Water wins over slide when both contacts are active.
-		if (this.IsInWater)
+		if (IsInWater)
 		{
-			this.m_stateMachine.SetState(this.UpdateSwimming);
+			m_stateMachine.SetState(UpdateSwimming);
 		}
-		else if (this.IsOnSlide)
+		else if (IsOnSlide)
 		{
-			this.m_stateMachine.SetState(this.UpdateSliding);
+			m_stateMachine.SetState(UpdateSliding);
 		}
 	}
 
@@ -224,35 +224,35 @@ public class Duck : MonoBehaviour
 	{
 		if (stateTimer == 0f)
 		{
-			this.SetDrag(this.m_waterDrag);
-			this.SetAngularDrag(this.m_waterAngularDrag);
-			this.HandleWaterEntry();
+			SetDrag(m_waterDrag);
+			SetAngularDrag(m_waterAngularDrag);
+			HandleWaterEntry();
 			// Clears any turn direction left over from a previous wall avoidance.
-			this.StartLookAhead();
+			StartLookAhead();
 		}
-		this.UpdateFloating();
-		this.UpdateMoveUpField();
-		this.UpdateWatchdog();
-		this.UpdateReturning();
-		this.UpdateLookAhead();
-		this.UpdateDuckEngine(1f);
-		this.UpdateKeepDuckMoving();
-		this.ApplyGravity();
-		if (!this.IsInWater)
+		UpdateFloating();
+		UpdateMoveUpField();
+		UpdateWatchdog();
+		UpdateReturning();
+		UpdateLookAhead();
+		UpdateDuckEngine(1f);
+		UpdateKeepDuckMoving();
+		ApplyGravity();
+		if (!IsInWater)
 		{
-			this.HandleWaterExit();
-			if (this.IsOnSlide)
+			HandleWaterExit();
+			if (IsOnSlide)
 			{
-				this.m_stateMachine.SetState(this.UpdateSliding);
+				m_stateMachine.SetState(UpdateSliding);
 			}
 			else
 			{
-				this.m_stateMachine.SetState(this.UpdateFlying);
+				m_stateMachine.SetState(UpdateFlying);
 			}
 		}
-		else if (this.IsNested)
+		else if (IsNested)
 		{
-			this.m_stateMachine.SetState(this.UpdateNesting1);
+			m_stateMachine.SetState(UpdateNesting1);
 		}
 	}
 
@@ -261,42 +261,42 @@ public class Duck : MonoBehaviour
 		float engineLerp = 0f;
 		if (stateTimer == 0f)
 		{
-			this.DAnimator.PlayAnimation(DuckAnimator.COLLISION, false);
-			this.Sounds.PlayDuckCall();
+			DAnimator.PlayAnimation(DuckAnimator.COLLISION, false);
+			Sounds.PlayDuckCall();
 		}
 		// Stun recovery: angular drag and drag ramp back between 0.75 s and 1.75 s, then engine
 		// power ramps from 0 to full between 1.75 s and 2.25 s. At 1.25 s drag is halfway from 0.5
 		// to the water drag.
-		float dragLerp = this.SubStatePortion(stateTimer, Duck.k_stunnedTime, Duck.k_stunEaseOutTime);
-		this.SetAngularDrag(Mathf.Lerp(Duck.k_stunAngularDrag, this.m_normalAngularDrag, dragLerp));
-		this.SetDrag(Mathf.Lerp(Duck.k_stunDrag, this.m_waterDrag, dragLerp));
-		engineLerp = this.SubStatePortion(stateTimer, Duck.k_stunEaseOutTime, Duck.k_thrustRecoverTime);
-		if (stateTimer >= Duck.k_thrustRecoverTime)
+		float dragLerp = SubStatePortion(stateTimer, k_stunnedTime, k_stunEaseOutTime);
+		SetAngularDrag(Mathf.Lerp(k_stunAngularDrag, m_normalAngularDrag, dragLerp));
+		SetDrag(Mathf.Lerp(k_stunDrag, m_waterDrag, dragLerp));
+		engineLerp = SubStatePortion(stateTimer, k_stunEaseOutTime, k_thrustRecoverTime);
+		if (stateTimer >= k_thrustRecoverTime)
 		{
-			this.m_stateMachine.SetState(this.UpdateSwimming);
+			m_stateMachine.SetState(UpdateSwimming);
 		}
-		this.UpdateFloating();
-		this.UpdateMoveUpField();
-		this.UpdateSpinSnap();
-		this.UpdateDuckEngine(engineLerp);
-		this.UpdateKeepDuckMoving();
+		UpdateFloating();
+		UpdateMoveUpField();
+		UpdateSpinSnap();
+		UpdateDuckEngine(engineLerp);
+		UpdateKeepDuckMoving();
 		// Keeps re-centering the stall box so the recovering duck is never counted as stalled and
 		// forced into a U-turn.
-		this.ResetMovingBox();
-		this.ApplyGravity();
+		ResetMovingBox();
+		ApplyGravity();
 	}
 
 	private void UpdateSliding(float stateTimer)
 	{
-		this.UpdateSlideMovement();
-		this.ApplyGravity();
-		if (this.IsInWater)
+		UpdateSlideMovement();
+		ApplyGravity();
+		if (IsInWater)
 		{
-			this.m_stateMachine.SetState(this.UpdateSwimming);
+			m_stateMachine.SetState(UpdateSwimming);
 		}
-		else if (!this.IsOnSlide)
+		else if (!IsOnSlide)
 		{
-			this.m_stateMachine.SetState(this.UpdateFlying);
+			m_stateMachine.SetState(UpdateFlying);
 		}
 	}
 
@@ -304,28 +304,28 @@ public class Duck : MonoBehaviour
 	{
 		if (stateTimer == 0f)
 		{
-			this.VFX.StopVFXOfType(DuckVfx.DuckVFXType.SWIMMING);
-			this.VFX.StartVFXOfType(DuckVfx.DuckVFXType.NESTING);
-			this.DAnimator.PlayAnimation(DuckAnimator.NEST, false);
-			this.Sounds.PlayDuckCall();
+			VFX.StopVFXOfType(DuckVfx.DuckVFXType.SWIMMING);
+			VFX.StartVFXOfType(DuckVfx.DuckVFXType.NESTING);
+			DAnimator.PlayAnimation(DuckAnimator.NEST, false);
+			Sounds.PlayDuckCall();
 		}
-		this.UpdateFloating();
-		this.ApplyGravity();
+		UpdateFloating();
+		ApplyGravity();
 	}
 
 	public void UpdateNesting2(float stateTimer)
 	{
-		this.UpdateFloating();
-		this.ApplyGravity();
+		UpdateFloating();
+		ApplyGravity();
 		// A complete loot set takes the level-up branch first; otherwise the duck waits for the
 		// nest to hide.
-		if (this.Inventory.HasCompleteLootSet())
+		if (Inventory.HasCompleteLootSet())
 		{
-			this.m_stateMachine.SetState(this.UpdateNesting2a);
+			m_stateMachine.SetState(UpdateNesting2a);
 		}
-		else if (this.m_nest.IsHiding)
+		else if (m_nest.IsHiding)
 		{
-			this.m_stateMachine.SetState(this.UpdateNesting3);
+			m_stateMachine.SetState(UpdateNesting3);
 		}
 	}
 
@@ -333,31 +333,31 @@ public class Duck : MonoBehaviour
 	{
 		if (stateTimer == 0f)
 		{
-			this.Inventory.LevelUp();
-			this.Sounds.PlayValhalla();
+			Inventory.LevelUp();
+			Sounds.PlayValhalla();
 			// The Valhalla effects run once on entry; the state lasts at least 2 s and then also
 			// waits for the nest to hide.
 			MonoSingleton<TelemetryManager>.Instance.OnTriggerTrip(TelemetryManager.TriggerTypes.DUCK_VALHALA, string.Empty, 0);
 		}
-		this.UpdateFloating();
-		this.ApplyGravity();
-		if (stateTimer >= Duck.k_valhallaTime && this.m_nest.IsHiding)
+		UpdateFloating();
+		ApplyGravity();
+		if (stateTimer >= k_valhallaTime && m_nest.IsHiding)
 		{
-			this.m_stateMachine.SetState(this.UpdateNesting3);
+			m_stateMachine.SetState(UpdateNesting3);
 		}
 	}
 
 	public void UpdateNesting3(float stateTimer)
 	{
-		if (stateTimer >= Duck.k_nestWaitTime)
+		if (stateTimer >= k_nestWaitTime)
 		{
-			this.ResetWatchDog();
-			this.Sounds.PlayDuckCall();
-			this.m_stateMachine.SetState(this.UpdateSwimming);
+			ResetWatchDog();
+			Sounds.PlayDuckCall();
+			m_stateMachine.SetState(UpdateSwimming);
 			// The nest is marked hidden before the reference is dropped; after this IsNested is
 			// false, so swimming does not re-enter nesting.
-			this.m_nest.IsHidden = true;
-			this.m_nest = null;
+			m_nest.IsHidden = true;
+			m_nest = null;
 		}
 	}
 
@@ -366,31 +366,31 @@ public class Duck : MonoBehaviour
 		float engineLerp = 0f;
 		if (stateTimer == 0f)
 		{
-			this.StartLookAhead();
-			this.Sounds.PlayDuckCall();
+			StartLookAhead();
+			Sounds.PlayDuckCall();
 		}
 		// Negative thrust reverses the duck: none for the first 0.25 s, then ramping to full
 		// reverse at 1 s, while it keeps turning at a fixed rate.
-		engineLerp = -this.SubStatePortion(stateTimer, this.k_preBackupTime, this.k_endBackupTime);
+		engineLerp = -SubStatePortion(stateTimer, k_preBackupTime, k_endBackupTime);
 		if (engineLerp < 0f)
 		{
-			this.ApplyAngularAccelleration(this.k_preBackupAngularAccelleration);
+			ApplyAngularAccelleration(k_preBackupAngularAccelleration);
 		}
-		if (stateTimer >= this.k_endBackupTime)
+		if (stateTimer >= k_endBackupTime)
 		{
-			this.m_stateMachine.SetState(this.UpdateSwimming);
+			m_stateMachine.SetState(UpdateSwimming);
 		}
-		this.UpdateFloating();
-		this.UpdateDuckEngine(engineLerp);
-		this.ApplyGravity();
+		UpdateFloating();
+		UpdateDuckEngine(engineLerp);
+		ApplyGravity();
 	}
 
 	private void UpdateDiving(float stateTimer)
 	{
 		if (stateTimer == 0f)
 		{
-			this.m_startDivePosition = base.transform.position;
-			this.Sounds.PlayDuckCall();
+			m_startDivePosition = transform.position;
+			Sounds.PlayDuckCall();
 		}
 		Vector3 from;
 		Vector3 to;
@@ -398,84 +398,84 @@ public class Duck : MonoBehaviour
 		// The dive runs in three legs: down by the first offset, across to the target at that
 		// depth, then to the second offset under the target. Each leg eases in over its own time
 		// window.
-		if (stateTimer < this.m_diveTime1)
+		if (stateTimer < m_diveTime1)
 		{
-			from = this.m_startDivePosition;
-			to = this.m_startDivePosition + this.m_diveOffset1;
-			d = this.SubStatePortion(stateTimer, 0f, this.m_diveTime1);
+			from = m_startDivePosition;
+			to = m_startDivePosition + m_diveOffset1;
+			d = SubStatePortion(stateTimer, 0f, m_diveTime1);
 		}
-		else if (stateTimer < this.m_diveTime2)
+		else if (stateTimer < m_diveTime2)
 		{
-			from = this.m_startDivePosition + this.m_diveOffset1;
-			to = this.m_diveTarget.transform.position + this.m_diveOffset1;
-			d = this.SubStatePortion(stateTimer, this.m_diveTime1, this.m_diveTime2);
+			from = m_startDivePosition + m_diveOffset1;
+			to = m_diveTarget.transform.position + m_diveOffset1;
+			d = SubStatePortion(stateTimer, m_diveTime1, m_diveTime2);
 		}
 		else
 		{
-			from = this.m_diveTarget.transform.position + this.m_diveOffset1;
-			to = this.m_diveTarget.transform.position + this.m_diveOffset2;
-			d = this.SubStatePortion(stateTimer, this.m_diveTime2, this.m_diveTime3);
+			from = m_diveTarget.transform.position + m_diveOffset1;
+			to = m_diveTarget.transform.position + m_diveOffset2;
+			d = SubStatePortion(stateTimer, m_diveTime2, m_diveTime3);
 			// The final leg snaps the duck's rotation to the target's.
-			base.transform.rotation = this.m_diveTarget.rotation;
+			transform.rotation = m_diveTarget.rotation;
 		}
 		d = GameHelpers.EaseIn(d);
-		base.transform.position = Vector3.Lerp(from, to, d);
-		if (stateTimer >= this.m_diveTime3)
+		transform.position = Vector3.Lerp(from, to, d);
+		if (stateTimer >= m_diveTime3)
 		{
-			this.m_stateMachine.SetState(this.UpdateSwimming);
+			m_stateMachine.SetState(UpdateSwimming);
 		}
 	}
 
 	public void StartDiving(Transform target)
 	{
-		this.m_diveTarget = target;
-		this.m_stateMachine.SetState(this.UpdateDiving);
+		m_diveTarget = target;
+		m_stateMachine.SetState(UpdateDiving);
 	}
 
 	private void UpdateReturning(float stateTimer)
 	{
 		if (stateTimer == 0f)
 		{
-			this.SetDrag(this.m_waterDrag);
-			this.SetAngularDrag(this.m_waterAngularDrag);
+			SetDrag(m_waterDrag);
+			SetAngularDrag(m_waterAngularDrag);
 		}
-		this.UpdateFloating();
-		this.UpdateDuckEngine(1f);
-		this.UpdateKeepDuckMoving();
-		this.ApplyGravity();
-		if (!this.IsInWater)
+		UpdateFloating();
+		UpdateDuckEngine(1f);
+		UpdateKeepDuckMoving();
+		ApplyGravity();
+		if (!IsInWater)
 		{
-			this.m_stateMachine.SetState(this.UpdateFlying);
+			m_stateMachine.SetState(UpdateFlying);
 		}
 	}
 
 	private void UpdateTimers()
 	{
-		if (this.IsInWater)
+		if (IsInWater)
 		{
-			this.m_inWaterTimer -= Time.fixedDeltaTime;
+			m_inWaterTimer -= Time.fixedDeltaTime;
 		}
-		if (this.IsOnSlide)
+		if (IsOnSlide)
 		{
-			this.m_onSlideTimer -= Time.fixedDeltaTime;
+			m_onSlideTimer -= Time.fixedDeltaTime;
 		}
 	}
 
 	private void UpdateFloating()
 	{
 		// Lifts the rotation freeze that air movement sets, so floating can tilt the duck freely.
-		base.rigidbody.constraints = RigidbodyConstraints.None;
-		foreach (Transform transform in this.m_buoys)
+		rigidbody.constraints = RigidbodyConstraints.None;
+		foreach (Transform buoy in m_buoys)
 		{
-			float y = transform.position.y;
+			float y = buoy.position.y;
 			if (y < 0f)
 			{
 				// Lift grows with the square of the buoy's depth below y = 0, capped at
 				// m_maxBuoyancy. At depth 0.2 it is 125 * 0.04 = 5; past a depth of about 0.45 it
 				// stays at the cap of 25.
-				float d = Mathf.Min(this.m_buoyancy * y * y, this.m_maxBuoyancy);
+				float d = Mathf.Min(m_buoyancy * y * y, m_maxBuoyancy);
 				Vector3 impulse = Vector3.up * d;
-				this.AddForceAtPosition(impulse, transform.position);
+				AddForceAtPosition(impulse, buoy.position);
 			}
 		}
 	}
@@ -486,51 +486,51 @@ public class Duck : MonoBehaviour
 		{
 			// Triggers when the duck faces within 0.34 rad of straight back while spinning faster
 			// than 1.5 rad/s. Very high angular drag then stops the spin.
-			bool isSpinningBackward = Mathf.Abs(Vector3.Dot(base.transform.forward, this.k_spinCorrectionDirection) - this.k_cosineZeroDegree) < Mathf.Abs(Mathf.Cos(this.k_spinCorrectionThresholdAng) - this.k_cosineZeroDegree) && base.rigidbody.angularVelocity.magnitude > this.k_spinCorrectionThresholdAngVel;
+			bool isSpinningBackward = Mathf.Abs(Vector3.Dot(transform.forward, k_spinCorrectionDirection) - k_cosineZeroDegree) < Mathf.Abs(Mathf.Cos(k_spinCorrectionThresholdAng) - k_cosineZeroDegree) && rigidbody.angularVelocity.magnitude > k_spinCorrectionThresholdAngVel;
 			if (isSpinningBackward)
 			{
-				this.SetAngularDrag(this.k_spikeAngularDrag);
+				SetAngularDrag(k_spikeAngularDrag);
 			}
 		}
 	}
 
 	private void StartLookAhead()
 	{
-		this.m_turnAcceleration = 0f;
+		m_turnAcceleration = 0f;
 	}
 
 	private void UpdateLookAhead()
 	{
 		// Only walls hit head-on within 2 units start an avoidance turn. Glancing hits, where the
 		// normal is within 0.75 of the ray direction, are ignored.
-		if (this.LookForWall(Duck.k_lookDistance1, 0f, Duck.k_maxHitNormal) < Duck.k_lookDistance1)
+		if (LookForWall(k_lookDistance1, 0f, k_maxHitNormal) < k_lookDistance1)
 		{
 			// The side is chosen once per approach, toward the side whose 45-degree ray is
 			// clearer, and kept until the path ahead is clear, so the duck does not flip between
 			// turns.
-			if (this.m_turnAcceleration == 0f)
+			if (m_turnAcceleration == 0f)
 			{
-				float leftDistance = this.LookForWall(Duck.k_lookDistance2, -Duck.k_lookAngle, 0f);
-				float rightDistance = this.LookForWall(Duck.k_lookDistance2, Duck.k_lookAngle, 0f);
+				float leftDistance = LookForWall(k_lookDistance2, -k_lookAngle, 0f);
+				float rightDistance = LookForWall(k_lookDistance2, k_lookAngle, 0f);
 				if (leftDistance > rightDistance)
 				{
-					this.m_turnAcceleration = -this.k_lookAheadTurnAccelleration;
+					m_turnAcceleration = -k_lookAheadTurnAccelleration;
 				}
 				else
 				{
-					this.m_turnAcceleration = this.k_lookAheadTurnAccelleration;
+					m_turnAcceleration = k_lookAheadTurnAccelleration;
 				}
 			}
 			// The turn acceleration is applied twice each step: once here and once by the lines
 			// below.
-			this.ApplyAngularAccelleration(this.m_turnAcceleration);
-			Vector3 angularVelocity = base.rigidbody.angularVelocity;
-			angularVelocity.y += this.m_turnAcceleration;
-			base.rigidbody.angularVelocity = angularVelocity;
+			ApplyAngularAccelleration(m_turnAcceleration);
+			Vector3 angularVelocity = rigidbody.angularVelocity;
+			angularVelocity.y += m_turnAcceleration;
+			rigidbody.angularVelocity = angularVelocity;
 		}
 		else
 		{
-			this.m_turnAcceleration = 0f;
+			m_turnAcceleration = 0f;
 		}
 	}
 
@@ -539,13 +539,13 @@ public class Duck : MonoBehaviour
 		// float.MaxValue means no qualifying wall was found.
 		float wallDistance = float.MaxValue;
 		RaycastHit raycastHit;
-		Vector3 rayOrigin = base.transform.position + this.k_lookOffset;
-		Vector3 forward = base.transform.forward;
+		Vector3 rayOrigin = transform.position + k_lookOffset;
+		Vector3 forward = transform.forward;
 		// The ray is flattened to the horizontal so pitching on waves does not aim it at the water
 		// or the sky.
 		forward.y = 0f;
 		Vector3 rayDirection = Quaternion.Euler(0f, lookAngle, 0f) * forward;
-		if (Physics.Raycast(rayOrigin, rayDirection, out raycastHit, lookDistance, this.k_wallLayerMask))
+		if (Physics.Raycast(rayOrigin, rayDirection, out raycastHit, lookDistance, k_wallLayerMask))
 		{
 			wallDistance = raycastHit.distance;
 			if (minHitNormal > 0f)
@@ -567,7 +567,7 @@ public class Duck : MonoBehaviour
 	{
 		if (MonoSingleton<GameController>.Instance.IsTimedTier)
 		{
-			this.TurnTowardHeadingWithAcceleration(Vector3.forward, this.m_upfieldAngularAccelleration);
+			TurnTowardHeadingWithAcceleration(Vector3.forward, m_upfieldAngularAccelleration);
 		}
 	}
 
@@ -575,55 +575,55 @@ public class Duck : MonoBehaviour
 	{
 		if (MonoSingleton<GameController>.Instance.IsDuckReturnPhase)
 		{
-			this.TurnTowardHeadingWithAcceleration(Vector3.back, this.m_downfieldAngularAccelleration);
-			this.DAnimator.UpdateReturing();
+			TurnTowardHeadingWithAcceleration(Vector3.back, m_downfieldAngularAccelleration);
+			DAnimator.UpdateReturing();
 		}
 	}
 
 	private void TurnTowardHeadingWithAcceleration(Vector3 targetHeading, float angularAcceleration)
 	{
-		Vector3 heading = base.transform.rotation * Vector3.forward;
+		Vector3 heading = transform.rotation * Vector3.forward;
 		float deltaAngle = GameHelpers.AngleSigned(heading, targetHeading, Vector3.up);
 		// Inside a 30-degree cone around the target heading no steering is applied.
-		if (Mathf.Abs(deltaAngle) > this.m_headingAngleRange)
+		if (Mathf.Abs(deltaAngle) > m_headingAngleRange)
 		{
-			this.TurnTowardAngleRelative(deltaAngle, angularAcceleration);
+			TurnTowardAngleRelative(deltaAngle, angularAcceleration);
 		}
 	}
 
 	private void ResetMovingBox()
 	{
-		this.m_keepMovingBox = new Bounds(base.transform.position, this.k_keepMovingBoxSize);
-		this.m_keepMovingTimer = Duck.k_keepMovingTime;
+		m_keepMovingBox = new Bounds(transform.position, k_keepMovingBoxSize);
+		m_keepMovingTimer = k_keepMovingTime;
 	}
 
 	private void UpdateKeepDuckMoving()
 	{
 		// The duck must leave a 0.5 by 3 by 0.5 box around its last reset point within 0.3 s, or
 		// it is judged stuck and starts a U-turn.
-		if (!this.m_keepMovingBox.Contains(base.transform.position))
+		if (!m_keepMovingBox.Contains(transform.position))
 		{
-			this.ResetMovingBox();
+			ResetMovingBox();
 		}
 		else
 		{
-			this.m_keepMovingTimer -= Time.fixedDeltaTime;
-			if (this.m_keepMovingTimer <= 0f)
+			m_keepMovingTimer -= Time.fixedDeltaTime;
+			if (m_keepMovingTimer <= 0f)
 			{
-				this.OnStartUTurn();
+				OnStartUTurn();
 			}
 		}
 	}
 
 	private void ResetWatchDog()
 	{
-		this.m_watchDogTimer = this.m_watchDogTime;
+		m_watchDogTimer = m_watchDogTime;
 	}
 
 	private void UpdateWatchdog()
 	{
-		this.m_watchDogTimer -= Time.fixedDeltaTime;
-		if (this.m_watchDogTimer <= 0f)
+		m_watchDogTimer -= Time.fixedDeltaTime;
+		if (m_watchDogTimer <= 0f)
 		{
 			// Called every tick while expired, until something resets the watchdog or changes
 			// state.
@@ -633,29 +633,29 @@ public class Duck : MonoBehaviour
 
 	private void UpdateSlideMovement()
 	{
-		base.rigidbody.constraints = RigidbodyConstraints.None;
+		rigidbody.constraints = RigidbodyConstraints.None;
 	}
 
 	private void UpdateAirMovement()
 	{
-		base.rigidbody.constraints = RigidbodyConstraints.FreezeRotationY;
+		rigidbody.constraints = RigidbodyConstraints.FreezeRotationY;
 	}
 
 	private void SetAngularDrag(float newDrag)
 	{
-		base.rigidbody.angularDrag = newDrag;
+		rigidbody.angularDrag = newDrag;
 	}
 
 	private void ApplyAngularAccelleration(float accel)
 	{
-		Vector3 angularVelocity = base.rigidbody.angularVelocity;
+		Vector3 angularVelocity = rigidbody.angularVelocity;
 		angularVelocity.y += accel;
-		base.rigidbody.angularVelocity = angularVelocity;
+		rigidbody.angularVelocity = angularVelocity;
 	}
 
 	private void SetDrag(float newDrag)
 	{
-		base.rigidbody.drag = newDrag;
+		rigidbody.drag = newDrag;
 	}
 
 	private float SubStatePortion(float stateTimer, float startTime, float endTime)
@@ -670,7 +670,7 @@ public class Duck : MonoBehaviour
 		// Gravity is added by hand as an impulse; in water it acts below the centre, giving a keel
 		// that rights the duck.
 		Vector3 impulse = Physics.gravity * Time.fixedDeltaTime;
-		this.AddForceAtDuckPart(impulse, Duck.DuckPart.KEEL);
+		AddForceAtDuckPart(impulse, DuckPart.KEEL);
 	}
 
 	public void PickUpJellyBean()
@@ -681,74 +681,74 @@ public class Duck : MonoBehaviour
 	{
 		// A flying duck takes no thrust. Negative thrust pushes at the tail and positive at the
 		// head, always in the horizontal plane.
-		if (this.m_stateMachine.CurrentState != this.UpdateFlying)
+		if (m_stateMachine.CurrentState != UpdateFlying)
 		{
-			Vector3 heading = base.transform.rotation * Vector3.forward;
-			Duck.DuckPart duckpart = (amount < 0f) ? Duck.DuckPart.TAIL : Duck.DuckPart.HEAD;
+			Vector3 heading = transform.rotation * Vector3.forward;
+			DuckPart duckpart = (amount < 0f) ? DuckPart.TAIL : DuckPart.HEAD;
 			heading.y = 0f;
-			this.AddForceAtDuckPart(heading.normalized * amount, duckpart);
+			AddForceAtDuckPart(heading.normalized * amount, duckpart);
 		}
 	}
 
 	private void UpdateDuckEngine(float percentageThrust)
 	{
-		this.m_engineThrust = 0f;
+		m_engineThrust = 0f;
 		// Nitro pickups fill the tank for one tick only, capped at 1.2. Each tick the tank burns
 		// and blends thrust toward high speed. A tank at 1 or more gives full high-speed thrust;
 		// at 0.5 it gives 1.125.
-		if (this.m_nitroLoadRate > 0f)
+		if (m_nitroLoadRate > 0f)
 		{
-			this.m_nitroTank = Mathf.Min(this.m_nitroTank + this.m_nitroLoadRate * Time.fixedDeltaTime, this.m_nitroTankSize);
-			this.m_nitroLoadRate = 0f;
+			m_nitroTank = Mathf.Min(m_nitroTank + m_nitroLoadRate * Time.fixedDeltaTime, m_nitroTankSize);
+			m_nitroLoadRate = 0f;
 		}
-		if (this.m_nitroTank > 0f)
+		if (m_nitroTank > 0f)
 		{
-			this.m_nitroTank -= this.m_nitroBurnRate * Time.fixedDeltaTime;
-			float t = Mathf.Min(this.m_nitroTank / this.m_nitroFullThrustSize, 1f);
-			this.m_engineThrust = Mathf.Lerp(this.m_lowSpeedThrust, this.m_highSpeedThrust, t);
+			m_nitroTank -= m_nitroBurnRate * Time.fixedDeltaTime;
+			float t = Mathf.Min(m_nitroTank / m_nitroFullThrustSize, 1f);
+			m_engineThrust = Mathf.Lerp(m_lowSpeedThrust, m_highSpeedThrust, t);
 		}
 		else
 		{
-			this.m_engineThrust = this.m_lowSpeedThrust;
+			m_engineThrust = m_lowSpeedThrust;
 		}
-		this.m_engineThrust *= percentageThrust;
-		this.ApplyThrust(this.m_engineThrust);
+		m_engineThrust *= percentageThrust;
+		ApplyThrust(m_engineThrust);
 	}
 
 	public void AddForceAtPosition(Vector3 impulse, Vector3 position)
 	{
-		base.rigidbody.AddForceAtPosition(impulse, position, ForceMode.Impulse);
+		rigidbody.AddForceAtPosition(impulse, position, ForceMode.Impulse);
 	}
 
-	public void AddForceAtDuckPart(Vector3 impulse, Duck.DuckPart duckpart)
+	public void AddForceAtDuckPart(Vector3 impulse, DuckPart duckpart)
 	{
-		Vector3 position = base.transform.position;
+		Vector3 position = transform.position;
 		switch (duckpart)
 		{
-		case Duck.DuckPart.HEAD:
-			position = this.m_frontBuoy.transform.position;
+		case DuckPart.HEAD:
+			position = m_frontBuoy.transform.position;
 			break;
-		case Duck.DuckPart.TAIL:
-			position = this.m_rearBuoy.transform.position;
+		case DuckPart.TAIL:
+			position = m_rearBuoy.transform.position;
 			break;
-		case Duck.DuckPart.KEEL:
+		case DuckPart.KEEL:
 		{
 			// The keel offset applies only in water, so gravity in the air acts at the origin and
 			// does not tip the duck.
-			float keelOffset = (!this.IsInWater) ? 0f : this.m_keelLength;
-			position += base.transform.rotation * Vector3.down * keelOffset;
+			float keelOffset = (!IsInWater) ? 0f : m_keelLength;
+			position += transform.rotation * Vector3.down * keelOffset;
 			break;
 		}
 		}
-		this.AddForceAtPosition(impulse, position);
+		AddForceAtPosition(impulse, position);
 	}
 
 	public void TurnTowardAngleRelative(float deltaAngle, float angularAccelleration)
 	{
 		// Deltas within 2 degrees are treated as on target, so the duck does not jitter.
-		if (Mathf.Abs(deltaAngle) > Duck.k_turningAccuracy)
+		if (Mathf.Abs(deltaAngle) > k_turningAccuracy)
 		{
-			Vector3 angularVelocity = base.rigidbody.angularVelocity;
+			Vector3 angularVelocity = rigidbody.angularVelocity;
 			if (deltaAngle >= 0f)
 			{
 				angularVelocity.y += angularAccelleration;
@@ -757,7 +757,7 @@ public class Duck : MonoBehaviour
 			{
 				angularVelocity.y -= angularAccelleration;
 			}
-			base.rigidbody.angularVelocity = angularVelocity;
+			rigidbody.angularVelocity = angularVelocity;
 		}
 	}
 
@@ -765,14 +765,14 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			return this.m_stateMachine.CurrentState != this.UpdateIdle;
+			return m_stateMachine.CurrentState != UpdateIdle;
 		}
 		set
 		{
 			// Setting true does nothing; physics resumes only through another state change.
 			if (!value)
 			{
-				this.m_stateMachine.SetState(this.UpdateIdle);
+				m_stateMachine.SetState(UpdateIdle);
 			}
 		}
 	}
@@ -781,14 +781,14 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			SimpleStateMachine.StateUpdateHandler currentState = this.m_stateMachine.CurrentState;
-			return currentState == this.UpdateNesting1 || currentState == this.UpdateNesting2 || currentState == this.UpdateLaunching || currentState == this.UpdatePreLaunching;
+			SimpleStateMachine.StateUpdateHandler currentState = m_stateMachine.CurrentState;
+			return currentState == UpdateNesting1 || currentState == UpdateNesting2 || currentState == UpdateLaunching || currentState == UpdatePreLaunching;
 		}
 	}
 
 	public void GiveNitro(float nitroLoadRate)
 	{
-		this.m_nitroLoadRate = nitroLoadRate;
+		m_nitroLoadRate = nitroLoadRate;
 	}
 
 	/// <summary>
@@ -796,9 +796,9 @@ public class Duck : MonoBehaviour
 	/// </summary>
 	private void OnTriggerExit(Collider other)
 	{
-		if (this.m_stateMachine.CurrentState == this.UpdateLaunching && other.CompareTag("Launch_Trigger"))
+		if (m_stateMachine.CurrentState == UpdateLaunching && other.CompareTag("Launch_Trigger"))
 		{
-			base.transform.parent = null;
+			transform.parent = null;
 		}
 	}
 
@@ -806,7 +806,7 @@ public class Duck : MonoBehaviour
 	{
 		if (other.CompareTag("WaterSurface"))
 		{
-			this.IsInWater = true;
+			IsInWater = true;
 		}
 	}
 
@@ -814,24 +814,24 @@ public class Duck : MonoBehaviour
 	{
 		if (collision.collider.CompareTag("Slide"))
 		{
-			this.IsOnSlide = true;
+			IsOnSlide = true;
 		}
 	}
 
 	public void OnResetSkin()
 	{
-		this.DAnimator.ResetAnimator();
+		DAnimator.ResetAnimator();
 	}
 
 	public DuckInventory Inventory
 	{
 		get
 		{
-			if (this.m_duckInventory == null)
+			if (m_duckInventory == null)
 			{
-				this.m_duckInventory = base.GetComponent<DuckInventory>();
+				m_duckInventory = GetComponent<DuckInventory>();
 			}
-			return this.m_duckInventory;
+			return m_duckInventory;
 		}
 	}
 
@@ -839,11 +839,11 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			if (this.m_duckSounds == null)
+			if (m_duckSounds == null)
 			{
-				this.m_duckSounds = base.GetComponent<DuckSounds>();
+				m_duckSounds = GetComponent<DuckSounds>();
 			}
-			return this.m_duckSounds;
+			return m_duckSounds;
 		}
 	}
 
@@ -851,11 +851,11 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			if (this.m_duckVfx == null)
+			if (m_duckVfx == null)
 			{
-				this.m_duckVfx = base.GetComponentInChildren<DuckVfx>();
+				m_duckVfx = GetComponentInChildren<DuckVfx>();
 			}
-			return this.m_duckVfx;
+			return m_duckVfx;
 		}
 	}
 
@@ -863,11 +863,11 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			if (this.m_duckAnimator == null)
+			if (m_duckAnimator == null)
 			{
-				this.m_duckAnimator = base.GetComponent<DuckAnimator>();
+				m_duckAnimator = GetComponent<DuckAnimator>();
 			}
-			return this.m_duckAnimator;
+			return m_duckAnimator;
 		}
 	}
 
@@ -875,21 +875,21 @@ public class Duck : MonoBehaviour
 	{
 		get
 		{
-			if (this.m_duckPhoto == null)
+			if (m_duckPhoto == null)
 			{
-				this.m_duckPhoto = this.GetChildWithName<DuckPhotoHolder>("duck_photo");
+				m_duckPhoto = GetChildWithName<DuckPhotoHolder>("duck_photo");
 			}
-			return this.m_duckPhoto;
+			return m_duckPhoto;
 		}
 	}
 
 	private T GetChildWithName<T>(string name) where T : Component
 	{
 		T result = null;
-		Transform transform = base.transform.FindChild(name);
-		if (transform)
+		Transform child = transform.FindChild(name);
+		if (child)
 		{
-			result = transform.GetComponent<T>();
+			result = child.GetComponent<T>();
 		}
 		return result;
 	}

@@ -7,7 +7,7 @@ public class DuckComponent : MonoBehaviour
 {
 	protected virtual void Awake()
 	{
-		if (this.MyDuck != null)
+		if (MyDuck != null)
 		{
 		}
 	}
@@ -17,11 +17,11 @@ public class DuckComponent : MonoBehaviour
 		get
 		{
 			// Caches the lookup; a Unity null check also catches a destroyed component.
-			if (this.m_duck == null)
+			if (m_duck == null)
 			{
-				this.m_duck = base.gameObject.GetComponent<Duck>();
+				m_duck = gameObject.GetComponent<Duck>();
 			}
-			return this.m_duck;
+			return m_duck;
 		}
 	}
 
