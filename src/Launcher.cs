@@ -592,13 +592,13 @@ public class Launcher : DuckKeeperBase
         float halfMoveTime = m_moveTime * m_moveScale / 2;
         // Track centre in timer units, so the turning points are centre ± half of m_moveTime
         // scaled by m_moveScale; with scale 1 that is 0 and 11.
-        float halfMoveRange = m_moveTime / 2;
+        float moveCentre = m_moveTime / 2;
 
 		m_moveTimer += Time.fixedDeltaTime * m_launcherRate;
 
 		// The rate is flipped only if it still points outward, so an overshoot does not turn the
 		// launcher back and forth.
-		if (m_moveTimer <= halfMoveRange - halfMoveTime) // move right if going left and direct control
+		if (m_moveTimer <= moveCentre - halfMoveTime) // move right if going left and direct control
         {
             if (m_launcherRate < 0)
             {
@@ -606,7 +606,7 @@ public class Launcher : DuckKeeperBase
                 m_launcherRate = -m_launcherRate;
             }
         }
-        else if (m_moveTimer >= halfMoveRange + halfMoveTime)
+        else if (m_moveTimer >= moveCentre + halfMoveTime)
         {
             if (m_launcherRate > 0)
             {
@@ -820,9 +820,9 @@ public class Launcher : DuckKeeperBase
 
     private bool CheckIfDucksInRange(bool showTheCatcher)
     {
-        bool range = m_catchFrustrum.DuckIsInRange();
+        bool inRange = m_catchFrustrum.DuckIsInRange();
 
-        if (range && showTheCatcher)
+        if (inRange && showTheCatcher)
         {
             ShowTheCatcher();
         }

@@ -707,9 +707,9 @@ namespace Pinball {
     // for the TierActivity
     //
     public void HandleADuckCatch(Duck duck) {
-      bool isTheTowmAudience = false;
+      bool frontOfBrace = false;
 
-      m_brace.TakeADuckFromTheCatcher(duck, isTheTowmAudience);
+      m_brace.TakeADuckFromTheCatcher(duck, frontOfBrace);
     }
 
     public void HandleADuckReturn(Duck duck, bool costsALife) {
