@@ -498,7 +498,7 @@ namespace Pinball {
       }
       else if (!m_tierController.IsTransitioning)
       {
-        bool restartedSuccessfully = m_tierController.ReplayCurrentChapter();
+        m_tierController.ReplayCurrentChapter();
         // When the end of game dialog is re-triggered, restart the chapter
         SetGameStateHandler(UpdateChapterStart);
       }
