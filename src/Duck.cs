@@ -394,7 +394,7 @@ public class Duck : MonoBehaviour
 		}
 		Vector3 from;
 		Vector3 to;
-		float d;
+		float legPortion;
 		// The dive runs in three legs: down by the first offset, across to the target at that
 		// depth, then to the second offset under the target. Each leg eases in over its own time
 		// window.
@@ -402,24 +402,24 @@ public class Duck : MonoBehaviour
 		{
 			from = m_startDivePosition;
 			to = m_startDivePosition + m_diveOffset1;
-			d = SubStatePortion(stateTimer, 0f, m_diveTime1);
+			legPortion = SubStatePortion(stateTimer, 0f, m_diveTime1);
 		}
 		else if (stateTimer < m_diveTime2)
 		{
 			from = m_startDivePosition + m_diveOffset1;
 			to = m_diveTarget.transform.position + m_diveOffset1;
-			d = SubStatePortion(stateTimer, m_diveTime1, m_diveTime2);
+			legPortion = SubStatePortion(stateTimer, m_diveTime1, m_diveTime2);
 		}
 		else
 		{
 			from = m_diveTarget.transform.position + m_diveOffset1;
 			to = m_diveTarget.transform.position + m_diveOffset2;
-			d = SubStatePortion(stateTimer, m_diveTime2, m_diveTime3);
+			legPortion = SubStatePortion(stateTimer, m_diveTime2, m_diveTime3);
 			// The final leg snaps the duck's rotation to the target's.
 			transform.rotation = m_diveTarget.rotation;
 		}
-		d = GameHelpers.EaseIn(d);
-		transform.position = Vector3.Lerp(from, to, d);
+		legPortion = GameHelpers.EaseIn(legPortion);
+		transform.position = Vector3.Lerp(from, to, legPortion);
 		if (stateTimer >= m_diveTime3)
 		{
 			m_stateMachine.SetState(UpdateSwimming);
@@ -473,8 +473,8 @@ public class Duck : MonoBehaviour
 				// Lift grows with the square of the buoy's depth below y = 0, capped at
 				// m_maxBuoyancy. At depth 0.2 it is 125 * 0.04 = 5; past a depth of about 0.45 it
 				// stays at the cap of 25.
-				float d = Mathf.Min(m_buoyancy * y * y, m_maxBuoyancy);
-				Vector3 impulse = Vector3.up * d;
+				float lift = Mathf.Min(m_buoyancy * y * y, m_maxBuoyancy);
+				Vector3 impulse = Vector3.up * lift;
 				AddForceAtPosition(impulse, buoy.position);
 			}
 		}
