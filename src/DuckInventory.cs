@@ -130,14 +130,14 @@ public class DuckInventory : DuckComponent
     {
         if (m_loots != null)
         {
-            LootSetDefine.SetID Set = GetLootSet();
+            LootSetDefine.SetID setID = GetLootSet();
             
             foreach(LootDefine l in m_loots)
             {
                 m_view.RemoveDecoratorWithName(l.m_decor.name);
             }
 
-            m_view.UpdateLootSkin(Set, duckLevelID);
+            m_view.UpdateLootSkin(setID, duckLevelID);
             //Update the duck level
             m_duckLevelID = duckLevelID;
             

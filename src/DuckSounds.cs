@@ -64,8 +64,8 @@ public class DuckSounds : DuckComponent
 	{
 		if (MyDuck.Inventory.HasCompleteLootSet()) 
 		{
-			LootSetDefine.SetID Set = MyDuck.Inventory.GetLootSet();
-			LootSetDefine lootSetD = Singleton<EntityDefine>.Instance.GetLootSetByID(Set);
+			LootSetDefine.SetID setID = MyDuck.Inventory.GetLootSet();
+			LootSetDefine lootSetD = Singleton<EntityDefine>.Instance.GetLootSetByID(setID);
 			PlayVoice(lootSetD.m_stingerClip);
 			// A stinger counts as a duck call, so ordinary calls stay silent for the next three
 			// seconds.
