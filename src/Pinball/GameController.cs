@@ -498,7 +498,7 @@ namespace Pinball {
       }
       else if (!m_tierController.IsTransitioning)
       {
-        bool restartedSuccessfully = m_tierController.ReplayCurrentChapter();
+        m_tierController.ReplayCurrentChapter();
         // When the end of game dialog is re-triggered, restart the chapter
         SetGameStateHandler(UpdateChapterStart);
       }
@@ -707,9 +707,9 @@ namespace Pinball {
     // for the TierActivity
     //
     public void HandleADuckCatch(Duck duck) {
-      bool isTheTowmAudience = false;
+      bool frontOfBrace = false;
 
-      m_brace.TakeADuckFromTheCatcher(duck, isTheTowmAudience);
+      m_brace.TakeADuckFromTheCatcher(duck, frontOfBrace);
     }
 
     public void HandleADuckReturn(Duck duck, bool costsALife) {
